@@ -1,0 +1,23 @@
+using MessagePack;
+using Messages.DataContracts.ScanError;
+using Newtonsoft.Json;
+
+namespace Messages.AI3.ScanError.ErrorDetails;
+
+/// <summary>
+/// Names the file whose operation failed. In JSON the name is written as "Filename".
+/// </summary>
+[MessagePackObject]
+public sealed class FileOperationErrorDto : ErrorDetailsDto
+{
+	[JsonConstructor]
+	[SerializationConstructor]
+	public FileOperationErrorDto(string fileName)
+	{
+		FileName = fileName;
+	}
+
+	[Key(0)]
+	[JsonProperty("Filename")]
+	public string FileName { get; set; }
+}

@@ -1,0 +1,15 @@
+namespace Messages.DataContracts.Enums
+{
+	/// <summary>
+	/// Byte-backed with implicit values, so None is zero and reordering members changes stored
+	/// numbers.
+	/// </summary>
+	public enum IssueApprovalState : byte
+	{
+		None,
+		Approval,
+		Discard,
+		NotExist,
+		AutoApproval,
+	}
+}

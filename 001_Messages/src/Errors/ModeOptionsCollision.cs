@@ -1,0 +1,17 @@
+using System;
+using MessagePack;
+using Utilities.Common;
+
+namespace Messages.Errors
+{
+    /// <summary>
+    /// Error without details: any two ModeOptionsCollision instances are equal, since only the type
+    /// is compared.
+    /// </summary>
+    [MessagePackObject(false)]
+    public sealed class ModeOptionsCollision : ErrorBase, IEquatable<ErrorBase>
+    {
+        /// <inheritdoc />
+        bool IEquatable<ErrorBase>.Equals(ErrorBase other) => other is ModeOptionsCollision;
+    }
+}

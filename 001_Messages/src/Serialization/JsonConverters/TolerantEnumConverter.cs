@@ -1,0 +1,33 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using System;
+namespace Messages.Serialization.JsonConverters
+{
+    /// <summary>
+    /// Null, empty or whitespace strings give the type's default instead of an exception.
+    /// </summary>
+    public sealed class TolerantEnumConverter : StringEnumConverter
+    {
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            // Non-string tokens make the cast give null, which also takes the default path, so
+            // integer tokens never reach the base parser.
+            if (reader.TokenType == JsonToken.Null || string.IsNullOrWhiteSpace(reader.Value as string))
+            {
+                return GetDefault(objectType);
+            }
+
+            return base.ReadJson(reader, objectType, existingValue, serializer);
+        }
+
+        private static object GetDefault(Type type)
+        {
+            // For a nullable enum, Nullable<T> is a value type, so Activator returns null.
+            if (type.IsValueType)
+            {
+                return Activator.CreateInstance(type);
+            }
+            return null;
+        }
+    }
+}

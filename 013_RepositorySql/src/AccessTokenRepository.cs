@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using AI.Enterprise.Security.Entities;
+using LinqToDB;
+using Microsoft.Extensions.Logging;
+using Repository.Common;
+using Repository.Sql.DbModel;
+
+namespace Repository.Sql
+{
+    public class AccessTokenRepository : RepositoryImpl, IAccessTokenRepository
+    {
+        public AccessTokenRepository(ILogger<AccessTokenRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory)
+        {
+        }
+
+        /// <summary>
+        /// Revoked tokens are treated as absent by every lookup here; SingleOrDefault throws if two
+        /// active tokens share the id.
+        /// </summary>
+        public Task<AccessToken> GetAsync(Guid id, CancellationToken cancellationToken)
+            => UsingContextAsync(context => context.AccessTokens.Where(x => !x.IsRevoked && x.Id == id).Fetch().SingleOrDefaultAsync(cancellationToken));
+
+        /// <summary>
+        /// Throws if two active tokens share a name, since names are not checked for uniqueness
+        /// here.
+        /// </summary>
+        public Task<AccessToken> GetAsync(string name, CancellationToken cancellationToken)
+            => UsingContextAsync(context => context.AccessTokens.Where(x => !x.IsRevoked && x.Name == name).Fetch().SingleOrDefaultAsync(cancellationToken));
+
+        public Task<AccessToken> GetByKeyAsync(string key, CancellationToken cancellationToken)
+            => UsingContextAsync(context => context.AccessTokens.Where(x => !x.IsRevoked && x.Key == key).Fetch().SingleOrDefaultAsync(cancellationToken));
+
+        /// <summary>
+        /// The cast assumes the generated identity is a Guid.
+        /// </summary>
+        public Task<Guid> InsertAsync(AccessToken entity, CancellationToken cancellationToken)
+            => UsingContextAsync(async context => (Guid)await context.InsertWithIdentityAsync(DbAccessTokenEntity.ToDbConverter(entity), token: cancellationToken));
+
+        /// <summary>
+        /// Only active tokens are updated, so revoking an unknown or already revoked id changes
+        /// nothing and does not fail.
+        /// </summary>
+        public Task RevokeAsync(Guid id, CancellationToken cancellationToken)
+            => UsingContextAsync(context =>
+                context.AccessTokens.Where(x => !x.IsRevoked && x.Id == id)
+                    .Set(x => x.IsRevoked, true)
+                    .UpdateAsync(cancellationToken));
+
+        public Task<IReadOnlyCollection<AccessToken>> GetAllAsync(CancellationToken cancellationToken)
+            => UsingContextAsync(context => context.AccessTokens
+                .Where(x => !x.IsRevoked)
+                .Fetch()
+                .ToReadOnlyCollectionAsync(cancellationToken));
+    }
+}
