@@ -95,9 +95,9 @@ namespace Utilities.Common
                 }
             }
 
-            // The source is deleted even after a Break, so files that were skipped or not reached
-            // are lost.
-            sourcePath.DeleteDirectory(true);
+            // After a Break the source stays, so files that were skipped or not reached are kept.
+            if (!isCancelled)
+                sourcePath.DeleteDirectory(true);
 
             return (copiedCount, isCancelled);
         }

@@ -23,6 +23,8 @@ public static class StringBuilderPool
 
     public static string ReturnAndFree(StringBuilder builder)
     {
-        return builder.ToString();
+        var text = builder.ToString();
+        Free(builder);
+        return text;
     }
 }

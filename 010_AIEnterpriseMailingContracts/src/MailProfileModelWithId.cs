@@ -4,13 +4,10 @@ using System;
 namespace AI.Enterprise.Mailing.Contracts
 {
     /// <summary>
-    /// Declares its own Id with the same "id" key as the base Id, which it hides; keep both in mind
-    /// when changing either.
+    /// A mail profile sent with its Id, which the base class serializes under the "id" key.
     /// </summary>
     [MessagePackObject()]
     public class MailProfileModelWithId : MailProfileModel
     {
-        [Key("id")]
-        public Guid Id { get; set; }
     }
 }

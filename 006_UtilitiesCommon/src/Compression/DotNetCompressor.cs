@@ -110,7 +110,7 @@ namespace Utilities.Common.Compression
 
                 if (entryDestinationPath.IsFileReadableAndWritable() == false)
                 {
-                    entryDestinationPath.SetUnixFileMode(644);
+                    entryDestinationPath.SetUnixFileMode(Convert.ToInt32("644", 8));
                 }
             }
         }

@@ -237,7 +237,11 @@ namespace Utilities.Common.FileSystemHelpers
 				yield break;
 			}
 
-			foreach (FileSystemItem item in EnumerateEntriesExNonParallel(info, 0, depthLimit, options, cancellationToken))
+			// kernel32 is there on Windows only; elsewhere the managed API walks the same entries.
+			IEnumerable<FileSystemItem> items = RuntimeInformation.IsOSPlatform(OSPlatform.Windows)
+				? EnumerateEntriesExNonParallel(info, 0, depthLimit, options, cancellationToken)
+				: EnumerateEntriesExManaged(info, 0, depthLimit, options, cancellationToken);
+			foreach (FileSystemItem item in items)
 			{
 				yield return item;
 			}

@@ -1,0 +1,7 @@
+namespace Utilities.Common
+{
+    public interface IFileFilter
+    {
+        bool Match(string path);
+    }
+}
