@@ -27,6 +27,11 @@ namespace AI.Common
 
         public HashCode Add(string text, StringComparer comparer) => AddText(text, comparer);
 
+        /// <summary>
+        /// Adds the value's hash by the given comparer; without one the default comparer is used.
+        /// </summary>
+        public HashCode Add<T>(T value, IEqualityComparer<T> comparer) => Combine(value is null ? 0 : (comparer ?? EqualityComparer<T>.Default).GetHashCode(value));
+
         public HashCode AddText(string text) => AddText(text, StringComparer.Ordinal);
 
         public HashCode AddText(string text, StringComparer comparer) => Combine(text is null ? 0 : comparer.GetHashCode(text));
@@ -62,6 +67,11 @@ namespace AI.Common
         public override int GetHashCode() => Value;
 
         public static implicit operator int(HashCode hashCode) => hashCode.Value;
+
+        /// <summary>
+        /// A seed written as a plain number: <c>HashCode hash = 17;</c>.
+        /// </summary>
+        public static implicit operator HashCode(int seed) => new(seed);
 
         private HashCode Combine(int hash) => new(unchecked(Value * Multiplier + hash));
     }

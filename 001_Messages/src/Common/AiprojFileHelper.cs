@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using System;
 using System.IO;
 using System.Linq;
+using LanguageExtensions = Messages.DataContracts.LanguageExtensions;
 
 namespace Messages.Common
 {

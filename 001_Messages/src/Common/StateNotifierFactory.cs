@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Utilities.Common;
+using Messages.Common.Notifier;
 
 namespace Messages.Common
 {

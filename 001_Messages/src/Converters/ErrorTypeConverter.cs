@@ -1,5 +1,5 @@
 using Messages.Errors;
-using Utilities.Common.Json;
+using Utilities.Serialization.Json.Converters;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -12,7 +12,7 @@ namespace Messages.Converters
     internal sealed class ErrorTypeConverter : ConditionalResolveConverter<ErrorBase>
     {
         #region Methods
-        public override ErrorBase GetConcreateItem(JToken itemToken)
+        public override ErrorBase GetConcreteItem(JToken itemToken)
         {
             var itemType = itemToken["ErrorType"].ToObject<string>();
 

@@ -3,6 +3,7 @@ using Messages.DataContracts;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Utilities.Common.Extensions;
+using Messages.DataContracts.PmTaint;
 
 namespace Messages.Converters
 {

@@ -1,6 +1,7 @@
 using System;
 using Messages.DataContracts;
 using Newtonsoft.Json;
+using AI.Domain.Issue;
 
 namespace Messages.Converters
 {

@@ -1,6 +1,8 @@
 using Messages.DataContracts.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using Messages.DataContracts.PmTaint;
+using AI.Domain.ScanSettings.Enums;
 
 namespace Messages.DataContracts
 {

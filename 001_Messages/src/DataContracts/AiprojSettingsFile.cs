@@ -2,6 +2,8 @@ using Messages.DataContracts.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Collections.Generic;
+using AI.Domain.ScanSettings.Enums;
+using ScanModuleType = Messages.DataContracts.Enums.ScanModuleType;
 
 namespace Messages.DataContracts
 {

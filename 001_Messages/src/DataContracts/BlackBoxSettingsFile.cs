@@ -3,6 +3,7 @@ using Messages.DataContracts.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Collections.Generic;
+using AI.Domain.ScanSettings.BlackBox.Enums;
 
 namespace Messages.DataContracts
 {

@@ -12,7 +12,7 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using Utilities.Common.Extensions;
 using Utilities.Common.FileSystemHelpers;
-using Utilities.Common.Helpers;
+using Messages.DataContracts.VFS.Enums;
 
 namespace Messages.DataContracts
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AI.Common;
 using MessagePack;
 using Utilities.Common.Extensions;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.DataContracts
 {

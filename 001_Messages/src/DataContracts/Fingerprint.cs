@@ -4,6 +4,7 @@ using System.Diagnostics;
 using AI.Common;
 using MessagePack;
 using Utilities.Common.Extensions;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.DataContracts
 {

@@ -2,6 +2,7 @@ using System;
 using AI.Common;
 using MessagePack;
 using Utilities.Common.Extensions;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.DataContracts
 {

@@ -2,6 +2,7 @@ using Messages.DataContracts.Enums;
 using MessagePack;
 using System;
 using System.Diagnostics.CodeAnalysis;
+using AI.Domain.Issue;
 
 namespace Messages.DataContracts
 {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Messages.DataContracts.Enums;
+using Messages.DataContracts.PmTaint;
+using AI.Domain.ScanSettings.Enums;
 
 namespace Messages.DataContracts
 {
@@ -132,7 +134,7 @@ namespace Messages.DataContracts
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static bool SupportsDependenciesDownloading(this ProgrammingLanguage language)
         {
-            return language.ToProgrammingLanguageGroup().SupportsDependenciesDownloading();
+            return Enums.Extensions.LanguageGroupExtensions.ToProgrammingLanguageGroup(language).SupportsDependenciesDownloading();
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -4,6 +4,7 @@ using AI.Domain.ScanSettings.BlackBox.Enums;
 using AI.Domain.ScanSettings.Enums;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.PmTaint;
+using Messages.AI2;
 
 // ReSharper disable once CheckNamespace
 namespace Messages.DataContracts;

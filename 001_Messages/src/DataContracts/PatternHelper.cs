@@ -1,4 +1,6 @@
 using Messages.DataContracts;
+using Messages.DataContracts.PmTaint;
+using AI.Domain.ScanSettings.Enums;
 
 namespace Messages.DataContracts
 {

@@ -4,6 +4,9 @@ using MessagePack;
 using Messages.AI2;
 using Utilities.Common.Extensions;
 using HashCode = AI.Common.HashCode;
+using Messages.DataContracts.PmTaint;
+using AI.Domain.ScanSettings.Enums;
+using Messages.AI2.PmItems;
 
 namespace Messages.DataContracts
 {

@@ -1,5 +1,7 @@
 using MessagePack;
 using Messages.DataContracts.Enums;
+using AI.Domain.Issue;
+using Messages.DataContracts.Description.Common;
 
 namespace Messages.DataContracts
 {

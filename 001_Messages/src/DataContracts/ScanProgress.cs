@@ -4,6 +4,7 @@ using MessagePack;
 using Messages.DataContracts.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using AI.Domain.Scan.Enums;
 
 
 namespace Messages.DataContracts

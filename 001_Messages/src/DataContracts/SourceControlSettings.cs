@@ -3,6 +3,7 @@ using MessagePack;
 using Messages.DataContracts.Enums;
 using Utilities.Common.Extensions;
 using HashCode = AI.Common.HashCode;
+using SourceControlCredentalsType = Messages.DataContracts.Enums.SourceControlCredentialsType;
 
 namespace Messages.DataContracts
 {

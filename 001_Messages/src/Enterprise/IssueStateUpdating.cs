@@ -1,5 +1,5 @@
 using System;
-using AI.Domain.UpdateIssue;
+using Messages.DataContracts.Enums;
 using MessagePack;
 
 namespace Messages.Enterprise

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AI.Domain.UpdateIssue;
+using Messages.DataContracts.Enums;
 using MessagePack;
 
 namespace Messages.Enterprise

@@ -1,6 +1,6 @@
 using System;
 using AI.Common;
-using AI.Reflection;
+using AI.Reflection.FluentILGenerator;
 using MessagePack;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using Messages.DataContracts;
 using HashCode = AI.Common.HashCode;
+using Messages.DataContracts.ScanError;
 
 namespace Messages.Errors {
 

@@ -1,4 +1,5 @@
 using Messages.DataContracts;
+using Messages.DataContracts.ScanError;
 
 namespace Messages.Errors
 {

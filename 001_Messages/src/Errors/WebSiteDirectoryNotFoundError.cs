@@ -4,6 +4,7 @@ using MessagePack;
 using Newtonsoft.Json;
 using Utilities.Common;
 using Utilities.Common.Extensions;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.Errors
 {

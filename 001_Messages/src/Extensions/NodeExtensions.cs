@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 
 using Messages.DataContracts.VFS.Enums;
 using Messages.DataContracts.VFS.Infrastructure;
+using CoreType = Messages.DataContracts.Enums.ScanAppType;
 
 namespace Messages.Extensions;
 

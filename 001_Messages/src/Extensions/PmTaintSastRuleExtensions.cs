@@ -5,6 +5,7 @@ using Messages.DataContracts.Enums.Extensions;
 using Messages.DataContracts.PmTaint;
 
 using Newtonsoft.Json;
+using System;
 
 namespace Messages.Extensions;
 

@@ -1,5 +1,6 @@
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.PmTaint;
+using System;
 
 namespace Messages.Extensions;
 

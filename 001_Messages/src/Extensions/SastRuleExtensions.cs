@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Messages.DataContracts;
 using Messages.DataContracts.Enums;
+using AI.Domain.ScanSettings.Enums;
 
 namespace Messages.Extensions
 {

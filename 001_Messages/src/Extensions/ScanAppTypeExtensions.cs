@@ -5,6 +5,7 @@ using Messages.DataContracts.Enums.Extensions;
 using Messages.DataContracts.PmTaint;
 
 using Utilities.Common.Extensions;
+using ScanModuleType = AI.Domain.ScanSettings.Enums.ScanModuleType;
 
 namespace Messages.Extensions;
 
@@ -38,7 +39,7 @@ public static class ScanAppTypeExtensions
 		var appTypeFromLanguages = languages.ToScanAppType();
 
 		// Языковые файлы анализаторов SAST (MainCore) без taint-реализации
-		if (appTypeFromLanguages.HasNonTaintMainLanguage() && scanModules.Contains(ScanModuleType.SastTaint))
+		if (Messages.DataContracts.Enums.Extensions.LanguageExtensions.HasNonTaintMainLanguage(appTypeFromLanguages) && scanModules.Contains(ScanModuleType.SastTaint))
 			result = appTypeFromLanguages;
 
 		// Установка типа для taint-языков 
@@ -79,7 +80,7 @@ public static class ScanAppTypeExtensions
 		var result = new HashSet<ScanModuleType>();
 
 		// Sast ядра MainCore без taint: всегда запускаются
-		if (settingsScanAppType.HasNonTaintMainLanguage())
+		if (Messages.DataContracts.Enums.Extensions.LanguageExtensions.HasNonTaintMainLanguage(settingsScanAppType))
 		{ result.Add(ScanModuleType.SastTaint); }
 
 		// Sast с taint-реализацией, запустится при включённом taint-анализе

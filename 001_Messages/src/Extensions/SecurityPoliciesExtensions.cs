@@ -3,6 +3,7 @@ using System.Collections;
 using Messages.DataContracts.SecurityPolicies;
 
 using Utilities.Common.Extensions;
+using System;
 
 namespace Messages.Extensions;
 

@@ -4,7 +4,11 @@ using MessagePack;
 using Messages.DataContracts;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.VFS;
-using Utilities.Common.Json;
+using Utilities.Serialization.Json.Converters;
+using Messages.DataContracts.OldScanSettings;
+using Messages.DataContracts.OldScanSettings.Abstract;
+using Messages.DataContracts.Issue;
+using Messages.DataContracts.VFS.Enums;
 
 namespace Messages.Infrascture
 {

@@ -1,6 +1,7 @@
 using System;
 using MessagePack;
 using Messages.DataContracts;
+using ScanError = Messages.DataContracts.ScanError.Abstract.ScanError;
 
 namespace Messages.Infrascture
 {

@@ -1,5 +1,5 @@
 using MessagePack;
-using Utilities.Common.Json.Attributes;
+using Utilities.Serialization.Json.Attributes;
 
 namespace Messages.Infrascture
 {

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using MessagePack;
 using Messages.DataContracts;
+using Messages.DataContracts.OldScanSettings;
+using Messages.DataContracts.OldScanSettings.Abstract;
+using Messages.DataContracts.Issue;
 
 namespace Messages.Infrascture
 {

@@ -168,6 +168,28 @@ namespace AI.Common.PathUtils
         }
 
         /// <summary>
+        /// Replaces each of the given separators by '/'.
+        /// </summary>
+        public SystemPath ForceDirectorySeparator(char[] separators) => ForceDirectorySeparator('/', separators);
+
+        /// <summary>
+        /// Moves the path from one root to another: a path that starts with oldRoot gets newRoot in
+        /// its place; any other path stays as it is.
+        /// </summary>
+        public SystemPath Rebase(SystemPath oldRoot, SystemPath newRoot)
+        {
+            var root = oldRoot.TrimTrailingSlashes().Value;
+            if (root.Length == 0 || !Value.StartsWith(root, StringComparison.Ordinal))
+                return this;
+
+            var rest = Value[root.Length..];
+            if (rest.Length > 0 && !Separators.Contains(rest[0]))
+                return this;
+
+            return (newRoot.TrimTrailingSlashes().Value + rest).AsPath();
+        }
+
+        /// <summary>
         /// The path with '/' as its only separator.
         /// </summary>
         public SystemPath ToStandard() => ForceDirectorySeparator();

@@ -1,5 +1,3 @@
-using Messages.AI3.ScanParameters.Enums;
-using Messages.DataContracts.ScanSettings.Enums;
 using System.Collections.Generic;
 
 using MessagePack;

@@ -5,6 +5,7 @@ namespace Messages.AI3.ScanParameters
     using MessagePack;
     using AI.Domain.ScanSettings.BlackBox;
     using AI.Domain.ScanSettings.BlackBox.Enums;
+    using Messages.AI2;
 
     /// <summary>
     /// Parameters required to perform a black box scan.

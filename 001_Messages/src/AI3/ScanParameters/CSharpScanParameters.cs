@@ -1,6 +1,4 @@
 using AI.Domain.ScanSettings.Enums;
-using Messages.AI3.ScanParameters.Enums;
-using Messages.DataContracts.Abstract;
 
 using MessagePack;
 

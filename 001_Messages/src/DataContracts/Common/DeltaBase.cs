@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using Messages.DataContracts.VersionControl;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

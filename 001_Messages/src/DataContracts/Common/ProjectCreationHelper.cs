@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using AI.Common.PathUtils;
 using Messages.DataContracts.Common.Extensions;
-using Messages.DataContracts.VersionControl;
 using Messages.DataContracts.Enums.Extensions;
 using Messages.Common.ProgrammingLanguageDetector;
 using Messages.DataContracts.ScanSettings;

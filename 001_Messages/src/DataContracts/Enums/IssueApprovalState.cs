@@ -11,5 +11,16 @@ namespace Messages.DataContracts.Enums
 		Discard,
 		NotExist,
 		AutoApproval,
+
+		/// <summary>
+		/// The names the stores' revisions give the same states, and the states they add.
+		/// </summary>
+		Approved = Approval,
+		AutoApproved = AutoApproval,
+		Rejected = Discard,
+		DISCARDED = Discard,
+		Pending = 5,
+		New,
+		Mitigated,
 	}
 }

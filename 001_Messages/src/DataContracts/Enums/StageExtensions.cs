@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using AI.Domain.Scan.Enums;
 
 namespace Messages.DataContracts.Enums
 {

@@ -5,6 +5,7 @@ using MessagePack;
 using Newtonsoft.Json;
 using Utilities.Common;
 using Utilities.Common.Extensions;
+using PathUtils = AI.Common.PathUtils;
 
 // ReSharper disable once CheckNamespace
 namespace Messages.DataContracts.Errors

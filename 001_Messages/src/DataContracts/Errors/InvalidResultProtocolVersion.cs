@@ -49,7 +49,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { RequestedVersion, VersionUsedInstead };
+            => new HashCode(base.GetHashCode()).Add(RequestedVersion).Add(VersionUsedInstead);
 
         #region IEquatable implementation
 

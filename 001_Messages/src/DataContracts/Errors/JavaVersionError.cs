@@ -74,7 +74,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { Version, Architecture, Name, Expected };
+            => new HashCode(base.GetHashCode()).Add(Version).Add(Architecture).Add(Name).Add(Expected);
 
         #region IEquatable implementation
 

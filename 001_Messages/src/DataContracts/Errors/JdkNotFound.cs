@@ -59,7 +59,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { { ExpectedPath, StringComparer.OrdinalIgnoreCase }, ExpectedVersion };
+            => new HashCode(base.GetHashCode()).Add(ExpectedPath, StringComparer.OrdinalIgnoreCase).Add(ExpectedVersion);
 
         #region IEquatable implementation
 

@@ -49,7 +49,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { { File, StringComparer.OrdinalIgnoreCase }, UnsupportedLanguageLevel };
+            => new HashCode(base.GetHashCode()).Add(File, StringComparer.OrdinalIgnoreCase).Add(UnsupportedLanguageLevel);
 
         #region IEquatable implementation
 

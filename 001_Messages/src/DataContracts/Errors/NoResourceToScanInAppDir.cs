@@ -63,7 +63,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { { ResourceToScan, StringComparer.OrdinalIgnoreCase }, { AppDir, StringComparer.OrdinalIgnoreCase } };
+            => new HashCode(base.GetHashCode()).Add(ResourceToScan, StringComparer.OrdinalIgnoreCase).Add(AppDir, StringComparer.OrdinalIgnoreCase);
 
         #region IEquatable implementation
         /// <inheritdoc />

@@ -59,7 +59,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { ProjectName, Schema };
+            => new HashCode(base.GetHashCode()).Add(ProjectName).Add(Schema);
 
         #region IEquatable implementation
 

@@ -63,7 +63,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { Path, AppType.ToString() };
+            => new HashCode(base.GetHashCode()).Add(Path).Add(AppType.ToString());
 
         #endregion
     }

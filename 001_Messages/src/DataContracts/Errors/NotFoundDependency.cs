@@ -51,7 +51,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { Name, Version };
+            => new HashCode(base.GetHashCode()).Add(Name).Add(Version);
 
         #region IEquatable implementation
 

@@ -51,7 +51,7 @@ namespace Messages.DataContracts.Errors
 
         /// <inheritdoc />
         public override int GetHashCode()
-            => new HashCode(base.GetHashCode()) { Package, Type };
+            => new HashCode(base.GetHashCode()).Add(Package).Add(Type);
 
         #region IEquatable implementation
 

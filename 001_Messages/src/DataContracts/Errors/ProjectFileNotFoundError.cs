@@ -5,6 +5,7 @@ using Messages.DataContracts.Errors.Abstract;
 using Newtonsoft.Json;
 using Utilities.Common;
 using Utilities.Common.Extensions;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.DataContracts.Errors;
 

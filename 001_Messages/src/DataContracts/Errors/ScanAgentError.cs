@@ -4,6 +4,7 @@ using MessagePack;
 using Messages.DataContracts.Errors.Abstract;
 using Newtonsoft.Json;
 using Utilities.Common;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.DataContracts.Errors
 {

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using AI.Common;
 using Utilities.Common.Extensions;
 using Utilities.Common;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.DataContracts.Errors
 {

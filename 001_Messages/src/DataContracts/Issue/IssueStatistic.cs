@@ -1,6 +1,5 @@
 using System;
 using AI.Domain.Issue;
-using AI.Domain.UpdateIssue;
 using MessagePack;
 using Messages.DataContracts.Common;
 using Messages.DataContracts.Enums;

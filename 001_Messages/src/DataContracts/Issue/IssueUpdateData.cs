@@ -1,6 +1,6 @@
 using System;
 using AI.Domain.Issue;
-using AI.Domain.UpdateIssue;
+using Messages.DataContracts.Enums;
 using MessagePack;
 
 using Newtonsoft.Json;

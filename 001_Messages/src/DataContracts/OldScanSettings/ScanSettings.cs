@@ -18,6 +18,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Utilities.Common.Extensions;
 using AI.Common.PathUtils;
+using HashCode = AI.Common.HashCode;
 
 namespace Messages.DataContracts.OldScanSettings
 {
@@ -26,7 +27,8 @@ namespace Messages.DataContracts.OldScanSettings
   /// format and stored data under the old key will no longer bind to the property.
   /// </summary>
   [MessagePackObject(false)]
-  public class ScanSettings : IScanSettings, IEquatable<IScanSettings>, IEquatable<ScanSettings>
+  public class ScanSettings : IScanSettings, IEquatable<IScanSettings>, IEquatable<ScanSettings>,
+    IJavaSettings, IJavaScriptSettings, IPythonSettings, ICSharpSettings, IPhpSettings, IBinarySettings, IPmTaintSettings, IConfigSettings, IBlackBoxSettings
   {
     /// <summary>
     /// Defaults to true, unlike the other flags, so a fresh instance has entry-point analysis on

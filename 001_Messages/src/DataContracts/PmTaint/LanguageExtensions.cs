@@ -1,5 +1,4 @@
 using AI.Domain.ScanSettings.Enums;
-using Messages.AI3.LibraryMatch;
 using Messages.AI3.ScanParameters;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.Enums.Extensions;
@@ -143,7 +142,7 @@ namespace Messages.DataContracts.PmTaint
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static ScanAppType ToScanAppType(this ProgrammingLanguage language) 
-            => language.ToProgrammingLanguageGroup().ToScanAppType();
+            => LanguageGroupExtensions.ToProgrammingLanguageGroup(language).ToScanAppType();
 
         /// <summary>
         /// Groups whose dependencies may be downloaded for scanning; JavaScript is not among them.
@@ -159,7 +158,7 @@ namespace Messages.DataContracts.PmTaint
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static bool SupportsDependenciesDownloading(this ProgrammingLanguage language)
-            => language.ToProgrammingLanguageGroup().SupportsDependenciesDownloading();
+            => LanguageGroupExtensions.ToProgrammingLanguageGroup(language).SupportsDependenciesDownloading();
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static bool SupportsDependenciesDownloading(this ProgrammingLanguageGroup languageGroup) 

@@ -10,7 +10,7 @@ namespace Messages.DataContracts.PmTaint
         /// </summary>
         public static bool CheckPatternForLanguage(ProgrammingLanguages patternLanguages, ProgrammingLanguage selectedLanguage)
         {
-            var languageFlag = selectedLanguage.GetAvailableLanguages();
+            var languageFlag = Enums.Extensions.LanguageExtensions.GetAvailableLanguages(selectedLanguage);
             // Bitwise AND of flags, e.g. pattern flags 0b0110 with language flags 0b0100 give
             // 0b0100, so the pattern applies.
             var res = patternLanguages & languageFlag;

@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using MessagePack;
 using Messages.DataContracts.Enums;
 using Newtonsoft.Json;
+using Messages.DataContracts.OldScanSettings.Abstract;
+using Messages.DataContracts.Issue;
+using Messages.DataContracts.Description.Abstract;
+using AI.Domain.Scan.Enums;
 
 namespace Messages.DataContracts.Queue
 {

@@ -2,6 +2,7 @@ using System;
 using MessagePack;
 using Messages.DataContracts.Enums;
 using Newtonsoft.Json;
+using AI.Domain.Scan.Enums;
 
 namespace Messages.DataContracts.Queue
 {

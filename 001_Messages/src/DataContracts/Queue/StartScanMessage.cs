@@ -1,6 +1,7 @@
 using System;
 using MessagePack;
 using Newtonsoft.Json;
+using Messages.DataContracts.OldScanSettings.Abstract;
 
 namespace Messages.DataContracts.Queue
 {

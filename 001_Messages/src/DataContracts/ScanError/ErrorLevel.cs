@@ -9,6 +9,12 @@ namespace Messages.DataContracts.ScanError
         Warn,
         Info,
         Debug,
-        Trace
+        Trace,
+
+        /// <summary>
+        /// The scan agent's names: Critical is its most severe level, Warning its Warn.
+        /// </summary>
+        Critical = Error,
+        Warning = Warn
     }
 }

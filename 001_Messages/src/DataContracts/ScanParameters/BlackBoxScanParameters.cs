@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using MessagePack;
 using Messages.AI2;
 using Messages.DataContracts.Enums;
+using Messages.AI3.ScanParameters;
+using AI.Domain.ScanSettings.BlackBox;
+using AI.Domain.ScanSettings.BlackBox.Enums;
 
 namespace Messages.DataContracts.ScanParameters
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MessagePack;
+using Messages.AI3.ScanParameters;
 
 namespace Messages.DataContracts.ScanParameters
 {

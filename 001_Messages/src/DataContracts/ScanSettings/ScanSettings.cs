@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic.Extensions;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using AI.Common;
@@ -8,8 +7,6 @@ using AI.Common.PathUtils;
 using AI.Domain.ScanSettings.BlackBox;
 using MessagePack;
 using Messages.AI2;
-using Messages.DataContracts.ScanSettings.PythonSetup;
-using Messages.DataContracts.ScanSettings.PythonSetup.CommandLine;
 using Messages.DataContracts.ScanSettings.Settings;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;

@@ -13,6 +13,7 @@ namespace Messages.DataContracts.ScanSettings
     using Messages.DataContracts.ScanSettings.Settings;
 
     using ScanAppType = Messages.DataContracts.Enums.ScanAppType;
+    using Messages.AI2;
 
     /// <summary>
     /// Default scan settings plus the rules that limit which languages and scan kinds this assembly

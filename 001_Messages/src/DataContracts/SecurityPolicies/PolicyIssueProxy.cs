@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Extensions;
 using AI.Domain.Descriptions;
-using AI.Domain.UpdateIssue;
 using DataContracts.Enums;
-using DataContracts.IssueStat;
 using DataContracts.Issue;
 
 /// <summary>

@@ -5,6 +5,8 @@ using MessagePack;
 using Messages.DataContracts.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using AI.Domain.Issue;
+using Messages.DataContracts.VFS.Enums;
 
 namespace Messages.DataContracts.VFS
 {

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Messages.DataContracts.Enums;
-using Messages.DataContracts.Scan;
 using Messages.Serialization;
 using MessagePack;
 using MessagePack.Formatters;
 using Newtonsoft.Json;
 using Utilities.Common.Extensions;
+using Messages.DataContracts.VFS.Enums;
 
 namespace Messages.DataContracts.VFS
 {

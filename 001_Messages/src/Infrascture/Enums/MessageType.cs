@@ -306,9 +306,12 @@ namespace Messages.Infrascture.Enums
         CleanUpScanResultsDone,
         ShutdownLogging,
         ResumeLogging,
+        GetFormattedScanErrors,
+
         /// <summary>
-        /// Last member, so the next new kind goes below it.
+        /// The scan and the autocheck themselves, whose messages CriticalMessageTypes lists.
         /// </summary>
-        GetFormattedScanErrors
+        Scan,
+        Autocheck
     }
 }

@@ -4,6 +4,8 @@ using MessagePack;
 using Messages.DataContracts;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.VFS;
+using AI.Domain.Issue;
+using Messages.DataContracts.VFS.Enums;
 
 namespace Messages.Infrascture.VFS
 {

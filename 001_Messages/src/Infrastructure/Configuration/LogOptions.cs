@@ -1,5 +1,6 @@
 using MessagePack;
 using AI.Domain.Logging;
+using LogLevel = Messages.Infrascture.LogLevel;
 
 namespace Messages.Infrastructure.Configuration
 {

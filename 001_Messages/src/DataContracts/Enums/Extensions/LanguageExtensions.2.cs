@@ -552,7 +552,7 @@ public static class LanguageExtensions {
     {
         // Goes through the legacy group, so every language sharing a group shares its answer.
         // Unmapped languages land in None, which is not in the set.
-        return language.ToProgrammingLanguageGroup().SupportsDependenciesDownloading();
+        return ToProgrammingLanguageGroup(language).SupportsDependenciesDownloading();
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -633,7 +633,7 @@ public static class LanguageExtensions {
         // Exact None returns an empty sequence rather than the None group. Distinct is needed
         // because several languages share a group; for example C and CPlusPlus both give
         // CPlusPlus.
-        return languages == ProgrammingLanguages.None ? [] : languages.ToProgrammingLanguages().Select(x => x.ToProgrammingLanguageGroup()).Distinct();
+        return languages == ProgrammingLanguages.None ? [] : languages.ToProgrammingLanguages().Select(x => ToProgrammingLanguageGroup(x)).Distinct();
     }
 
     /// <summary>

@@ -29,6 +29,13 @@ namespace Messages.DataContracts.Errors.Abstract
                                  .ToDictionary(x => x.Name, x => x);
         }
 
+        /// <summary>
+        /// The error's type name, its key in SealedHeirs. JSON carries it, so that ErrorTypeConverter
+        /// can pick the concrete class when it reads the error back.
+        /// </summary>
+        [IgnoreMember]
+        public string ErrorType => GetType().Name;
+
         [IgnoreMember]
         [JsonIgnore]
         public virtual bool UseLocalization => false;

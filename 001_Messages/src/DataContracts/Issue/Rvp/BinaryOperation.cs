@@ -3,6 +3,7 @@ using AI.Common;
 using MessagePack;
 using Newtonsoft.Json;
 using HashCode = AI.Common.HashCode;
+using Messages.DataContracts.Issue.Rvp.Expressions;
 
 namespace Messages.DataContracts.Issue.Rvp
 {

@@ -28,7 +28,7 @@ namespace Messages.DataContracts.Issue.Rvp
         /// <summary>
         /// Gets literal value.
         /// </summary>
-        [Key("value"), JsonConverter(typeof(Converters.EscapeNullByteConverter))]
+        [Key("value"), JsonConverter(typeof(Serialization.JsonConverters.EscapeNullByteConverter))]
         public T Value { get; }
 
         /// <summary>

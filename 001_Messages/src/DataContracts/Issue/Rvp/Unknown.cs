@@ -3,6 +3,7 @@ using AI.Common;
 using MessagePack;
 using Newtonsoft.Json;
 using HashCode = AI.Common.HashCode;
+using Messages.DataContracts.Issue.Rvp.Expressions;
 
 namespace Messages.DataContracts.Issue.Rvp
 {
@@ -29,7 +30,7 @@ namespace Messages.DataContracts.Issue.Rvp
         /// <summary>
         /// Gets original not-parsed expression text.
         /// </summary>
-        [Key("text"), JsonConverter(typeof(Converters.EscapeNullByteConverter))]
+        [Key("text"), JsonConverter(typeof(Serialization.JsonConverters.EscapeNullByteConverter))]
         public string Text { get; }
 
         /// <summary>

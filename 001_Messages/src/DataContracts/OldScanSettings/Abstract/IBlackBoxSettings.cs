@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using AI.Domain.ScanSettings.BlackBox;
 using AI.Domain.ScanSettings.BlackBox.Enums;
 using MessagePack;
+using Messages.AI2;
 
 namespace Messages.DataContracts.OldScanSettings.Abstract
 {

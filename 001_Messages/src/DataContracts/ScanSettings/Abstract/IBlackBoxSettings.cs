@@ -4,6 +4,7 @@ using AI.Domain.ScanSettings.BlackBox;
 using AI.Domain.ScanSettings.BlackBox.Enums;
 using MessagePack;
 using Newtonsoft.Json;
+using Messages.AI2;
 
 namespace Messages.DataContracts.ScanSettings.Abstract
 {

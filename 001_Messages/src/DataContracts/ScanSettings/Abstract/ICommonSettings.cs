@@ -1,6 +1,5 @@
 using MessagePack;
 using Messages.AI2;
-using Messages.DataContracts.Abstract;
 using System;
 using System.Collections.Generic;
 using ComponentModel = System.ComponentModel;

@@ -20,6 +20,20 @@ namespace Messages.DataContracts.VFS.Enums
         UnpackedData,
         VirtualFolder,
         Removed,
-        DownloadedDependency        
+        DownloadedDependency,
+
+        /// <summary>
+        /// Later revisions name FolderEntryData FolderEntry, and add kinds for imported,
+        /// plugin-made and analyzer-made nodes.
+        /// </summary>
+        FolderEntry = FolderEntryData,
+        Added = 6,
+        FileContent,
+        Plugin,
+        Import,
+        SigmaAnalysis,
+        SigmaAnalyzerBin,
+        SigmaAnalyzerVuxClasses,
+        JSASTData
     }
 }

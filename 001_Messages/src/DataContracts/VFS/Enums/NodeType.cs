@@ -12,6 +12,7 @@ namespace Messages.DataContracts.VFS.Enums
         VirtualFolder = 0x4,
         FileWithDecompiledData = 0x5,
         DecompiledData = 0x6,
-        FileWithDownloadedDependency = 0x7
+        FileWithDownloadedDependency = 0x7,
+        FileEntry = 0x8
     }
 }

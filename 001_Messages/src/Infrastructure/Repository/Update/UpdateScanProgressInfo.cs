@@ -1,5 +1,5 @@
 using System;
-using AI.Domain.Scan;
+using Messages.DataContracts;
 using MessagePack;
 
 namespace Messages.Infrastructure.Repository.Update

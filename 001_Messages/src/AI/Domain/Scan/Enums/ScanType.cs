@@ -1,0 +1,8 @@
+namespace AI.Domain.Scan.Enums
+{
+    public enum ScanType
+    {
+        Full = 0,
+        Incremental,
+    }
+}

@@ -1,0 +1,9 @@
+namespace AI.Domain.ScanSettings.BlackBox.Enums
+{
+    public enum BlackBoxScanLevel
+    {
+        Normal = 0,
+        Medium,
+        DeepScan,
+    }
+}

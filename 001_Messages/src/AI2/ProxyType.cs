@@ -1,0 +1,8 @@
+namespace Messages.AI2
+{
+    public enum ProxyType
+    {
+        Http = 0,
+        Tcp,
+    }
+}
