@@ -1,4 +1,4 @@
-using Messages.DataContracts.Enums;
+using AI.Domain.ScanSettings.BlackBox.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Collections.Generic;
