@@ -1,7 +1,6 @@
 using AI.Common.PathUtils;
 using AI.Domain.Exceptions;
-using AI.Domain.Report;
-using AI.Domain.Report.Enums;
+using Messages.DataContracts;
 using AI.Localization;
 using AI.ScanAgent.Common.CommandLineHandling;
 using AI.ScanAgent.Common.Exceptions;

@@ -1,6 +1,6 @@
 using AI.Common.PathUtils;
 using AI.Domain.Exceptions;
-using AI.Domain.Report.Enums;
+using Messages.DataContracts;
 using AI.ScanAgent.Common;
 using AI.ScanAgent.Common.CommandLineHandling;
 using AI.ScanAgent.Common.Exceptions;

@@ -1,5 +1,5 @@
 using AI.Common.PathUtils;
-using AI.Domain.Report.Enums;
+using Messages.DataContracts;
 using AI.ScanAgent.Common.CommandLineHandling;
 using AI.ScanAgent.Common.Helpers;
 using Newtonsoft.Json;

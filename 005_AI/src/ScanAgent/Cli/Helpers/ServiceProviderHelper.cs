@@ -28,6 +28,7 @@ using Microsoft.IdentityModel.Tokens;
 using NLog.Extensions.Logging;
 using Utilities.Common.Compression;
 using Utilities.Common.Extensions;
+using TokenReader = AI.Enterprise.Security.Jwt.TokenReader;
 
 namespace AI.ScanAgent.Cli.Helpers;
 

@@ -1,6 +1,6 @@
 using System.Collections.Frozen;
 using System.Collections.Immutable;
-using AI.Domain.Report.Enums;
+using ReportType = Messages.DataContracts.ReportType;
 using AI.License.Common;
 using AI.Domain.ScanSettings.Enums;
 using AI.Enterprise.Contracts;
@@ -13,7 +13,7 @@ using AI.ScanAgent.Common.Exceptions;
 using AI.ScanAgent.Common.Interfaces;
 using AI.ScanAgent.Common.Options;
 using AI.Domain.Exceptions;
-using AI.Domain.Report;
+using ReportTemplate = Messages.DataContracts.ReportTemplate;
 using AI.Domain.ScanSettings;
 using AI.Enterprise.Models.License;
 using AI.Common.PathUtils;

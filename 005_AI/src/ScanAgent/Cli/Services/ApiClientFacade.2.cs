@@ -31,6 +31,7 @@ namespace AI.ScanAgent.Cli.Services
         internal IEnterpriseLicenseApiClient EnterpriseLicenseApiClient;
         internal IStoreClient StoreClient;
         internal IEnterpriseUpdateApiClient UpdateClient;
+        internal IScanSettingsApiClient ScanSettingsApiClient;
 
         private readonly object _lockObject = new object();
         private readonly ILogger<ApiClientFacade> _logger;
@@ -55,6 +56,7 @@ namespace AI.ScanAgent.Cli.Services
             StoreClient = new StoreClient(_tokenProvider, compressor, _logger, settings.ApiUrl);
             UpdateClient = new UpdateApiClient(_tokenProvider, compressor, _logger, settings.ApiUrl);
             EnterpriseLicenseApiClient = new EnterpriseLicenseApiClient(_tokenProvider, compressor, _logger, settings.ApiUrl);
+            ScanSettingsApiClient = new ScanSettingsApiClient(_tokenProvider, _logger, settings.ApiUrl);
         }
 
         public void InitializeNotifications(ITokenReader tokenReader, ServerConnectSettings settings, Func<Exception, Task> notificationsTimeoutEventHandler)

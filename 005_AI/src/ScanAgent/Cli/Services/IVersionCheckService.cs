@@ -8,5 +8,5 @@ namespace AI.ScanAgent.Cli.Services;
 /// </summary>
 internal interface IVersionCheckService
 {
-    Task<bool> CurrentVersionIsActualAsync(CancellationToken cancellationToken);
+    Task<bool> CurrentVersionIsActualAsync(CancellationToken cancellationToken = default);
 }
