@@ -4,6 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using AI.Domain.IssueTracker;
+using Messages.DataContracts;
+using Messages.TrackerContracts;
 
 namespace Repository.Common;
 

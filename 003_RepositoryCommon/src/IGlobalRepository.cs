@@ -11,6 +11,7 @@ using Messages.DataContracts.Enums;
 using Messages.DataContracts.GlobalSettings;
 using Messages.DataContracts.Issue;
 using Messages.DataContracts.PmTaint;
+using Messages.DataContracts.Report;
 using Messages.DataContracts.ScanSettings;
 using Messages.DataContracts.SourcesSettings;
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using AI.Domain.Statistics;
-using AI.Domain.UpdateIssue;
 using Messages.DataContracts;
 using Messages.DataContracts.Issue;
 using Messages.DataContracts.ScanError.Abstract;
@@ -57,6 +56,12 @@ namespace Repository.Common
         /// Named Internal: it removes only this project's own data.
         /// </summary>
         void DeleteProjectInternal();
+
+        /// <summary>
+        /// Brings the project's stored data up to the current version (LiteGlobalRepository calls
+        /// it on every project it opens).
+        /// </summary>
+        void UpgradeDatabase();
 
         #endregion
 

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using AI.Domain.IssueTracker;
 using AI.Domain.IssueTracker.Settings;
 using AI.Domain.Statistics;
-using AI.Domain.UpdateIssue;
 using Messages.DataContracts;
 using Messages.DataContracts.Issue;
 using Messages.DataContracts.ScanSettings;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using AI.Domain.Report;
-using AI.Domain.Report.Enums;
+using Messages.DataContracts;
+using Messages.DataContracts.Report;
 
 namespace Repository.Common
 {

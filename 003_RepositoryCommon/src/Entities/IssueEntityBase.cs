@@ -1,6 +1,5 @@
 using System;
 using AI.Domain.Issue;
-using AI.Domain.UpdateIssue;
 using Repository.Common.Entities.Abstract;
 using Messages.DataContracts.Enums;
 

@@ -1,6 +1,5 @@
 using System;
 using AI.Domain.Issue;
-using AI.Domain.UpdateIssue;
 using Messages.DataContracts.Enums;
 
 namespace Repository.Common.Entities

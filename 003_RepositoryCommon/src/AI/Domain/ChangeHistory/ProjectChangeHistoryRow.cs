@@ -1,0 +1,8 @@
+namespace AI.Domain.ChangeHistory;
+
+/// <summary>
+/// One recorded change of a project, as IProjectChangeHistoryRepository stores it.
+/// </summary>
+public class ProjectChangeHistoryRow
+{
+}

@@ -1,0 +1,8 @@
+namespace AI.Domain.ScanScheduler;
+
+/// <summary>
+/// A scan agent returned together with what it is scanning.
+/// </summary>
+public class ScanAgentWithScanSource
+{
+}

@@ -1,0 +1,10 @@
+namespace Repository.Common.Common;
+
+/// <summary>
+/// The reason a RepositoryException was thrown.
+/// </summary>
+public enum RepositoryErrorCode
+{
+    UserDuplicateError,
+    NotFound,
+}

@@ -1,0 +1,8 @@
+namespace Messages.DataContracts.GlobalSettings;
+
+/// <summary>
+/// The scan settings that apply to every project, stored beside the global settings.
+/// </summary>
+public class GlobalScanSettings
+{
+}
