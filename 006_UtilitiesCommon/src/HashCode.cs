@@ -34,7 +34,7 @@ namespace AI.Common
 
         public HashCode AddText(string text) => AddText(text, StringComparer.Ordinal);
 
-        public HashCode AddText(string text, StringComparer comparer) => Combine(text is null ? 0 : comparer.GetHashCode(text));
+        public HashCode AddText(string text, StringComparer comparer) => Combine(text is null ? 0 : (comparer ?? StringComparer.Ordinal).GetHashCode(text));
 
         public HashCode AddEnumerable<T>(IEnumerable<T> items)
         {

@@ -98,6 +98,7 @@ namespace AI.Enterprise.Contracts.Clients
         Task UpdateProjectTagsAsync(Guid projectId, IReadOnlyCollection<TagModel> tags, CancellationToken cancellationToken = default);
         Task<MailProfileModel> GetMailProfileByNameAsync(string profileName, CancellationToken cancellationToken = default);
         Task<ScanResultModel> GetScanResultAsync(Guid projectId, Guid scanResultId, CancellationToken cancellationToken = default);
+        Task<IReadOnlyCollection<ScanResultModel>> GetScanResultsAsync(Guid projectId, CancellationToken cancellationToken = default);
         Task<IReadOnlyCollection<ScanErrorModel>> GetScanErrorsAsync(Guid projectId, Guid scanResultId, CancellationToken cancellationToken = default);
         Task<ReportTemplateModel> GetReportTemplateByTypeAsync(string locale, ReportType reportType, CancellationToken cancellationToken = default);
         Task<ReportTemplateModel> GetUserReportTemplateAsync(string locale, string templateName, CancellationToken cancellationToken = default);
@@ -121,6 +122,12 @@ namespace AI.Enterprise.Contracts.Clients
         /// Packs the folder and uploads it as the project's sources.
         /// </summary>
         Task UploadSourcesAsync(Guid projectId, SystemPath sourcesFolder, Action<int> progress, bool keepExistingScanSettings, CancellationToken cancellationToken);
+
+        /// <summary>
+        /// Asks for the reports of a finished scan, named by the "--report" parameters as a scan
+        /// is started with.
+        /// </summary>
+        Task CreateReportsAsync(Guid projectId, Guid scanResultId, IReadOnlyCollection<KeyValuePair<string, string>> parameters, CancellationToken cancellationToken);
 
         /// <summary>
         /// Downloads the reports of a scan and unpacks them into the folder.

@@ -59,6 +59,9 @@ namespace AI.Enterprise.API.Client
         public Task<ScanResultModel> GetScanResultAsync(Guid projectId, Guid scanResultId, CancellationToken cancellationToken = default)
             => GetAsync<ScanResultModel>($"api/projects/{projectId}/scanResults/{scanResultId}", cancellationToken);
 
+        public Task<IReadOnlyCollection<ScanResultModel>> GetScanResultsAsync(Guid projectId, CancellationToken cancellationToken = default)
+            => GetAsync<IReadOnlyCollection<ScanResultModel>>($"api/projects/{projectId}/scanResults", cancellationToken);
+
         public Task<IReadOnlyCollection<ScanErrorModel>> GetScanErrorsAsync(Guid projectId, Guid scanResultId, CancellationToken cancellationToken = default)
             => GetAsync<IReadOnlyCollection<ScanErrorModel>>($"api/projects/{projectId}/scanResults/{scanResultId}/errors", cancellationToken);
 

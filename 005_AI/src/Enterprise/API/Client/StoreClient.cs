@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -45,6 +46,9 @@ namespace AI.Enterprise.API.Client.FilesStore
                 tempDirectory.TryDelete();
             }
         }
+
+        public async Task CreateReportsAsync(Guid projectId, Guid scanResultId, IReadOnlyCollection<KeyValuePair<string, string>> parameters, CancellationToken cancellationToken)
+            => await SendAsync(HttpMethod.Post, $"api/store/{projectId}/reports/{scanResultId}", ToContent(parameters), cancellationToken);
 
         public async Task DownloadReportsAsync(Guid projectId, Guid scanResultId, SystemPath destinationFolder, Action<int> progress, CancellationToken cancellationToken)
         {

@@ -179,6 +179,14 @@ namespace AI.ScanAgent.Cli.Processors
             // wait loop reads the stage only from that cache.
             _cachedScanStatusService.Initialize(_project.Id, _scanResultId);
             var scanResult = await WaitScanFinishAsync();
+            return await GetScanExitCodeAsync(scanResult);
+        }
+
+        /// <summary>
+        /// The exit code of a finished scan, from its stage, its errors and the policy state.
+        /// </summary>
+        private async Task<int> GetScanExitCodeAsync(ScanResultModel scanResult)
+        {
             var errors = await _apiFacade.ProjectApiClient.GetScanErrorsAsync(_project.Id, scanResult.Id);
             
             // An aborted scan returns 100 before any error is looked at.
@@ -303,14 +311,49 @@ namespace AI.ScanAgent.Cli.Processors
             return scanResult?.Progress.Stage ?? Stage.Unknown;
         }
 
-        public Task<int> RunByScanResultAsync(Guid projectId, Guid scanResultId, SystemPath scanTarget, bool incremental)
+        /// <summary>
+        /// Builds the requested reports of an existing scan and downloads them, without starting a
+        /// scan; the exit code is the one the scan would have ended with.
+        /// </summary>
+        public async Task<int> RunByScanResultAsync(Guid projectId, Guid scanResultId, SystemPath scanTarget, bool incremental)
         {
-            return Task.FromResult(0);
+            _project = await _apiFacade.ProjectApiClient.GetProjectAsync(projectId);
+            _scanResultId = scanResultId;
+            var scanResult = _project == null ? null : await _apiFacade.ProjectApiClient.GetScanResultAsync(_project.Id, _scanResultId);
+            if (scanResult == null)
+            {
+                _logger.LogError("The scan result {} of the project {} is not found", scanResultId, projectId);
+                return 4;
+            }
+
+            await _apiFacade.StoreClient.CreateReportsAsync(_project.Id, _scanResultId, _additionalParameters, CancellationToken.None);
+            await OnScanFinishedHandlerAsync(scanResult);
+            await PrintScanResultStatisticAsync(scanResult.Statistic);
+            return await GetScanExitCodeAsync(scanResult);
         }
 
-        public Task<int> RunListScansAsync(string projectName)
+        /// <summary>
+        /// Prints the scans of the project: id, date, stage and statistics of each.
+        /// </summary>
+        public async Task<int> RunListScansAsync(string projectName)
         {
-            return Task.FromResult(0);
+            try
+            {
+                _project = await _apiFacade.ProjectApiClient.GetProjectAsync(projectName);
+            }
+            catch (EnterpriseApiException ex) when (ex.ErrorModel.ErrorCode == ApiErrorType.ProjectNameNotFound)
+            {
+                throw new ProjectNotFoundException($"The \"{projectName}\" project is not found", ex);
+            }
+
+            foreach (var scan in await _apiFacade.ProjectApiClient.GetScanResultsAsync(_project.Id))
+            {
+                var statistic = scan.Statistic;
+                Console.WriteLine($"{scan.Id:N} {scan.ScanDate:yyyy-MM-dd HH:mm:ss} {scan.Progress.Stage} files: {statistic.FilesScanned}/{statistic.FilesTotal} " +
+                                  $"high: {statistic.High} medium: {statistic.Medium} low: {statistic.Low} potential: {statistic.Potential} policy: {statistic.PolicyState}");
+            }
+
+            return 0;
         }
 
         public Task<int> RunExportProjectSettingsAsync(string projectName, SystemPath fileName)
@@ -655,9 +698,9 @@ namespace AI.ScanAgent.Cli.Processors
 
             // Without noWait, the status call attaches to the running scan and waits like a normal
             // run, returning 10 for a refused policy.
+            _cachedScanStatusService.Initialize(_project.Id, _scanResultId);
             if (!_noWait)
             {
-                _cachedScanStatusService.Initialize(_project.Id, _scanResultId);
                 var finishedScanResult = await WaitScanFinishAsync();
                 if (finishedScanResult.Progress.Stage == Stage.Aborted)
                 {

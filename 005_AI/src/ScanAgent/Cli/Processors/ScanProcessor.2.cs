@@ -4,6 +4,8 @@ using ReportType = Messages.DataContracts.ReportType;
 using AI.License.Common;
 using AI.Domain.ScanSettings.Enums;
 using AI.Enterprise.Contracts;
+using AI.Enterprise.Contracts.ApiException;
+using AI.Domain.API.Error;
 using AI.Enterprise.Models.ScanSettings;
 using AI.ScanAgent.Cli.BaseScanAgent;
 using AI.ScanAgent.Cli.Services;
@@ -131,13 +133,13 @@ internal class ScanProcessor : BaseScanProcessor
         }
 
         // Licences are refreshed and languages validated even when parsing failed; in that case
-        // settings is null and a null language array is passed on.
+        // settings is null, no language is checked and the parsing error's code is returned.
         await _licenseService.RefreshAsync();
 
         var programmingLanguages = settings?.ProgrammingLanguages?
             .Select(x => x.ToProgrammingLanguageGroup())
             .ToArray();
-        await _licenseValidator.ValidateLanguagesLicencesAsync(programmingLanguages);
+        await _licenseValidator.ValidateLanguagesLicencesAsync(programmingLanguages ?? []);
 
         // Content checks run only when parsing succeeded, and all three run every time so each
         // problem gets reported.
@@ -182,9 +184,19 @@ internal class ScanProcessor : BaseScanProcessor
         var startupParametersObject = JObject.Parse(json);
 
         var projectName = startupParametersObject[StartupParametersHelper.PropertyNames.ProjectName]!.Value<string>();
-        var projectModel = await _apiFacade.ProjectApiClient.GetProjectAsync(projectName, default);
-        // A project that is missing, or has no settings on the server, is reported as an
-        // incompatible settings version.
+        ProjectModel projectModel;
+        try
+        {
+            projectModel = await _apiFacade.ProjectApiClient.GetProjectAsync(projectName, default);
+        }
+        catch (EnterpriseApiException e) when (e.ErrorModel.ErrorCode == ApiErrorType.ProjectNameNotFound)
+        {
+            // A project that does not exist yet is created from the file alone.
+            return StartupParametersHelper.CreateSlaveSettings(startupParametersObject, null, _logger);
+        }
+
+        // A project that has no settings on the server is reported as an incompatible settings
+        // version.
         if (projectModel?.ProjectSettings == null)
         {
             throw new InvalidProjectSettingsVersionException();
