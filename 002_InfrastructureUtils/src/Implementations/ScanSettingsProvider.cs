@@ -6,6 +6,7 @@ using Infrastructure.Utils.Interfaces;
 using Messages.DataContracts;
 using Messages.DataContracts.ScanSettings;
 using Repository.Common;
+using AiprojSettingsFile = AI.Domain.SettingsFile.AiprojSettingsFile;
 
 namespace Infrastructure.Utils.Implementations;
 
