@@ -12,7 +12,7 @@ namespace Repository.Migration.Wrappers
         public System.Guid ScanResultId { get; set; }
         public Messages.DataContracts.Enums.IssueType IssueType { get; set; }
         public Messages.DataContracts.Enums.IssueApprovalState ApprovalState { get; set; }
-        public Messages.DataContracts.IssueLevel Level { get; set; }
+        public AI.Domain.Issue.IssueLevel Level { get; set; }
 
         public IssueWrapper(IssueEntityBase<TDataType> entity) : base(entity)
         {
