@@ -9,6 +9,7 @@ using Messages.DataContracts;
 using Messages.DataContracts.Common;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.Report;
+using Messages.DataContracts.ScanSettings;
 using Microsoft.Extensions.Logging;
 using Repository.Common;
 using Repository.Common.Entities;
@@ -22,7 +23,7 @@ using Utilities.Common.Extensions;
 
 namespace Repository.LiteDB
 {
-    public class LiteGlobalRepository : IGlobalRepository
+    public partial class LiteGlobalRepository : IGlobalRepository
     {
         /// <summary>
         /// Static, so the registry is shared by every instance in the process; PrepareProjects
@@ -42,6 +43,8 @@ namespace Repository.LiteDB
             string password)
         {
             _logger = logger;
+            // The store's payloads are LZ4 MessagePack, the form the migration (012) reads back.
+            EntitySerializer.UseCompression = true;
             _versionContainer = versionContainer;
             _password = password;
 
@@ -78,7 +81,7 @@ namespace Repository.LiteDB
             if (!Directory.Exists(path) || !Directory.EnumerateFileSystemEntries(path).Any())
             {
                 // Database directory not found or empty. Create new global storage
-                PathKeeper.CreateDirectory(path);
+                Directory.CreateDirectory(path);
 
                 SetCurrentVersion(_versionContainer.MaxVersion);
 
@@ -91,22 +94,22 @@ namespace Repository.LiteDB
                 // included in this step.
                 if (File.Exists(_settingsDB))
                 {
-                    global::LiteDB.LiteEngine.Upgrade(_settingsDB, _password);
+                    LiteDatabaseExtensions.Upgrade(_settingsDB, _password);
                 }
 
                 if (File.Exists(_yaraDB))
                 {
-                    global::LiteDB.LiteEngine.Upgrade(_yaraDB, _password);
+                    LiteDatabaseExtensions.Upgrade(_yaraDB, _password);
                 }
 
                 if (File.Exists(_templatesDB))
                 {
-                    global::LiteDB.LiteEngine.Upgrade(_templatesDB, _password);
+                    LiteDatabaseExtensions.Upgrade(_templatesDB, _password);
                 }
 
                 if (File.Exists(_patternsDB))
                 {
-                    global::LiteDB.LiteEngine.Upgrade(_patternsDB, _password);
+                    LiteDatabaseExtensions.Upgrade(_patternsDB, _password);
                 }
 
                 FileSystemHelpers.CollectObjects();
@@ -235,7 +238,7 @@ namespace Repository.LiteDB
             return new LiteDatabase($"filename={filename};password={_password}");
         }
 
-        private LiteCollection<T> GetCollection<T>(LiteDatabase database)
+        private ILiteCollection<T> GetCollection<T>(LiteDatabase database)
         {
             return database.GetCollection<T>(typeof(T).Name);
         }
@@ -305,7 +308,7 @@ namespace Repository.LiteDB
         {
             using var templateDb = GetConnection(_templatesDB);
 
-            using var transaction = templateDb.BeginTrans();
+            using var transaction = templateDb.BeginTransaction();
 
             var collection = GetCollection<ReportTemplateEntity>(templateDb);
             var entities = templates.Select(ReportTemplateEntity.FromObject)
@@ -313,7 +316,7 @@ namespace Repository.LiteDB
 
             // Delete-all and reinsert happen in one transaction, so the stored templates are
             // replaced as a whole set or not at all.
-            collection.Delete(Query.All());
+            collection.DeleteAll();
 
             foreach (var entity in entities)
             {
@@ -330,7 +333,7 @@ namespace Repository.LiteDB
 
             var deletQuery = Query.In("_id", templateId);
 
-            var countDeleted = collection.Delete(deletQuery);
+            var countDeleted = collection.DeleteMany(deletQuery);
 
             return countDeleted > 0;
         }
@@ -484,7 +487,7 @@ namespace Repository.LiteDB
             using (var db = GetConnection(_descriptionDb))
             {
                 var collection = GetCollection<IssueMetadataEntity>(db);
-                using (var transaction = db.BeginTrans())
+                using (var transaction = db.BeginTransaction())
                 {
                     foreach (var item in issueMetadatas)
                     {
@@ -564,7 +567,7 @@ namespace Repository.LiteDB
             using (var db = GetConnection(_descriptionDb))
             {
                 var collection = GetCollection<IssueDescriptionEntity>(db);
-                using (var transaction = db.BeginTrans())
+                using (var transaction = db.BeginTransaction())
                 {
                     foreach (var item in issueDescriptions)
                     {
@@ -656,7 +659,7 @@ namespace Repository.LiteDB
             }
         }
 
-        public void AddProject(Project project, IScanSettings scanSettings)
+        public void AddProject(Project project, ScanSettings scanSettings)
         {
             var id = project.Id;
             // The folder name uses the same "N" format that PrepareProjects parses, so the new
@@ -675,13 +678,13 @@ namespace Repository.LiteDB
             {
                 var collection = GetCollection<ProjectEntity>(liteDatabase);
                 var settingsCollection = GetCollection<SettingsEntity>(liteDatabase);
-                using (var transaction = liteDatabase.BeginTrans())
+                using (var transaction = liteDatabase.BeginTransaction())
                 {
                     collection.Insert(ProjectEntity.FromObject(project));
                     settingsCollection.Insert(SettingsEntity.FromObject(scanSettings));
                     // New project databases are stamped with the newest version so their own
                     // upgrade has nothing to do. The cast to ushort keeps only the low 16 bits.
-                    liteDatabase.Engine.UserVersion = (ushort) _versionContainer.MaxVersion;
+                    liteDatabase.UserVersion = (ushort) _versionContainer.MaxVersion;
                     transaction.Commit();
                 }
             }

@@ -1,7 +1,9 @@
 using LiteDB;
 using Messages.DataContracts;
 using Messages.DataContracts.Enums;
-using Messages.DataContracts.VFS;
+using Messages.DataContracts.VFS.Infrastructure;
+using Messages.DataContracts.ScanSettings;
+using ScanError = Messages.DataContracts.ScanError.Abstract.ScanError;
 using Microsoft.Extensions.Logging;
 using Repository.Common;
 using Repository.Common.Entities;
@@ -11,7 +13,6 @@ using Repository.LiteDB.Helpers;
 using Repository.Migration;
 using Repository.Migration.Converters;
 using Repository.Migration.Converters.Abstract;
-using Repository.Migration.Versions.Abstract;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,7 +31,7 @@ namespace Repository.LiteDB
     /// password. Every public member serialises access by locking on the DataBase instance and
     /// checks _disposed before it touches the file.
     /// </summary>
-    public sealed class LiteProjectRepository : IProjectRepository
+    public sealed partial class LiteProjectRepository : IProjectRepository
     {
 	    private readonly VersionContainer<byte[]> _versionContainer;
 
@@ -53,6 +54,8 @@ namespace Repository.LiteDB
 	    public LiteProjectRepository(ILogger logger, VersionContainer<byte[]> versionContainer, string repositoryFolder, string password, Guid projectId)
         {
 	        _logger = logger;
+	        // The store's payloads are LZ4 MessagePack, the form the migration (012) reads back.
+	        EntitySerializer.UseCompression = true;
 	        _versionContainer = versionContainer;
 	        ProjectId = projectId;
 	        Password = password;
@@ -89,7 +92,7 @@ namespace Repository.LiteDB
 		/// </summary>
 		public void UpgradeDatabase()
 		{
-			var version = DataBase.Engine.UserVersion;
+			var version = DataBase.UserVersion;
 
 			// UserVersion counts the migrations already applied. It doubles as the number of
 			// entries to skip in _versionContainer.Versions when the converter is built.
@@ -105,7 +108,7 @@ namespace Repository.LiteDB
 			// Example: for ".../project_data" the working copy is ".../project_data_", in the same
 			// folder, so the final move stays on one volume.
 			var tempDatabaseName = DataBasePath + "_";
-			DataBasePath.AsPath().CopyFile(tempDatabaseName, true);
+			DataBasePath.AsPath().CopyFile(tempDatabaseName.AsPath(), true);
 
 			var isUpgraded = false;
 			var canConvert = false;
@@ -123,10 +126,10 @@ namespace Repository.LiteDB
 
 				if (CanConvert(tempDataBase, out canConvert))
 				{
-					CreateConverter(version, tempDataBase, descriptionDataBase).Convert();
+					CreateConverter((ushort)version, tempDataBase, descriptionDataBase).Convert();
 					// The new version is stamped only after Convert returns. If a conversion
 					// throws, the copy keeps its old version and the finally block deletes it.
-					tempDataBase.Engine.UserVersion = (ushort)_versionContainer.MaxVersion;
+					tempDataBase.UserVersion = (ushort)_versionContainer.MaxVersion;
 					isUpgraded = true;
 				}
 			}
@@ -147,11 +150,11 @@ namespace Repository.LiteDB
 					{
 						// The copy replaces the original only after both using-scoped databases
 						// above have been disposed. Those disposals run before this finally block.
-						tempDatabaseName.AsPath().MoveFile(DataBasePath, true);
+						tempDatabaseName.AsPath().MoveFile(DataBasePath.AsPath(), true);
 					}
 					else
 					{
-						tempDatabaseName.AsPath().Delete(false);
+						File.Delete(tempDatabaseName);
 					}
 
 					// The database is reopened in both branches, so the instance stays usable
@@ -328,12 +331,12 @@ namespace Repository.LiteDB
 		{
 			if (File.Exists(databasePath))
 			{
-				LiteEngine.Upgrade(databasePath, password);
+				LiteDatabaseExtensions.Upgrade(databasePath, password);
 			}
 			FileSystemHelpers.CollectObjects();
 		}
 
-		private LiteCollection<T> GetCollection<T>()
+		private ILiteCollection<T> GetCollection<T>()
 		{
 			return GetCollection<T>(DataBase);
 		}
@@ -342,7 +345,7 @@ namespace Repository.LiteDB
 		/// Every collection is named after its entity type. This is the same name the nameof(...)
 		/// calls elsewhere produce, so both access styles reach the same collection.
 		/// </summary>
-		private static LiteCollection<T> GetCollection<T>(LiteDatabase database)
+		private static ILiteCollection<T> GetCollection<T>(LiteDatabase database)
 		{
 			return database.GetCollection<T>(typeof(T).Name);
 		}
@@ -504,7 +507,7 @@ namespace Repository.LiteDB
 		public void DeleteProjectInternal()
 		{
 			Dispose();
-			DirectoryPath.AsPath().Delete(false);
+			DirectoryPath.AsPath().DeleteDirectory(true);
 			FileSystemHelpers.CollectObjects();
 		}
 
@@ -574,7 +577,7 @@ namespace Repository.LiteDB
 				var discardedHashCollection = DataBase.GetCollection<DiscardedHashEntity>(nameof(DiscardedHashEntity));
 
 
-				using (var transaction = DataBase.BeginTrans())
+				using (var transaction = DataBase.BeginTransaction())
 				{
 					foreach (var hash in hashes)
 					{
@@ -612,7 +615,7 @@ namespace Repository.LiteDB
 			lock (DataBase)
 			{
 				var discardedHashCollection = DataBase.GetCollection<DiscardedHashEntity>(nameof(DiscardedHashEntity));
-				discardedHashCollection.Delete(Query.EQ("Data", hash));
+				discardedHashCollection.DeleteMany(Query.EQ("Data", hash));
 			}
 		}
 
@@ -630,7 +633,7 @@ namespace Repository.LiteDB
 			lock (DataBase)
 			{
 				var discardedHashCollection = DataBase.GetCollection<DiscardedHashEntity>(nameof(DiscardedHashEntity));
-				using (var transaction = DataBase.BeginTrans())
+				using (var transaction = DataBase.BeginTransaction())
 				{
 					foreach (var hash in hashes)
 					{
@@ -639,7 +642,7 @@ namespace Repository.LiteDB
 							continue;
 						}
 
-						discardedHashCollection.Delete(Query.EQ("Data", hash));
+						discardedHashCollection.DeleteMany(Query.EQ("Data", hash));
 					}
 
 					transaction.Commit();
@@ -649,7 +652,7 @@ namespace Repository.LiteDB
 
 		#region ScanSettings
 
-		public void AddScanSettings(IScanSettings settings)
+		public void AddScanSettings(ScanSettings settings)
 		{
 			if (_disposed == 0)
 			{
@@ -674,12 +677,12 @@ namespace Repository.LiteDB
 			}
 		}
 		///<inheritdoc />
-		public void DeleteScanSettings(IScanSettings settings)
+		public void DeleteScanSettings(ScanSettings settings)
 		{
 			DeleteScanSettings(settings.Id);
 		}
 
-		public void UpdateScanSettings(IScanSettings settings)
+		public void UpdateScanSettings(ScanSettings settings)
 		{
 			if (_disposed == 0)
 			{
@@ -692,9 +695,9 @@ namespace Repository.LiteDB
 			}
 		}
 
-		public IScanSettings? GetScanSettings(Guid settingsId)
+		public ScanSettings? GetScanSettings(Guid settingsId)
 		{
-			IScanSettings? settings;
+			ScanSettings? settings;
 			if (_disposed == 0)
 			{
 				lock (DataBase)
@@ -718,7 +721,7 @@ namespace Repository.LiteDB
 		/// The scan result and its settings snapshot are inserted together. A duplicate id in
 		/// either insert rolls back both.
 		/// </summary>
-		public void AddScanResult(ScanResult scanResult, IScanSettings scanSettings)
+		public void AddScanResult(ScanResult scanResult, ScanSettings scanSettings)
 		{
 			if (_disposed == 0)
 			{
@@ -727,7 +730,7 @@ namespace Repository.LiteDB
 					var collection = DataBase.GetCollection<ScanResultEntity>(nameof(ScanResultEntity));
 					var settingsCollection = DataBase.GetCollection<SettingsEntity>(nameof(SettingsEntity));
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
 						collection.Insert(ScanResultEntity.FromObject(scanResult));
 						settingsCollection.Insert(SettingsEntity.FromObject(scanSettings));
@@ -753,7 +756,7 @@ namespace Repository.LiteDB
 			}
 			lock (DataBase)
 			{
-				using (var transaction = DataBase.BeginTrans())
+				using (var transaction = DataBase.BeginTransaction())
 				{
 					var scanResultIds = deleteGroup ? GetScanResultChainInteranl(scanResultId).Select(x => (BsonValue)x).ToArray() : new BsonValue[] { scanResultId };
 					InnerDeleteScanResult(scanResultIds, deleteGroup);
@@ -777,7 +780,7 @@ namespace Repository.LiteDB
 			}
 			lock (DataBase)
 			{
-				using (var transaction = DataBase.BeginTrans())
+				using (var transaction = DataBase.BeginTransaction())
 				{
 					var scanResults = GetScanResults();
 					if (scanResults.Count <= maxScanResultsCount)
@@ -818,13 +821,13 @@ namespace Repository.LiteDB
 
 						// Only nodes that some core actually scanned carry state worth copying
 						// onto the survivor's matching nodes.
-						var scannedNodes = targetVfsEntities.SelectMany(p => p.Nodes).Where(p => p.ScannedByCores != CodeCore.Unknown).ToArray();
+						var scannedNodes = targetVfsEntities.SelectMany(p => p.Nodes).Where(p => p.ScannedByCores != ScanAppType.None).ToArray();
 						foreach (var node in vfs.Nodes)
 						{
 							CopyNodeProperties(scannedNodes, node);
 						}
 
-						var scannedRelative = targetVfsEntities.SelectMany(p => p.RelativeNodes.Values).Where(p => p.ScannedByCores != CodeCore.Unknown).ToArray();
+						var scannedRelative = targetVfsEntities.SelectMany(p => p.RelativeNodes.Values).Where(p => p.ScannedByCores != ScanAppType.None).ToArray();
 						foreach (var node in vfs.RelativeNodes.Values)
 						{
 							CopyNodeProperties(scannedRelative, node);
@@ -871,9 +874,9 @@ namespace Repository.LiteDB
 			var issueCollection = DataBase.GetCollection<IssueEntity>(nameof(IssueEntity));
 			var errorCollection = DataBase.GetCollection<ScanErrorEntity>(nameof(ScanErrorEntity));
 
-			scanResultCollection.Delete(Query.In("_id", scanResultIds));
-			vfsCollection.Delete(Query.In("ScanResultId", scanResultIds));
-			errorCollection.Delete(Query.In("ScanResultId", scanResultIds));
+			scanResultCollection.DeleteMany(Query.In("_id", scanResultIds));
+			vfsCollection.DeleteMany(Query.In("ScanResultId", scanResultIds));
+			errorCollection.DeleteMany(Query.In("ScanResultId", scanResultIds));
 
 			// In a single deletion, issues from surviving results that were marked obsolete by a
 			// deleted result must lose that mark, or they would stay hidden. In a group deletion
@@ -891,13 +894,13 @@ namespace Repository.LiteDB
 				issueCollection.Update(updatedIssues);
 			}
 
-			issueCollection.Delete(Query.In("ScanResultId", scanResultIds));
+			issueCollection.DeleteMany(Query.In("ScanResultId", scanResultIds));
 
 			// With no scan results left, scan-related files have nothing to refer to.
 			if (scanResultCollection.LongCount() == 0)
 			{
 				var relatedFilesCollection = DataBase.GetCollection<ScanRelatedFilesEntity>(nameof(ScanRelatedFilesEntity));
-				relatedFilesCollection.Delete(Query.All());
+				relatedFilesCollection.DeleteAll();
 			}
 		}
 
@@ -945,7 +948,7 @@ namespace Repository.LiteDB
 			}
 		}
 
-		public void UpdateScanResult(ScanResult scanResult, IScanSettings scanSettings)
+		public void UpdateScanResult(ScanResult scanResult, ScanSettings scanSettings)
 		{
 			if (_disposed == 0)
 			{
@@ -954,7 +957,7 @@ namespace Repository.LiteDB
 					var collection = DataBase.GetCollection<ScanResultEntity>(nameof(ScanResultEntity));
 					var settingsCollection = DataBase.GetCollection<SettingsEntity>(nameof(SettingsEntity));
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
 						collection.Update(scanResult.Id, ScanResultEntity.FromObject(scanResult));
 						settingsCollection.Update(scanSettings.Id, SettingsEntity.FromObject(scanSettings));
@@ -1121,7 +1124,7 @@ namespace Repository.LiteDB
 			lock (DataBase)
 			{
 				var collection = DataBase.GetCollection<ScanRelatedFilesEntity>(nameof(ScanRelatedFilesEntity));
-				return collection.Delete(Query.EQ("ProjectId", projectId)) > 0;
+				return collection.DeleteMany(Query.EQ("ProjectId", projectId)) > 0;
 			}
 		}
 
@@ -1169,7 +1172,7 @@ namespace Repository.LiteDB
 				{
 					var collection = DataBase.GetCollection<IssueEntity>(nameof(IssueEntity));
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
 						foreach (var issue in issues)
 						{
@@ -1239,7 +1242,7 @@ namespace Repository.LiteDB
 				{
 					var collection = DataBase.GetCollection<IssueEntity>(nameof(IssueEntity));
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
 						foreach (var issue in issues)
 						{
@@ -1265,7 +1268,7 @@ namespace Repository.LiteDB
 				{
 					var scanResultIds = GetScanResultChainInteranl(scanResultId).Select(x => (BsonValue)x).ToArray();
 					var query = Query.And(Query.In("ScanResultId", scanResultIds),
-						Query.Or(Query.EQ("ObsoleteInScanResultId", null), Query.Not(Query.In("ObsoleteInScanResultId", scanResultIds))));
+						Query.Or(Query.EQ("ObsoleteInScanResultId", BsonValue.Null), LiteDatabaseExtensions.NotIn("ObsoleteInScanResultId", scanResultIds)));
 
 					issues = DataBase.GetCollection<IssueEntity>(nameof(IssueEntity))
 						.Find(query)
@@ -1331,7 +1334,7 @@ namespace Repository.LiteDB
 				{
 					var scanResultIds = GetScanResultChainInteranl(scanResultId).Select(x => (BsonValue)x).ToArray();
 					var actualIssuesQuery = Query.And(Query.In("ScanResultId", scanResultIds),
-						Query.Or(Query.EQ("ObsoleteInScanResultId", null), Query.Not(Query.In("ObsoleteInScanResultId", scanResultIds))));
+						Query.Or(Query.EQ("ObsoleteInScanResultId", BsonValue.Null), LiteDatabaseExtensions.NotIn("ObsoleteInScanResultId", scanResultIds)));
 					var query = Query.And(actualIssuesQuery,
 						Query.Or(Query.EQ("ApprovalState", IssueApprovalState.Approved.ToString()),
 							Query.EQ("ApprovalState", IssueApprovalState.AutoApproved.ToString())));
@@ -1374,7 +1377,7 @@ namespace Repository.LiteDB
 				{
 					var collection = DataBase.GetCollection<ScanErrorEntity>(nameof(ScanErrorEntity));
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
 						foreach (var error in errors)
 						{
@@ -1418,9 +1421,9 @@ namespace Repository.LiteDB
 				{
 					var collection = DataBase.GetCollection<ScanErrorEntity>(nameof(ScanErrorEntity));
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
-						collection.Delete(Query.EQ("ScanResultId", scanResultId));
+						collection.DeleteMany(Query.EQ("ScanResultId", scanResultId));
 
 						foreach (var error in errors)
 						{
@@ -1482,7 +1485,7 @@ namespace Repository.LiteDB
 				lock (DataBase)
 				{
 					var collection = DataBase.GetCollection<VfsEntity>(nameof(VfsEntity));
-					collection.Delete(Query.EQ("ScanResultId", scanResultId));
+					collection.DeleteMany(Query.EQ("ScanResultId", scanResultId));
 				}
 			}
 		}
@@ -1620,7 +1623,7 @@ namespace Repository.LiteDB
 				{
 					var collection = DataBase.GetCollection<IssueStatisticEntity>();
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
 						foreach (var statistic in statistics)
 						{
@@ -1635,7 +1638,7 @@ namespace Repository.LiteDB
 
 		public IssueStatistic? GetIssueStatistic(Guid scanResultId, IssueBase issue)
 		{
-			Query? query;
+			BsonExpression? query;
 			IssueStatistic? statistic;
 
 			if (_disposed == 0)
@@ -1685,7 +1688,7 @@ namespace Repository.LiteDB
 					var scanCollection = DataBase.GetCollection<ScanResultEntity>(nameof(ScanResultEntity));
 					var statisticsCollection = DataBase.GetCollection<IssueStatisticEntity>(nameof(IssueStatisticEntity));
 
-					using (var transaction = DataBase.BeginTrans())
+					using (var transaction = DataBase.BeginTransaction())
 					{
 						//update ScanResult issue channges
 						scanCollection.Update(scanResult.Id, ScanResultEntity.FromObject(scanResult));
@@ -1712,7 +1715,7 @@ namespace Repository.LiteDB
 		/// </summary>
 		public IReadOnlyCollection<IssueStatisticByLevel>? GetIssueStatisticsByLevel(IReadOnlyCollection<Guid> scanResultIds, bool? rejected, bool? isSuppressed)
 		{
-			Query? query;
+			BsonExpression? query;
 			IReadOnlyCollection<IssueStatisticByLevel?>? statistics;
 			if (_disposed == 0)
 			{

@@ -9,7 +9,7 @@ namespace Messages.DataContracts
 {
     [DebuggerDisplay("Name = {Name}")]
     [MessagePackObject(keyAsPropertyName: false)]
-    public sealed class Project
+    public sealed partial class Project
     {
         [Key("id")]
         public Guid Id { get; private set; }

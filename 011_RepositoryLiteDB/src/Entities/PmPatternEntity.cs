@@ -3,7 +3,7 @@ using Repository.Common.Entities;
 
 namespace Repository.LiteDB.Entities
 {
-    public sealed class PmPatternEntity : PmPatternEntityBase<byte[]>
+    public sealed class PmPatternEntity : PmRuleEntityBase<byte[]>
     {
         public PmPattern ToObject()
         {

@@ -1,5 +1,6 @@
 using Messages.DataContracts;
 using Repository.Common.Entities;
+using ScanError = Messages.DataContracts.ScanError.Abstract.ScanError;
 
 namespace Repository.LiteDB.Entities
 {

@@ -1,19 +1,20 @@
 using Messages.DataContracts;
+using Messages.DataContracts.ScanSettings;
 using Repository.Common.Entities;
 
 namespace Repository.LiteDB.Entities
 {
     public sealed class SettingsEntity : SettingsEntityBase<byte[]>
     {
-        public IScanSettings ToObject()
+        public ScanSettings ToObject()
         {
-            return EntitySerializer.Deserialize<IScanSettings>(Data);
+            return EntitySerializer.Deserialize<ScanSettings>(Data);
         }
 
         /// <summary>
         /// The Id comes from the settings interface; Data holds the full serialized settings.
         /// </summary>
-        public static SettingsEntity FromObject(IScanSettings data)
+        public static SettingsEntity FromObject(ScanSettings data)
         {
             return new SettingsEntity
             {

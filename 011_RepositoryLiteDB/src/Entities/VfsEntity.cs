@@ -1,4 +1,4 @@
-using Messages.DataContracts.VFS;
+using Messages.DataContracts.VFS.Infrastructure;
 using Repository.Common.Entities;
 
 namespace Repository.LiteDB.Entities
