@@ -11,7 +11,7 @@ using Repository.Sql.DbModel;
 
 namespace Repository.Sql
 {
-    public class AccessTokenRepository : RepositoryImpl, IAccessTokenRepository
+    public class AccessTokenRepository : RepositoryImpl // IAccessTokenRepository (003) is not declared: see the note in Repository.Sql.csproj
     {
         public AccessTokenRepository(ILogger<AccessTokenRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory)
         {

@@ -41,7 +41,7 @@ namespace Repository.Sql
             public string Type { get; set; }
 
             [Column]
-            public Messages.DataContracts.IssueLevel Level { get; set; }
+            public AI.Domain.Issue.IssueLevel Level { get; set; }
 
             [Column]
             public Messages.DataContracts.Enums.IssueApprovalState State { get; set; }

@@ -15,7 +15,7 @@ using Repository.Sql.DbModel;
 
 namespace Repository.Sql
 {
-    public class GlobalMemberRepository : RepositoryImpl, IGlobalMemberRepository
+    public class GlobalMemberRepository : RepositoryImpl // IGlobalMemberRepository (003) is not declared: see the note in Repository.Sql.csproj
     {
         public GlobalMemberRepository(ILogger<GlobalMemberRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory)
         {

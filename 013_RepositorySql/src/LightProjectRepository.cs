@@ -15,7 +15,7 @@ using Repository.Sql.DbModel;
 
 namespace Repository.Sql
 {
-	public class LightProjectRepository : RepositoryImpl, ILightProjectRepository
+	public class LightProjectRepository : RepositoryImpl // ILightProjectRepository (003) is not declared: see the note in Repository.Sql.csproj
 	{
 		public LightProjectRepository(
 			ILogger<LightProjectRepository> logger,
@@ -31,7 +31,7 @@ namespace Repository.Sql
 		public Task<IReadOnlyCollection<Project>> GetAllAsync(CancellationToken cancellationToken)
 		{
 			// The projection runs in SQL, so only the id column is selected.
-			return UsingContextAsync(context => context.Projects.Select(x => new Project { Id = x.Id }).ToReadOnlyCollectionAsync(cancellationToken));
+			return UsingContextAsync(context => context.Projects.Select(x => new Project(x.Id, default, default)).ToReadOnlyCollectionAsync(cancellationToken));
 		}
 	}
 }

@@ -94,10 +94,10 @@ namespace Repository.Sql
 			// Settings are inserted before the project row, which carries SettingsId; reversing
 			// the order could fail a reference from the project to its settings.
 			await context
-				.InsertAsync(DbSettingsEntity.ToDbConverter(scanSettings), cancellationToken: cancellationToken);
+				.InsertAsync(DbSettingsEntity.ToDbConverter(scanSettings), token: cancellationToken);
 
 			await context
-				.InsertAsync(DbProjectEntity.ToDbConverter(project, isTemp), cancellationToken: cancellationToken);
+				.InsertAsync(DbProjectEntity.ToDbConverter(project, isTemp), token: cancellationToken);
 
 			await transaction.CommitAsync(cancellationToken);
 			// CreationDate is read back after commit because the database fills it on insert; the
@@ -135,7 +135,7 @@ namespace Repository.Sql
 				
 				var dbModel = DbProjectEntity.ToDbConverter(project, isTemp);
 				var updatedCount = await context
-					.UpdateAsync(dbModel, cancellationToken: cancellationToken);
+					.UpdateAsync(dbModel, token: cancellationToken);
 				
 				// False means no row matched the project's Id; the transaction is still committed.
 				var result = updatedCount > 0;
@@ -287,12 +287,12 @@ namespace Repository.Sql
 		public Task<DateTime> UpdateProjectScanDateAsync(Guid projectId, CancellationToken cancellationToken = default)
 		{
 			return UsingContextAsync(async context => 
-				(await context.Projects
+				await context.Projects
 					.ById(projectId)
 					.SetUtcNow(x => x.LastScanDate)
 					.UpdateWithOutputAsync(
-						(old, upd) => upd.LastScanDate,
-						cancellationToken)).Single());
+						(old, upd) => upd.LastScanDate)
+					.SingleAsync(cancellationToken));
 		}
 
 		/// <summary>

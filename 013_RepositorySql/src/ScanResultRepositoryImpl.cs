@@ -532,7 +532,7 @@ namespace Repository.Sql
                         .WithLinkedTickets()
                         .AsAsyncEnumerable()
                         .GetAsyncEnumerator(cancellationToken),
-                    x => Common.Entities.EntitySerializerJson.Serialize(DbIssueEntity.FromDbConverter(x)),
+                    x => Common.Serialization.EntitySerializerJson.Serialize(DbIssueEntity.FromDbConverter(x)),
                     cancellationToken);
             }
         }

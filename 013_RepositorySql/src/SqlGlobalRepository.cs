@@ -17,7 +17,7 @@ namespace Repository.Sql
 	/// GetAwaiter().GetResult(), so the calling thread is held until the database work finishes,
 	/// and failures surface as the original exception rather than an AggregateException.
 	/// </summary>
-	public class SqlGlobalRepository : IGlobalRepository
+	public class SqlGlobalRepository // IGlobalRepository (003) is not declared: see the note in Repository.Sql.csproj
 	{
 		private readonly IssueRepositoryImpl _issueImpl;
 		private readonly OtherRepositoryImpl _otherImpl;
@@ -185,7 +185,7 @@ namespace Repository.Sql
 		/// Each call returns a new repository bound to the given project id; no database call is
 		/// made here.
 		/// </summary>
-		public IProjectRepository GetProjectRepository(Guid projectId) =>
+		public SqlProjectRepository GetProjectRepository(Guid projectId) =>
 			new SqlProjectRepository(projectId, _logger, _contextFactory);
 
 		public string GetCorrectNameForNewProject(string initialName) =>

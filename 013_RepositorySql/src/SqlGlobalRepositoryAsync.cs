@@ -23,7 +23,7 @@ namespace Repository.Sql
     /// one configuration.
     /// </summary>
     public class SqlGlobalRepositoryAsync
-        : IGlobalRepositoryAsync
+        // : IGlobalRepositoryAsync (003) is not declared: see the note in Repository.Sql.csproj
     {
         private readonly ScanResultRepositoryImpl _scanResultImpl;
         private readonly IssueRepositoryImpl _issueImpl;
@@ -163,14 +163,14 @@ namespace Repository.Sql
         /// Returns a new project-scoped repository on each call rather than a cached one. Two calls
         /// with the same id give two separate instances that share the factory.
         /// </summary>
-        public IProjectRepositoryAsync GetProjectRepository(Guid projectId)
+        public SqlProjectRepositoryAsync GetProjectRepository(Guid projectId)
         {
             return new SqlProjectRepositoryAsync(projectId, _logger, _contextFactory);
         }
 
-        public IScanSettingsRepositoryAsync ScanSettingsRepository { get; }
+        public SqlScanSettingsRepositoryAsync ScanSettingsRepository { get; }
 
-        public IScanResultRepositoryAsync ScanResultRepository { get; }
+        public SqlScanResultRepositoryAsync ScanResultRepository { get; }
 
         public Task<int> GetProjectsCountAsync(CancellationToken cancellationToken)
         {

@@ -15,7 +15,7 @@ namespace Repository.Sql
     /// the database replies. Calling these from a thread with a synchronization context that the
     /// awaited helpers resume on can deadlock.
     /// </summary>
-    public class SqlProjectRepository : IProjectRepository
+    public class SqlProjectRepository // IProjectRepository (003) is not declared: see the note in Repository.Sql.csproj
     {
         private readonly ProjectRepositoryImpl _projectImpl;
         private readonly ScanSettingsRepositoryImpl _scanSettingsImpl;

@@ -15,7 +15,7 @@ namespace Repository.Sql
 	/// uses the id given at construction, so one instance serves exactly one project; calls taking
 	/// an explicit project id or a record id do not check that it belongs to ProjectId.
 	/// </summary>
-	public class SqlProjectRepositoryAsync : IProjectRepositoryAsync
+	public class SqlProjectRepositoryAsync // IProjectRepositoryAsync (003) is not declared: see the note in Repository.Sql.csproj
 	{
 		private readonly ProjectRepositoryImpl _projectImpl;
 		private readonly IssueRepositoryImpl _issueImpl;

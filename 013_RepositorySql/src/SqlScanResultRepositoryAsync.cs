@@ -15,7 +15,7 @@ namespace Repository.Sql
 	/// Scan-result operations that are not tied to one project; every call names its scan result or
 	/// findings by id.
 	/// </summary>
-	public class SqlScanResultRepositoryAsync : IScanResultRepositoryAsync
+	public class SqlScanResultRepositoryAsync // IScanResultRepositoryAsync (003) is not declared: see the note in Repository.Sql.csproj
 	{
 		private readonly ScanResultRepositoryImpl _scanResultImpl;
 		private readonly IssueRepositoryImpl _issueImpl;

@@ -26,7 +26,7 @@ namespace Repository.Sql
     /// All inserts run in one transaction, so a failure part-way leaves none of the batch stored.
     /// </summary>
     public async Task AddIssueStatisticsAsync(
-      IReadOnlyCollection<Messages.DataContracts.IssueStatistic> statistics,
+      IReadOnlyCollection<Messages.DataContracts.Issue.IssueStatistic> statistics,
       CancellationToken cancellationToken = default(CancellationToken))
     {
       await using Context context = CreateContext();
@@ -42,11 +42,11 @@ namespace Repository.Sql
     /// All five attributes together pick a single statistic row of the scan; if none matches, null
     /// is returned.
     /// </summary>
-    public Task<Messages.DataContracts.IssueStatistic> GetIssueStatisticAsync(
+    public Task<Messages.DataContracts.Issue.IssueStatistic> GetIssueStatisticAsync(
       Guid scanResultId,
       Messages.DataContracts.Enums.IssueType issueType,
       string type,
-      Messages.DataContracts.IssueLevel level,
+      AI.Domain.Issue.IssueLevel level,
       Messages.DataContracts.Enums.IssueApprovalState state,
       bool isSuppressed,
       CancellationToken cancellationToken = default(CancellationToken)) => UsingContextAsync(
@@ -63,7 +63,7 @@ namespace Repository.Sql
     /// All updates run in one transaction; each row is matched by the entity's key.
     /// </summary>
     public async Task UpdateIssueStatisticsAsync(
-      IReadOnlyCollection<Messages.DataContracts.IssueStatistic> statistics,
+      IReadOnlyCollection<Messages.DataContracts.Issue.IssueStatistic> statistics,
       CancellationToken cancellationToken = default(CancellationToken))
     {
       await using Context context = CreateContext();
@@ -79,7 +79,7 @@ namespace Repository.Sql
     /// A null filter means no restriction on that property. rejected == true keeps only DISCARDED
     /// issues, and false keeps all other states.
     /// </summary>
-    public Task<IReadOnlyCollection<Messages.DataContracts.IssueStatisticByLevel>> GetIssueStatisticsByLevelAsync(
+    public Task<IReadOnlyCollection<Messages.DataContracts.Issue.IssueStatisticByLevel>> GetIssueStatisticsByLevelAsync(
       IReadOnlyCollection<Guid> scanResultIds,
       bool? rejected,
       bool? isSuppressed,
@@ -92,7 +92,7 @@ namespace Repository.Sql
         .GroupBy(
           x => new {x.ScanResultId, x.Level},
           x => x.Count,
-          (key, counts) => new Messages.DataContracts.IssueStatisticByLevel(
+          (key, counts) => new Messages.DataContracts.Issue.IssueStatisticByLevel(
             key.ScanResultId,
             key.Level,
             (long) counts.Sum()))
@@ -121,13 +121,13 @@ namespace Repository.Sql
             (id, items) => new IssueVulnCounts(
               id,
               // count all potential
-              items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.POTENTIAL ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.POTENTIAL ? x.Count : 0),
               // count all low
-              items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.LOW ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.LOW ? x.Count : 0),
               // count all medium
-              items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.MEDIUM ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.MEDIUM ? x.Count : 0),
               // count all high
-              items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.HIGH ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.HIGH ? x.Count : 0),
               // count all vulnerabilities
               items.Sum(x => x.Count)));
 
@@ -189,9 +189,9 @@ namespace Repository.Sql
           ProjectName = x.Project.Name,
           SettingsId = x.Project.SettingsId,
           ScanResultId = x.LastScanStat.ScanResult.Id,
-          PolicyState = (Messages.DataContracts.PolicyState?)x.LastScanStat.ScanResult.Statistic.PolicyState,
+          PolicyState = (Messages.DataContracts.Enums.PolicyState?)x.LastScanStat.ScanResult.Statistic.PolicyState,
           Progress = new Messages.DataContracts.ScanProgress(
-            (Messages.DataContracts.Enums.Stage)x.LastScanStat.ScanResult.Progress.Stage,
+            (AI.Domain.Scan.Enums.Stage)x.LastScanStat.ScanResult.Progress.Stage,
             x.LastScanStat.ScanResult.Progress.SubStage,
             x.LastScanStat.ScanResult.Progress.Value),
           ScanDate = x.LastScanStat.ScanResult.ScanDate,
@@ -205,9 +205,9 @@ namespace Repository.Sql
           HighLevelVulnerabilityCount = x.LastScanStat.VulnCounts.HighCount,
           TotalVulnerabilityCount = x.LastScanStat.VulnCounts.TotalCount,
           PrevScanResultId = x.PrevScanStat.ScanResult.Id,
-          PrevPolicyState = (Messages.DataContracts.PolicyState?)x.PrevScanStat.ScanResult.Statistic.PolicyState,
+          PrevPolicyState = (Messages.DataContracts.Enums.PolicyState?)x.PrevScanStat.ScanResult.Statistic.PolicyState,
           PrevProgress = new Messages.DataContracts.ScanProgress(
-            (Messages.DataContracts.Enums.Stage)x.PrevScanStat.ScanResult.Progress.Stage,
+            (AI.Domain.Scan.Enums.Stage)x.PrevScanStat.ScanResult.Progress.Stage,
             x.PrevScanStat.ScanResult.Progress.SubStage,
             x.PrevScanStat.ScanResult.Progress.Value),
           PrevScanDate = x.PrevScanStat.ScanResult.ScanDate,
@@ -249,7 +249,7 @@ namespace Repository.Sql
       // Only completed scans are charted. The optional bounds are inclusive and are converted to
       // UTC before being compared with ScanDate.
       var data = await context.ScanResults.ByProjectIds(projectIds).WithProgress()
-        .Where(x => x.Progress.Stage == Messages.DataContracts.Enums.Stage.COMPLETE)
+        .Where(x => x.Progress.Stage == AI.Domain.Scan.Enums.Stage.COMPLETE)
         .Where(from != null, x => x.ScanDate >= from!.Value.ToUniversalTime())
         .Where(to != null, x => x.ScanDate <= to!.Value.ToUniversalTime())
         .LeftJoin(
@@ -269,10 +269,10 @@ namespace Repository.Sql
           {
             ProjectId = id.ProjectId,
             ScanDate = id.ScanDate,
-            PotentialVulnerabilityCount = items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.POTENTIAL ? x.Count : 0),
-            LowLevelVulnerabilityCount = items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.LOW ? x.Count : 0),
-            MediumLevelVulnerabilityCount = items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.MEDIUM ? x.Count : 0),
-            HighLevelVulnerabilityCount = items.Sum(x => x.Level == Messages.DataContracts.IssueLevel.HIGH ? x.Count : 0),
+            PotentialVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.POTENTIAL ? x.Count : 0),
+            LowLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.LOW ? x.Count : 0),
+            MediumLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.MEDIUM ? x.Count : 0),
+            HighLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.HIGH ? x.Count : 0),
             TotalVulnerabilityCount = items.Sum(x => x.Count)
           }).ToListAsync(cancellationToken);
       foreach (var it in data)

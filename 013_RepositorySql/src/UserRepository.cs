@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static LinqToDB.AsyncExtensions;
+using static LinqToDB.Async.AsyncExtensions;
 using static LinqToDB.DataExtensions;
 using static LinqToDB.LinqExtensions;
 using static LinqToDB.Sql;
@@ -17,7 +17,7 @@ using static Repository.Sql.LinqUtils;
 
 namespace Repository.Sql
 {
-    public class UserRepository : RepositoryImpl, IUserRepository
+    public class UserRepository : RepositoryImpl // IUserRepository (003) is not declared: see the note in Repository.Sql.csproj
     {
         /// <summary>
         /// This overload lets dependency injection supply a typed logger. It forwards to the
@@ -53,7 +53,7 @@ namespace Repository.Sql
             {
                 // The identity value returned by the insert is cast to Guid, so the key generated
                 // by the database becomes the new user's id.
-                return (Guid)await context.InsertWithIdentityAsync(DbUserEntity.ToDbConverter(entity), ct: cancellationToken);
+                return (Guid)await context.InsertWithIdentityAsync(DbUserEntity.ToDbConverter(entity), token: cancellationToken);
             });
         }
 

@@ -127,7 +127,7 @@ namespace Repository.Sql
                 .Select(DbVfsNodeEntity.FromDbExpression)
                 .AsAsyncEnumerable()
                 .GetAsyncEnumerator(cancellationToken),
-                Common.Entities.EntitySerializerJson.Serialize, cancellationToken);
+                Common.Serialization.EntitySerializerJson.Serialize, cancellationToken);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Messages.DataContracts
     /// it continues, so the scans of a project form a chain.
     /// </summary>
     [MessagePackObject]
-    public sealed class ScanResult
+    public sealed partial class ScanResult
     {
         [JsonConstructor]
         [SerializationConstructor]

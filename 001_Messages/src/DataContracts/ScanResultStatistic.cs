@@ -7,7 +7,7 @@ namespace Messages.DataContracts
     /// without reading it, so none of its figures is named here.
     /// </summary>
     [MessagePackObject]
-    public sealed class ScanResultStatistic
+    public sealed partial class ScanResultStatistic
     {
     }
 }

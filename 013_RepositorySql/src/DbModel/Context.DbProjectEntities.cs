@@ -73,7 +73,7 @@ namespace Repository.Sql.DbModel
 			// Each entity adds its fluent configuration through its own static InitModel. A new
 			// table needs both a property above and an InitModel call here, or its fluent rules
 			// never apply and only the attributes on the class are used.
-			var builder = MappingSchema.Default.GetFluentMappingBuilder();
+			var builder = new FluentMappingBuilder(MappingSchema.Default);
 			DbProjectEntity.InitModel(builder.Entity<DbProjectEntity>());
 			DbSettingsEntity.InitModel(builder.Entity<DbSettingsEntity>());
 			DbIssueMetadataEntity.InitModel(builder.Entity<DbIssueMetadataEntity>());
@@ -117,6 +117,7 @@ namespace Repository.Sql.DbModel
 			DbUserMappingsEntity.InitModel(builder.Entity<DbUserMappingsEntity>());
 			DbLockEntity.InitModel(builder.Entity<DbLockEntity>());
 			DbIssueTrackerConnectionEntity.InitModel(builder.Entity<DbIssueTrackerConnectionEntity>());
+			builder.Build();
 		}
 		/// <summary>
 		/// Both retrySettings and logger are optional; when both are left out the connection has no

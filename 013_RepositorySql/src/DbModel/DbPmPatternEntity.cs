@@ -30,7 +30,7 @@ namespace Repository.Sql.DbModel
         public static DbPmPatternEntity ToDbConverter(global::Messages.DataContracts.PmPattern x) =>
             new()
             {
-                Data = global::Repository.Common.Entities.EntitySerializerJson.Serialize(x),
+                Data = global::Repository.Common.Serialization.EntitySerializerJson.Serialize(x),
                 Id = x.Key
             };
     }

@@ -2,6 +2,7 @@ namespace Repository.Sql.DbModel
 {
   using System;
 
+  using LinqToDB;
   using LinqToDB.Mapping;
 
   using Messages;
@@ -66,7 +67,7 @@ namespace Repository.Sql.DbModel
     {
       // The JSON in Data restores the full scan result, then the column values below overwrite
       // their copies, so the columns win if the two disagree.
-      var scanResult = Repository.Common.Entities.EntitySerializerJson.Deserialize<ScanResult>(x.Data);
+      var scanResult = Repository.Common.Serialization.EntitySerializerJson.Deserialize<ScanResult>(x.Data);
       scanResult.IsRunFromQueue = x.IsRunFromQueue;
       scanResult.ScanDate = x.ScanDate;
       scanResult.SettingsId = x.SettingsId;
@@ -89,7 +90,7 @@ namespace Repository.Sql.DbModel
     {
       return new DbScanResultEntity
       {
-        Data = Repository.Common.Entities.EntitySerializerJson.Serialize(x),
+        Data = Repository.Common.Serialization.EntitySerializerJson.Serialize(x),
         Id = x.Id,
         ProjectId = x.ProjectId,
         IsRunFromQueue = x.IsRunFromQueue,

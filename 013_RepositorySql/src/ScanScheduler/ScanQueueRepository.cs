@@ -15,7 +15,7 @@ using Utilities.Common.Extensions;
 
 namespace Repository.Sql.ScanScheduler
 {
-    public class ScanQueueRepository: RepositoryImpl, IScanQueueRepository
+    public class ScanQueueRepository: RepositoryImpl // IScanQueueRepository (003) is not declared: see the note in Repository.Sql.csproj
     {
         public ScanQueueRepository(ILogger<ScanQueueRepository> logger, DbContextFactory contextFactory) : 
             base(logger, contextFactory)

@@ -9,7 +9,7 @@ namespace Messages.DataContracts.Issue
     /// A vulnerability the black-box scanner found in the running site; it points at no file.
     /// </summary>
     [MessagePackObject]
-    public sealed class IssueBlackBox : IssueBase
+    public sealed partial class IssueBlackBox : IssueBase
     {
         [JsonConstructor]
         [SerializationConstructor]

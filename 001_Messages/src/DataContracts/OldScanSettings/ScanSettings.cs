@@ -27,7 +27,7 @@ namespace Messages.DataContracts.OldScanSettings
   /// format and stored data under the old key will no longer bind to the property.
   /// </summary>
   [MessagePackObject(false)]
-  public class ScanSettings : IScanSettings, IEquatable<IScanSettings>, IEquatable<ScanSettings>,
+  public partial class ScanSettings : IScanSettings, IEquatable<IScanSettings>, IEquatable<ScanSettings>,
     IJavaSettings, IJavaScriptSettings, IPythonSettings, ICSharpSettings, IPhpSettings, IBinarySettings, IPmTaintSettings, IConfigSettings, IBlackBoxSettings
   {
     /// <summary>

@@ -13,5 +13,13 @@ namespace AI.Domain.Issue
         Medium = 4,
         High = 5,
         Critical = 6,
+
+        /// <summary>
+        /// The names the SQL store gives the same levels.
+        /// </summary>
+        POTENTIAL = Potential,
+        LOW = Low,
+        MEDIUM = Medium,
+        HIGH = High,
     }
 }

@@ -32,5 +32,17 @@ namespace AI.Domain.Scan.Enums
         Aborted,
         Failed,
         Error,
+
+        /// <summary>
+        /// The SQL store's names: a scan ends in one of the four *Stage results, may be suspended
+        /// or canceled, and counts as complete when done.
+        /// </summary>
+        ErrorStage,
+        WarningStage,
+        SuccessStage,
+        ManualStage,
+        Suspended,
+        ScanCanceled,
+        COMPLETE = Done,
     }
 }

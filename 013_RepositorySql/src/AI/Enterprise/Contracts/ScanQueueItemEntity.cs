@@ -1,0 +1,48 @@
+using AI.Domain.Scan.Enums;
+using AI.Domain.ScanScheduler;
+
+namespace AI.Enterprise.Contracts
+{
+    /// <summary>
+    /// An entry of the scan queue, as ScanQueueRepository stores it; ProjectName is read from the
+    /// project and is not stored.
+    /// </summary>
+    public class ScanQueueItemEntity : ScanQueueItem
+    {
+        public long Id { get; set; }
+        public ScanStatusType StatusType { get; set; }
+        public ScanType ScanType { get; set; }
+        public Guid? AgentId { get; set; }
+        public Guid ScanResultId { get; set; }
+        public Guid ProjectId { get; set; }
+        public string ProjectName { get; set; }
+        public DateTime QueuingDateTime { get; set; }
+        public DateTime? FinishedDateTime { get; set; }
+        public Guid? UserId { get; set; }
+        public Guid? AccessTokenId { get; set; }
+        public Dictionary<string, string> AdditionalParameters { get; set; }
+    }
+
+    /// <summary>
+    /// A registered scan agent and what it is scanning.
+    /// </summary>
+    public class ScanAgentEntity : ScanAgent
+    {
+        public Guid Id { get; set; }
+        public string AgentName { get; set; }
+        public ScanAgentStatusType StatusType { get; set; }
+        public DateTime RegisteredDateTime { get; set; }
+        public DateTime LastActiveDateTime { get; set; }
+        public Guid? ScanResultId { get; set; }
+        public Guid? ProjectId { get; set; }
+    }
+
+    /// <summary>
+    /// A scan agent with the name of the project it scans and that scan's progress.
+    /// </summary>
+    public class ScanAgentWithProjectEntity : ScanAgentEntity
+    {
+        public string ProjectName { get; set; }
+        public Messages.DataContracts.ScanProgress? Progress { get; set; }
+    }
+}
