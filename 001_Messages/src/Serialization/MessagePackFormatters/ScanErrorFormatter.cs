@@ -75,7 +75,7 @@ namespace Messages.Serialization.MessagePackFormatters
 			if (ScanError.SealedHeirs.TryGetValue(errorType, out Type type))
 			{
 				// The reader was only peeked, so deserialization starts from the array header.
-				return (ScanError)MessagePackSerializer.Deserialize(type, ref reader, options.WithResolver(ScanErrorFormatterResolver.Instance));
+				return (ScanError)MessagePackSerializer.Deserialize(type, ref reader, options.WithResolver(ScanErrorFormatterResolver.Instance).WithCompression(MessagePackCompression.None));
 			}
 			else
 			{
@@ -93,7 +93,7 @@ namespace Messages.Serialization.MessagePackFormatters
 
 			if (ScanError.SealedHeirs.TryGetValue(value.ErrorType, out Type type))
 			{
-				MessagePackSerializer.Serialize(type, ref writer, value, options.WithResolver(ScanErrorFormatterResolver.Instance));
+				MessagePackSerializer.Serialize(type, ref writer, value, options.WithResolver(ScanErrorFormatterResolver.Instance).WithCompression(MessagePackCompression.None));
 			}
 			else
 			{
