@@ -61,8 +61,26 @@ namespace Repository.Sql.DbModel
 
         public static readonly Func<DbUserEntity, UserEntity> FromDbConverter = FromDbExpression.Compile();
 
+        /// <summary>
+        /// The enums PermissionType, AuthProviderScheme and ChangeObjectType name no members, so
+        /// linq2db cannot map their column values by itself: these converters pass the numbers
+        /// through, for every table that has such a column.
+        /// </summary>
         public static void InitModel(EntityMappingBuilder<DbUserEntity> builder)
         {
+            PassNumbers<AI.Domain.Permission.PermissionType>(x => (AI.Domain.Permission.PermissionType)x, x => (int)x);
+            PassNumbers<AI.Domain.ExternalAuth.Enums.AuthProviderScheme>(x => (AI.Domain.ExternalAuth.Enums.AuthProviderScheme)x, x => (int)x);
+            PassNumbers<AI.Domain.ChangeHistory.ChangeObjectType>(x => (AI.Domain.ChangeHistory.ChangeObjectType)x, x => (int)x);
+            PassNumbers<AccessTokenScopeType>(x => (AccessTokenScopeType)x, x => (int)x);
+        }
+
+        private static void PassNumbers<TEnum>(Expression<Func<int, TEnum>> fromDb, Expression<Func<TEnum, int>> toDb)
+            where TEnum : struct, Enum
+        {
+            MappingSchema.Default.SetConvertExpression(fromDb);
+            MappingSchema.Default.SetConvertExpression(toDb);
+            MappingSchema.Default.SetDefaultValue(typeof(TEnum), default(TEnum));
+            MappingSchema.Default.SetDataType(typeof(TEnum), LinqToDB.DataType.Int32);
         }
 
         public static DbUserEntity ToDbConverter(UserEntity x) => new DbUserEntity
