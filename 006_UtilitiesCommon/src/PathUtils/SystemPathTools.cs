@@ -12,8 +12,6 @@ namespace AI.Common.PathUtils
         /// </summary>
         public static SystemPath AsPath(this string path) => new(path);
 
-        public static bool Exists(SystemPath path, out bool isDirectory, bool useCache = true) => path.Exists(out isDirectory, useCache);
-
         public static SystemPath CreateDirectoryIfNotExists(SystemPath path) => path.CreateDirectoryIfNotExists();
 
         public static IEnumerable<SystemPath> EnumerateFiles(SystemPath path, bool recursive) => path.EnumerateFiles(recursive);
