@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace Repository.Sql
 {
-    public class AuthProviderRepository: RepositoryImpl // IAuthProviderRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class AuthProviderRepository: RepositoryImpl, IAuthProviderRepository
     {
         /// <summary>
         /// Forwards the typed logger to the ILogger overload so both construction paths share one

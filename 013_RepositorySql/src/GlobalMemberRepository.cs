@@ -15,14 +15,14 @@ using Repository.Sql.DbModel;
 
 namespace Repository.Sql
 {
-    public class GlobalMemberRepository : RepositoryImpl // IGlobalMemberRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class GlobalMemberRepository : RepositoryImpl, IGlobalMemberRepository
     {
         public GlobalMemberRepository(ILogger<GlobalMemberRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory)
         {
         }
 
         #region IMemberRepository
-        public Task<IReadOnlyCollection<AI.Enterprise.Security.Entities.Role>> GetGlobalRolesForUserAsync(Guid userId, CancellationToken cancellationToken)
+        public Task<IReadOnlyCollection<Role>> GetGlobalRolesForUserAsync(Guid userId, CancellationToken cancellationToken)
         {
             return UsingContextAsync(context =>
             {

@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 
 namespace Repository.Sql
 {
-  public class MemberRepository : RepositoryImpl // IMemberRepository (003) is not declared: see the note in Repository.Sql.csproj
+  public class MemberRepository : RepositoryImpl, IMemberRepository
   {
     public MemberRepository(ILogger<MemberRepository> logger, DbContextFactory contextFactory)
       : base(logger, contextFactory)
@@ -77,7 +77,7 @@ namespace Repository.Sql
       await using var transaction = await context.BeginTransactionAsync(cancellationToken);
 
       var result = new UserModifyInfo();
-      var globalMemberAction = new Dictionary<MemberAction, AI.Domain.Permission.GlobalMember>();
+      var globalMemberAction = new Dictionary<MemberAction, GlobalMember>();
 
       if (userInfo.GlobalMemberInfo != null)
       {
@@ -180,7 +180,7 @@ namespace Repository.Sql
 
       // Only non-empty groups get a key, so a caller sees no Added, Updated or Removed entry when
       // nothing of that kind happened.
-      var projectMemberActions = new Dictionary<MemberAction, IReadOnlyCollection<AI.Domain.Permission.ProjectMember>>();
+      var projectMemberActions = new Dictionary<MemberAction, IReadOnlyCollection<ProjectMember>>();
       if (addedProjectMembers.Any()) projectMemberActions[MemberAction.Added] = addedProjectMembers;
       if (updatedProjectMembers.Any()) projectMemberActions[MemberAction.Updated] = updatedProjectMembers;
       if (removedProjectMembers.Any()) projectMemberActions[MemberAction.Removed] = removedProjectMembers;
@@ -213,8 +213,8 @@ namespace Repository.Sql
 
       var result = new UserModifyInfo
       {
-        GlobalMember = globalMember != null ? new Dictionary<MemberAction, AI.Domain.Permission.GlobalMember> { { MemberAction.Removed, globalMember } } : ImmutableDictionary<MemberAction, AI.Domain.Permission.GlobalMember>.Empty,
-        ProjectMembers = projectMembers.Any() ? new Dictionary<MemberAction, IReadOnlyCollection<AI.Domain.Permission.ProjectMember>> { { MemberAction.Removed, projectMembers } } : ImmutableDictionary<MemberAction, IReadOnlyCollection<AI.Domain.Permission.ProjectMember>>.Empty,
+        GlobalMember = globalMember != null ? new Dictionary<MemberAction, GlobalMember> { { MemberAction.Removed, globalMember } } : ImmutableDictionary<MemberAction, GlobalMember>.Empty,
+        ProjectMembers = projectMembers.Any() ? new Dictionary<MemberAction, IReadOnlyCollection<ProjectMember>> { { MemberAction.Removed, projectMembers } } : ImmutableDictionary<MemberAction, IReadOnlyCollection<ProjectMember>>.Empty,
       };
 
       await transaction.CommitAsync(cancellationToken);

@@ -15,7 +15,7 @@ namespace Repository.Sql
     /// Repository for project membership rows, each tying one user to one role within one project;
     /// every call runs through UsingContextAsync on a context from the factory.
     /// </summary>
-    public class ProjectMemberRepository : RepositoryImpl // IProjectMemberRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class ProjectMemberRepository : RepositoryImpl, IProjectMemberRepository
     {
         public ProjectMemberRepository(ILogger<ProjectMemberRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory) { }
 

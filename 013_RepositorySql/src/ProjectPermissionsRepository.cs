@@ -15,7 +15,7 @@ namespace Repository.Sql
     /// Repository for per-project permission rows; it offers no delete, so rows are only added,
     /// changed or read.
     /// </summary>
-    public class ProjectPermissionsRepository : RepositoryImpl // IProjectPermissionsRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class ProjectPermissionsRepository : RepositoryImpl, IProjectPermissionsRepository
     {
         public ProjectPermissionsRepository(ILogger<ProjectPermissionsRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory) { }
         /// <summary>

@@ -14,7 +14,7 @@ namespace Repository.Sql
     /// Maps roles from an outside sign-in provider onto local roles, keyed by the provider's
     /// AuthProviderId.
     /// </summary>
-    public class RoleMappingsRepository : RepositoryImpl // IRoleMappingsRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class RoleMappingsRepository : RepositoryImpl, IRoleMappingsRepository
     {
         public RoleMappingsRepository(ILogger<RoleMappingsRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory) { }
         public Task<long> InsertAsync(RoleMappingsEntity entity, CancellationToken cancellationToken) =>

@@ -14,7 +14,7 @@ namespace Repository.Sql
     /// Repository for roles; a role carries the Permissions that member queries read through their
     /// joins.
     /// </summary>
-    public class RoleRepository : RepositoryImpl // IRoleRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class RoleRepository : RepositoryImpl, IRoleRepository
     {
         public RoleRepository(ILogger<RoleRepository> logger, DbContextFactory contextFactory) : base(logger, contextFactory) { }
         public Task<long> InsertAsync(Role entity, CancellationToken cancellationToken) =>

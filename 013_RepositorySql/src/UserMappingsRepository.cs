@@ -13,7 +13,7 @@ namespace Repository.Sql
     /// <summary>
     /// Maps users from an outside sign-in provider onto local users, per AuthProviderId.
     /// </summary>
-    public class UserMappingsRepository : RepositoryImpl // IUserMappingsRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class UserMappingsRepository : RepositoryImpl, IUserMappingsRepository
     {
         /// <summary>
         /// Casts to the plain ILogger so the typed constructor forwards to the other overload,

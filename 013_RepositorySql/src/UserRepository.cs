@@ -17,7 +17,7 @@ using static Repository.Sql.LinqUtils;
 
 namespace Repository.Sql
 {
-    public class UserRepository : RepositoryImpl // IUserRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class UserRepository : RepositoryImpl, IUserRepository
     {
         /// <summary>
         /// This overload lets dependency injection supply a typed logger. It forwards to the
@@ -189,6 +189,14 @@ namespace Repository.Sql
             });
         }
 
+        /// <summary>
+        /// Whether SearchAsync finds any user for the same search value.
+        /// </summary>
+        public async Task<bool> IsUserExistsAsync(string searchValue, CancellationToken cancellationToken)
+        {
+            return (await SearchAsync(searchValue, cancellationToken)).Any();
+        }
+
         /// <inheritdoc />
         public Task<UserEntity> GetByEmailAsync(string email, CancellationToken cancellationToken)
         {
@@ -297,19 +305,16 @@ namespace Repository.Sql
         /// <summary>
         /// Setting isActive to true also stamps LastLoginDate with the current time. Without that,
         /// an account brought back to active could match InactivateUsersByLoginDateAsync again
-        /// straight away. Deactivating leaves LastLoginDate as it is. The id is returned whether or
-        /// not a row matched.
+        /// straight away. Deactivating leaves LastLoginDate as it is. Returns whether a row matched.
         /// </summary>
-        public async Task<Guid> ChangeUserActiveFlagAsync(Guid id, bool isActive, CancellationToken cancellationToken)
+        public async Task<bool> ChangeUserActiveFlagAsync(Guid id, bool isActive, CancellationToken cancellationToken)
         {
             await using var context = CreateContext();
-            await Queries.ById(context.Users, id)
+            return await Queries.ById(context.Users, id)
                 .Set(x => x.ModifiedDate, () => CurrentTimestampUtc)
                 .Set(x => x.LastLoginDate, user => isActive ? CurrentTimestampUtc : user.LastLoginDate)
                 .Set(x => x.IsActive, isActive)
-                .UpdateAsync(cancellationToken);
-
-            return id;
+                .UpdateAsync(cancellationToken) > 0;
         }
 
         /// <inheritdoc />

@@ -2,7 +2,6 @@ namespace Repository.Sql.DbModel
 {
 	using System;
 	using System.Linq.Expressions;
-	using AI.Enterprise.Security.Entities;
 	using LinqToDB.Mapping;
 	using Messages.DataContracts.Enums;
 	/// <summary>

@@ -1,3 +1,4 @@
+using AI.Domain.ExternalAuth.Enums;
 using AI.Enterprise.Security.Entities;
 using AI.Enterprise.Security.Projections;
 using Repository.Sql;

@@ -1,3 +1,5 @@
+using AI.Domain.ExternalAuth.Enums;
+
 namespace AI.Domain.ExternalAuth;
 
 /// <summary>
@@ -5,4 +7,11 @@ namespace AI.Domain.ExternalAuth;
 /// </summary>
 public class AuthProviderBase
 {
+    public long Id { get; set; }
+    public Guid SettingsId { get; set; }
+    public string Name { get; set; }
+    public AuthProviderScheme Scheme { get; set; }
+    public bool Enabled { get; set; }
+    public DateTime CreatedDate { get; set; }
+    public DateTime ModifiedDate { get; set; }
 }

@@ -5,4 +5,9 @@ namespace AI.Domain.ExternalAuth;
 /// </summary>
 public class RoleMapping
 {
+    public long Id { get; set; }
+    public long AuthProviderId { get; set; }
+    public string Field { get; set; }
+    public string Values { get; set; }
+    public long? GlobalRoleId { get; set; }
 }

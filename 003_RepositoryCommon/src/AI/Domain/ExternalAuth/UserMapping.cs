@@ -1,3 +1,5 @@
+using AI.Domain.ExternalAuth.Enums;
+
 namespace AI.Domain.ExternalAuth;
 
 /// <summary>
@@ -5,4 +7,8 @@ namespace AI.Domain.ExternalAuth;
 /// </summary>
 public class UserMapping
 {
+    public long Id { get; set; }
+    public long AuthProviderId { get; set; }
+    public UserMappingField Field { get; set; }
+    public string Value { get; set; }
 }

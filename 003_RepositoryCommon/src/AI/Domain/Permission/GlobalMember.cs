@@ -5,4 +5,8 @@ namespace AI.Domain.Permission;
 /// </summary>
 public class GlobalMember
 {
+    public long Id { get; set; }
+    public Guid UserId { get; set; }
+    public long RoleId { get; set; }
+    public RoleAssignedBy AssignedBy { get; set; }
 }

@@ -5,4 +5,9 @@ namespace AI.Domain.Permission;
 /// </summary>
 public class ProjectMember
 {
+    public long Id { get; set; }
+    public Guid ProjectId { get; set; }
+    public Guid UserId { get; set; }
+    public long RoleId { get; set; }
+    public RoleAssignedBy AssignedBy { get; set; }
 }

@@ -5,4 +5,8 @@ namespace AI.Domain.Permission;
 /// </summary>
 public class ProjectPermissions
 {
+    public long Id { get; set; }
+    public Guid ProjectId { get; set; }
+    public long RoleId { get; set; }
+    public PermissionType Permissions { get; set; }
 }

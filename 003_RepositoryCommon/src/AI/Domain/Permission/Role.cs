@@ -5,4 +5,9 @@ namespace AI.Domain.Permission;
 /// </summary>
 public class Role
 {
+    public long Id { get; set; }
+    public string Name { get; set; }
+    public PermissionType Permissions { get; set; }
+    public bool IsAdmin { get; set; }
+    public bool IsGlobal { get; set; }
 }

@@ -1,5 +1,3 @@
-using AI.Domain.ExternalAuth.Enums;
-
 namespace AI.Enterprise.Security.Entities
 {
     /// <summary>
@@ -7,13 +5,6 @@ namespace AI.Enterprise.Security.Entities
     /// </summary>
     public class AuthProviderEntity : AI.Domain.ExternalAuth.AuthProviderBase
     {
-        public long Id { get; set; }
-        public Guid SettingsId { get; set; }
-        public string Name { get; set; }
-        public AuthProviderScheme Scheme { get; set; }
-        public bool Enabled { get; set; }
-        public DateTime CreatedDate { get; set; }
-        public DateTime ModifiedDate { get; set; }
     }
 
     /// <summary>
@@ -21,11 +12,6 @@ namespace AI.Enterprise.Security.Entities
     /// </summary>
     public class RoleMappingsEntity : AI.Domain.ExternalAuth.RoleMapping
     {
-        public long Id { get; set; }
-        public long AuthProviderId { get; set; }
-        public string Field { get; set; }
-        public string Values { get; set; }
-        public long? GlobalRoleId { get; set; }
     }
 
     /// <summary>
@@ -33,9 +19,5 @@ namespace AI.Enterprise.Security.Entities
     /// </summary>
     public class UserMappingsEntity : AI.Domain.ExternalAuth.UserMapping
     {
-        public long Id { get; set; }
-        public long AuthProviderId { get; set; }
-        public UserMappingField Field { get; set; }
-        public string Value { get; set; }
     }
 }

@@ -1,5 +1,3 @@
-using AI.Domain.Permission;
-
 namespace AI.Enterprise.Security.Entities
 {
     /// <summary>
@@ -7,11 +5,6 @@ namespace AI.Enterprise.Security.Entities
     /// </summary>
     public class Role : AI.Domain.Permission.Role
     {
-        public long Id { get; set; }
-        public string Name { get; set; }
-        public PermissionType Permissions { get; set; }
-        public bool IsAdmin { get; set; }
-        public bool IsGlobal { get; set; }
     }
 
     /// <summary>
@@ -19,10 +12,6 @@ namespace AI.Enterprise.Security.Entities
     /// </summary>
     public class GlobalMember : AI.Domain.Permission.GlobalMember
     {
-        public long Id { get; set; }
-        public Guid UserId { get; set; }
-        public long RoleId { get; set; }
-        public RoleAssignedBy AssignedBy { get; set; }
     }
 
     /// <summary>
@@ -30,11 +19,6 @@ namespace AI.Enterprise.Security.Entities
     /// </summary>
     public class ProjectMember : AI.Domain.Permission.ProjectMember
     {
-        public long Id { get; set; }
-        public Guid ProjectId { get; set; }
-        public Guid UserId { get; set; }
-        public long RoleId { get; set; }
-        public RoleAssignedBy AssignedBy { get; set; }
     }
 
     /// <summary>
@@ -42,9 +26,5 @@ namespace AI.Enterprise.Security.Entities
     /// </summary>
     public class ProjectPermissions : AI.Domain.Permission.ProjectPermissions
     {
-        public long Id { get; set; }
-        public Guid ProjectId { get; set; }
-        public long RoleId { get; set; }
-        public PermissionType Permissions { get; set; }
     }
 }

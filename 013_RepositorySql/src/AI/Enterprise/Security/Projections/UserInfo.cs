@@ -6,46 +6,23 @@ namespace AI.Enterprise.Security.Projections
     /// </summary>
     public class UserInfo : AI.Domain.User.UserInfo
     {
-        public UserInfo(Guid userId, GlobalMemberInfo globalMemberInfo, IReadOnlyCollection<ProjectMemberInfo> projectMemberInfos)
+        public UserInfo(Guid userId, AI.Domain.User.GlobalMemberInfo globalMemberInfo, IReadOnlyCollection<AI.Domain.User.ProjectMemberInfo> projectMemberInfos)
+            : base(userId, globalMemberInfo, projectMemberInfos)
         {
-            UserId = userId;
-            GlobalMemberInfo = globalMemberInfo;
-            ProjectMemberInfos = projectMemberInfos ?? Array.Empty<ProjectMemberInfo>();
         }
-
-        public Guid UserId { get; }
-        public GlobalMemberInfo GlobalMemberInfo { get; set; }
-        public IReadOnlyCollection<ProjectMemberInfo> ProjectMemberInfos { get; set; }
-        public string Email { get; set; }
-        public string Name { get; set; }
-        public bool IsActive { get; set; }
     }
 
-    public class GlobalMemberInfo
+    public class GlobalMemberInfo : AI.Domain.User.GlobalMemberInfo
     {
-        public GlobalMemberInfo(long id, long roleId)
+        public GlobalMemberInfo(long id, long roleId) : base(id, roleId)
         {
-            Id = id;
-            RoleId = roleId;
         }
-
-        public long Id { get; set; }
-        public long RoleId { get; set; }
     }
 
-    public class ProjectMemberInfo
+    public class ProjectMemberInfo : AI.Domain.User.ProjectMemberInfo
     {
-        public ProjectMemberInfo(long id, long roleId, Guid projectId, string projectName)
+        public ProjectMemberInfo(long id, long roleId, Guid projectId, string projectName) : base(id, roleId, projectId, projectName)
         {
-            Id = id;
-            RoleId = roleId;
-            ProjectId = projectId;
-            ProjectName = projectName;
         }
-
-        public long Id { get; set; }
-        public long RoleId { get; set; }
-        public Guid ProjectId { get; set; }
-        public string ProjectName { get; set; }
     }
 }
