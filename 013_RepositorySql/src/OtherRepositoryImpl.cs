@@ -194,6 +194,11 @@ namespace Repository.Sql
             );
         }
 
+        public Task<bool> HasScanErrorsAsync(Guid scanResultId, CancellationToken cancellationToken = default)
+        {
+            return UsingContextAsync(context => context.ScanErrors.AnyAsync(x => x.ScanResultId == scanResultId, cancellationToken));
+        }
+
         public async Task UpdateScanErrorsAsync(Guid scanResultId, IReadOnlyCollection<ScanError> errors, CancellationToken cancellationToken = default)
         {
             await using var context = CreateContext();

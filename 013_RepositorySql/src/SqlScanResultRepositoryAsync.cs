@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Messages.DataContracts;
@@ -8,6 +9,7 @@ using Messages.DataContracts.Enums;
 using Messages.DataContracts.VFS;
 using Microsoft.Extensions.Logging;
 using Repository.Common;
+using Vfs = Messages.DataContracts.VFS.Infrastructure.Vfs;
 
 namespace Repository.Sql
 {
@@ -15,11 +17,12 @@ namespace Repository.Sql
 	/// Scan-result operations that are not tied to one project; every call names its scan result or
 	/// findings by id.
 	/// </summary>
-	public class SqlScanResultRepositoryAsync // IScanResultRepositoryAsync (003) is not declared: see the note in Repository.Sql.csproj
+	public class SqlScanResultRepositoryAsync : IScanResultRepositoryAsync
 	{
 		private readonly ScanResultRepositoryImpl _scanResultImpl;
 		private readonly IssueRepositoryImpl _issueImpl;
 		private readonly VfsRepositoryImpl _vfsImpl;
+		private readonly OtherRepositoryImpl _otherImpl;
 
 		/// <summary>
 		/// Lets dependency injection supply a typed logger; it forwards to the plain ILogger
@@ -34,6 +37,7 @@ namespace Repository.Sql
 			_scanResultImpl = new ScanResultRepositoryImpl(logger, contextFactory);
 			_issueImpl = new IssueRepositoryImpl(logger, contextFactory);
 			_vfsImpl = new VfsRepositoryImpl(logger, contextFactory);
+			_otherImpl = new OtherRepositoryImpl(logger, contextFactory);
 		}
 		
 		/// <summary>
@@ -58,9 +62,34 @@ namespace Repository.Sql
 			return _issueImpl.GetIssuesAsync(scanResultId, null, cancellationToken);
 		}
 
-		public Task<Vfs> GetVfsAsync(Guid scanResultId, CancellationToken cancellationToken = default)
+		/// <summary>
+		/// The store reads the Messages.DataContracts.VFS copy of the Vfs; the contract names the
+		/// VFS.Infrastructure copy, which is built from the same id, root and nodes.
+		/// </summary>
+		public async Task<Vfs> GetVfsAsync(Guid scanResultId, CancellationToken cancellationToken = default)
 		{
-			return _vfsImpl.GetVfsAsync(scanResultId, cancellationToken);
+			var vfs = await _vfsImpl.GetVfsAsync(scanResultId, cancellationToken);
+			return vfs == null ? null : new Vfs(vfs.Id, vfs.ScanResultId, vfs.RootNodePath, vfs.PhysicalNodes.ToDictionary(x => x.Key,
+				x => new Messages.DataContracts.VFS.Infrastructure.Node(x.Value.PhysicalPath, x.Value.NodePath, x.Value.MaxIssueLevel,
+					x.Value.ScanByCores, x.Value.ScanningByCores, x.Value.ScannedByCores)));
+		}
+
+		/// <summary>
+		/// Scan results without a Vfs are left out of the dictionary.
+		/// </summary>
+		public async Task<IReadOnlyDictionary<Guid, Vfs>> GetVfsDictionaryAsync(
+			IReadOnlyCollection<Guid> scanResultIds, CancellationToken cancellationToken = default)
+		{
+			var result = new Dictionary<Guid, Vfs>();
+			foreach (var scanResultId in scanResultIds)
+			{
+				var vfs = await GetVfsAsync(scanResultId, cancellationToken);
+				if (vfs != null)
+				{
+					result[scanResultId] = vfs;
+				}
+			}
+			return result;
 		}
 
 		public Task<bool> VfsExistsAsync(Guid scanResultId, CancellationToken cancellationToken = default)
@@ -134,6 +163,21 @@ namespace Repository.Sql
 			Guid scanResultId, CancellationToken cancellationToken = default)
 		{
 			return _issueImpl.GetIssuesWithBaseInfoAsync(scanResultId, cancellationToken);
+		}
+
+		public Task<IReadOnlyCollection<ScanError>> GetScanErrorsAsync(Guid scanResultId, CancellationToken cancellationToken)
+		{
+			return _otherImpl.GetScanErrorsAsync(scanResultId, cancellationToken);
+		}
+
+		public Task UpdateScanErrorsAsync(Guid scanResultId, IReadOnlyCollection<ScanError> errors, CancellationToken cancellationToken)
+		{
+			return _otherImpl.UpdateScanErrorsAsync(scanResultId, errors, cancellationToken);
+		}
+
+		public Task<bool> HasScanErrorsAsync(Guid scanResultId, CancellationToken cancellationToken)
+		{
+			return _otherImpl.HasScanErrorsAsync(scanResultId, cancellationToken);
 		}
 	}
 }
