@@ -15,7 +15,7 @@ using Repository.Sql.DbModel;
 
 namespace Repository.Sql
 {
-	public class LightProjectRepository : RepositoryImpl // ILightProjectRepository (003) is not declared: see the note in Repository.Sql.csproj
+	public class LightProjectRepository : RepositoryImpl, ILightProjectRepository
 	{
 		public LightProjectRepository(
 			ILogger<LightProjectRepository> logger,
@@ -32,6 +32,16 @@ namespace Repository.Sql
 		{
 			// The projection runs in SQL, so only the id column is selected.
 			return UsingContextAsync(context => context.Projects.Select(x => new Project(x.Id, default, default)).ToReadOnlyCollectionAsync(cancellationToken));
+		}
+
+		public Task<IReadOnlyCollection<Guid>> GetAllIdsAsync(CancellationToken cancellationToken)
+		{
+			return UsingContextAsync(context => context.Projects.Select(x => x.Id).ToReadOnlyCollectionAsync(cancellationToken));
+		}
+
+		public Task<bool> IsProjectExistsAsync(Guid projectId, CancellationToken cancellationToken)
+		{
+			return UsingContextAsync(context => context.Projects.AnyAsync(x => x.Id == projectId, cancellationToken));
 		}
 	}
 }

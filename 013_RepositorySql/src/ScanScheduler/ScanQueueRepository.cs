@@ -15,7 +15,7 @@ using Utilities.Common.Extensions;
 
 namespace Repository.Sql.ScanScheduler
 {
-    public class ScanQueueRepository: RepositoryImpl // IScanQueueRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class ScanQueueRepository: RepositoryImpl, IScanQueueRepository
     {
         public ScanQueueRepository(ILogger<ScanQueueRepository> logger, DbContextFactory contextFactory) : 
             base(logger, contextFactory)
@@ -41,13 +41,15 @@ namespace Repository.Sql.ScanScheduler
         }
 
         public Task<IReadOnlyCollection<ScanQueueItemEntity>> GetAllAsync(
-            IReadOnlyCollection<ScanStatusType> statusTypes, 
+            IReadOnlyCollection<ScanStatusType> statusTypes = null, 
+            bool orderByQueuingDate = false,
             CancellationToken cancellationToken = default)
         {
             return UsingContextAsync(async context =>
             {
-                var result = (await context.ScanQueueItems
-                    .Where(statusTypes != null, x => statusTypes.Contains(x.StatusType))
+                var query = context.ScanQueueItems
+                    .Where(statusTypes != null, x => statusTypes.Contains(x.StatusType));
+                var result = (await (orderByQueuingDate ? query.OrderBy(x => x.QueuingDateTime) : query)
                     .WithProject()
                     .ToListAsync(cancellationToken))
                     .Select(DbScanQueueEntity.FromDbConverter)
@@ -78,6 +80,11 @@ namespace Repository.Sql.ScanScheduler
             });
         }
 
+        public Task<IReadOnlyCollection<ScanQueueItemEntity>> GetAllAsync(
+            Guid scanAgentId,
+            IReadOnlyCollection<ScanStatusType> statusTypes,
+            CancellationToken cancellationToken = default) => GetAgentQueueAsync(scanAgentId, statusTypes, cancellationToken);
+
         public Task<long> InsertAsync(ScanQueueItemEntity entity, 
             CancellationToken cancellationToken = default)
         {
@@ -99,14 +106,31 @@ namespace Repository.Sql.ScanScheduler
             );
         }
 
-        public Task DeleteAsync(long id, CancellationToken cancellationToken = default)
+        /// <summary>
+        /// Returns the queuing date of the deleted entry, or null when no entry has this id.
+        /// </summary>
+        public async Task<DateTime?> DeleteAsync(long id, CancellationToken cancellationToken = default)
         {
+            await using var context = CreateContext();
+            var query = context.ScanQueueItems.Where(x => x.Id == id);
+            var queuingDateTime = await query.Select(x => (DateTime?)x.QueuingDateTime).FirstOrDefaultAsync(cancellationToken);
+
             // Deleting an id that does not exist removes nothing and raises no error.
-            return UsingContextAsync(context => context
-                .ScanQueueItems
-                .Where(x => x.Id == id)
-                .DeleteAsync(cancellationToken)
-            );
+            await query.DeleteAsync(cancellationToken);
+            return queuingDateTime;
+        }
+
+        public Task<ScanQueueItemEntity> GetByIdAsync(long id, CancellationToken cancellationToken = default)
+        {
+            return UsingContextAsync(async context =>
+            {
+                var result = await context.ScanQueueItems
+                    .Where(x => x.Id == id)
+                    .WithProject()
+                    .FirstOrDefaultAsync(cancellationToken);
+
+                return result?.FromDbConverter();
+            });
         }
 
         public Task<ScanQueueItemEntity> GetByScanResultIdAsync(Guid scanResultId,

@@ -1,3 +1,5 @@
+using AI.Domain.Scan.Enums;
+
 namespace AI.Domain.ScanScheduler;
 
 /// <summary>
@@ -5,4 +7,16 @@ namespace AI.Domain.ScanScheduler;
 /// </summary>
 public class ScanQueueItem
 {
+    public long Id { get; set; }
+    public ScanStatusType StatusType { get; set; }
+    public ScanType ScanType { get; set; }
+    public Guid? AgentId { get; set; }
+    public Guid ScanResultId { get; set; }
+    public Guid ProjectId { get; set; }
+    public string ProjectName { get; set; }
+    public DateTime QueuingDateTime { get; set; }
+    public DateTime? FinishedDateTime { get; set; }
+    public Guid? UserId { get; set; }
+    public Guid? AccessTokenId { get; set; }
+    public Dictionary<string, string> AdditionalParameters { get; set; }
 }
