@@ -5,4 +5,7 @@ namespace AI.Domain.Mailing;
 /// </summary>
 public class MailProfile
 {
+    public Guid Id { get; set; }
+    public string Name { get; set; }
+    public string Data { get; set; }
 }

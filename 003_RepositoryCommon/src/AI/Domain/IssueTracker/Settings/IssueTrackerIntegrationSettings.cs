@@ -5,4 +5,9 @@ namespace AI.Domain.IssueTracker.Settings;
 /// </summary>
 public class IssueTrackerIntegrationSettings
 {
+    public Guid Id { get; set; }
+    public Guid ProjectId { get; set; }
+    public Guid? TriggerId { get; set; }
+    public Guid ConnectionId { get; set; }
+    public string Data { get; set; }
 }

@@ -6,10 +6,5 @@ namespace AI.Enterprise.IssueTracker.Entities
     /// </summary>
     public class IssueTrackerIntegrationSettings : AI.Domain.IssueTracker.Settings.IssueTrackerIntegrationSettings
     {
-        public Guid Id { get; set; }
-        public Guid ProjectId { get; set; }
-        public Guid? TriggerId { get; set; }
-        public Guid ConnectionId { get; set; }
-        public string Data { get; set; }
     }
 }

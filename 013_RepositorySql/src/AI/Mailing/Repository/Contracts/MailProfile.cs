@@ -6,8 +6,5 @@ namespace AI.Mailing.Repository.Contracts
     /// </summary>
     public class MailProfile : AI.Domain.Mailing.MailProfile
     {
-        public Guid Id { get; set; }
-        public string Name { get; set; }
-        public string Data { get; set; }
     }
 }
