@@ -16,13 +16,6 @@ namespace AI.Enterprise.Contracts
     /// </summary>
     public class ScanAgentEntity : ScanAgent
     {
-        public Guid Id { get; set; }
-        public string AgentName { get; set; }
-        public ScanAgentStatusType StatusType { get; set; }
-        public DateTime RegisteredDateTime { get; set; }
-        public DateTime LastActiveDateTime { get; set; }
-        public Guid? ScanResultId { get; set; }
-        public Guid? ProjectId { get; set; }
     }
 
     /// <summary>
