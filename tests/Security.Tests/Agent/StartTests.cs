@@ -82,20 +82,21 @@ public class StartTests
         // A server that accepts the connection and never answers keeps the first copy running.
         var silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
+        await agent.RunAsync("--set-settings", "-u", $"http://127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}", "-t", "token");
+        using var first = agent.Start("--project-name", "demo");
         try
         {
-            await agent.RunAsync("--set-settings", "-u", $"http://127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}", "-t", "token");
-            using var first = agent.Start("--project-name", "demo");
-            using var accepted = await silent.AcceptTcpClientAsync();
+            using var connected = new CancellationTokenSource(TimeSpan.FromMinutes(1));
+            using var accepted = await silent.AcceptTcpClientAsync(connected.Token);
 
             var second = await agent.RunAsync("--version");
 
             Assert.Equal(255, second.ExitCode);
             Assert.Contains("Another instance is already running", second.Output);
-            first.Kill();
         }
         finally
         {
+            first.Kill();
             silent.Stop();
         }
     }
