@@ -6,7 +6,6 @@ using AI.Enterprise.API.Client.Base;
 using AI.Enterprise.Contracts;
 using AI.Enterprise.Contracts.Clients;
 using AI.Enterprise.Contracts.Clients.License;
-using AI.Enterprise.Contracts;
 using AI.Enterprise.Mailing.Contracts;
 using AI.Enterprise.Models.License;
 using AI.Enterprise.Models.Project;

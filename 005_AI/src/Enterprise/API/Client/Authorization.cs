@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using AI.Enterprise.API.Client.Base;
 using AI.Enterprise.Contracts;
 using AI.Enterprise.Contracts.ApiException;
-using AI.Enterprise.Contracts;
 using AI.Enterprise.Security.Jwt;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
