@@ -14,6 +14,7 @@ using Messages.DataContracts.PmTaint;
 using Messages.DataContracts.Report;
 using Messages.DataContracts.ScanSettings;
 using Messages.DataContracts.SourcesSettings;
+using UserReportParameters = Messages.DataContracts.Report.UserReportParameters;
 
 namespace Repository.Common
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Messages.DataContracts;
-using Messages.DataContracts.Report;
+using AI.Domain.Report;
 
 namespace Repository.Common
 {

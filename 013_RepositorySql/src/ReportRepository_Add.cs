@@ -15,7 +15,7 @@ namespace Repository.Sql
     /// behaviour on missing rows, nulls and cancellation is whatever the implementation objects
     /// give.
     /// </summary>
-    public class ReportRepository // IReportRepository (003) is not declared: see the note in Repository.Sql.csproj
+    public class ReportRepository : IReportRepository
     {
         private readonly ReportRepositoryImpl _reportImpl;
         private readonly OtherRepositoryImpl _otherImpl;
