@@ -78,6 +78,33 @@ public sealed class GlobalDataTests : IClassFixture<SqlStore>
     }
 
     [Fact]
+    public async Task Scan_agents_are_registered_found_and_counted_with_what_they_scan()
+    {
+        var project = await ProjectTests.AddAsync(_global, "Agent scan");
+        var agents = new ScanAgentRepository(SqlStore.Log<ScanAgentRepository>(), _store.Factory);
+        var now = DateTime.UtcNow;
+        var busy = new ScanAgent { Id = Guid.NewGuid(), AgentName = "busy", StatusType = ScanAgentStatusType.Busy, RegisteredDateTime = now, LastActiveDateTime = now, ProjectId = project.Id };
+        var offline = new ScanAgent { Id = Guid.NewGuid(), AgentName = "offline", StatusType = ScanAgentStatusType.Offline, RegisteredDateTime = now, LastActiveDateTime = now.AddHours(-2) };
+        Assert.Equal(busy.Id, await agents.InsertAsync(busy));
+        await agents.InsertAsync(offline);
+
+        Assert.Equal(offline.Id, (await agents.GetAsync("offline")).Id);
+        Assert.Equal("Agent scan", Assert.Single(await agents.GetAllWithScanSourceAsync(), x => x.Id == busy.Id).ProjectName);
+        Assert.Equal((2, 1), (await agents.CountAsync(), await agents.CountActiveAsync()));
+        Assert.Equal(offline.Id, Assert.Single(await agents.GetAllByInactiveIntervalAsync(TimeSpan.FromHours(1))).Id);
+
+        busy.StatusType = ScanAgentStatusType.Ready;
+        busy.RegisteredDateTime = now.AddDays(1);
+        Assert.True(await agents.UpdateAsync(busy));
+        var stored = await agents.GetAsync(busy.Id);
+        Assert.Equal(ScanAgentStatusType.Ready, stored.StatusType);
+        Assert.True((stored.RegisteredDateTime - now).Duration() < TimeSpan.FromSeconds(1));
+        Assert.True(await agents.DeleteAsync(offline.Id));
+        Assert.False(await agents.DeleteAsync(offline.Id));
+        Assert.Equal(new[] { busy.Id }, await agents.GetActiveIdsAsync());
+    }
+
+    [Fact]
     public async Task Statistics_count_the_issues_of_the_last_scans()
     {
         var project = await ProjectTests.AddAsync(_global, "Statistics");

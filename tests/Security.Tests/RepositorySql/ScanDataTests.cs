@@ -4,6 +4,9 @@ using Messages.DataContracts.Enums;
 using Messages.DataContracts.Issue;
 using Messages.DataContracts.OldScanSettings;
 using Messages.DataContracts.VFS;
+using Messages.DataContracts.ScanError;
+using Messages.DataContracts.Errors;
+using ScanError = Messages.DataContracts.ScanError.Abstract.ScanError;
 using Repository.Sql;
 
 namespace Security.Tests.RepositorySql;
@@ -83,5 +86,21 @@ public sealed class ScanDataTests : IClassFixture<SqlStore>
 
         await repository.DeleteVFSAsync(scan.Id, default);
         Assert.False(await repository.VfsExistsAsync(scan.Id, default));
+    }
+
+    [Fact]
+    public async Task Scan_errors_are_added_replaced_and_read_back_typed()
+    {
+        var (repository, scan) = await ScanAsync("Errors");
+        ScanError Error(string file) => ScanError.Create(typeof(FileNotFoundError), new FileNotFoundError("x", file, 1, 1, 2, 5, "missing"), scan.Id, "not found", Stage.Scan, WorkType.Scan, file);
+        Assert.False(await _store.ScanResultRepository.HasScanErrorsAsync(scan.Id, default));
+
+        await repository.AddScanErrorsAsync(new[] { Error("a.java"), Error("b.java") }, default);
+        Assert.True(await _store.ScanResultRepository.HasScanErrorsAsync(scan.Id, default));
+        await repository.UpdateScanErrorsAsync(scan.Id, new[] { Error("c.java") }, default);
+
+        var stored = Assert.IsType<ScanError<FileNotFoundError>>(Assert.Single(await repository.GetScanErrorsAsync(scan.Id, default)));
+        Assert.Equal("c.java", stored.PrimaryFile);
+        Assert.Equal("missing", stored.Error.Message);
     }
 }

@@ -12,18 +12,9 @@ namespace AI.Enterprise.Contracts
     }
 
     /// <summary>
-    /// A registered scan agent and what it is scanning.
-    /// </summary>
-    public class ScanAgentEntity : ScanAgent
-    {
-    }
-
-    /// <summary>
     /// A scan agent with the name of the project it scans and that scan's progress.
     /// </summary>
-    public class ScanAgentWithProjectEntity : ScanAgentEntity
+    public class ScanAgentWithProjectEntity : ScanAgentWithScanSource
     {
-        public string ProjectName { get; set; }
-        public Messages.DataContracts.ScanProgress? Progress { get; set; }
     }
 }
