@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Messages.DataContracts.Enums;
-using Messages.DataContracts.ScanSettings;
+using Messages.DataContracts.OldScanSettings.Abstract;
 
 namespace Repository.Common;
 
 /// <summary>
 /// Store of scan settings records, keyed by the settings' Guid, that IGlobalRepositoryAsync exposes.
+/// The records are the flat IScanSettings that the SQL store keeps.
 /// </summary>
 public interface IScanSettingsRepositoryAsync
 {
@@ -16,20 +17,20 @@ public interface IScanSettingsRepositoryAsync
 
     Task UpdateUsingYaraRulesAsync(Guid scanSettingsId, bool useYaraRules, ScanAppType scanAppType, CancellationToken token);
 
-    Task UpdateScanSettingsAsync(ScanSettings scanSettings, CancellationToken token);
+    Task UpdateScanSettingsAsync(IScanSettings scanSettings, CancellationToken token);
 
     /// <summary>
     /// Also records that the sources changed when the settings did.
     /// </summary>
-    Task UpdateScanSettingsWithSourcesChangingDateAsync(ScanSettings scanSettings, CancellationToken token);
+    Task UpdateScanSettingsWithSourcesChangingDateAsync(IScanSettings scanSettings, CancellationToken token);
 
-    Task AddScanSettingsAsync(ScanSettings scanSettings, CancellationToken token);
+    Task AddScanSettingsAsync(IScanSettings scanSettings, CancellationToken token);
 
-    Task<ScanSettings> GetScanSettingsAsync(Guid scanSettingsId, CancellationToken token);
+    Task<IScanSettings> GetScanSettingsAsync(Guid scanSettingsId, CancellationToken token);
 
     Task<DateTime> GetScanSettingsChangingDateAsync(Guid scanSettingsId, CancellationToken token);
 
-    Task<IReadOnlyCollection<ScanSettings>> GetScanSettingsAsync(IReadOnlyCollection<Guid> scanSettingsIds, CancellationToken token);
+    Task<IReadOnlyCollection<IScanSettings>> GetScanSettingsAsync(IReadOnlyCollection<Guid> scanSettingsIds, CancellationToken token);
 
     Task DeleteScanSettingsAsync(Guid scanSettingsId, CancellationToken token);
 

@@ -17,7 +17,7 @@ namespace Repository.Sql
     /// and adds no logic of its own, so behaviour on missing ids, empty collections or failures is
     /// whatever that implementation does.
     /// </summary>
-    public class SqlScanSettingsRepositoryAsync // IScanSettingsRepositoryAsync (003) is not declared: see the note in Repository.Sql.csproj
+    public class SqlScanSettingsRepositoryAsync : IScanSettingsRepositoryAsync
     {
         private readonly ScanSettingsRepositoryImpl _settingsImpl;
         

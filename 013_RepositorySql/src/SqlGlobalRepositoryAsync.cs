@@ -168,9 +168,9 @@ namespace Repository.Sql
             return new SqlProjectRepositoryAsync(projectId, _logger, _contextFactory);
         }
 
-        public SqlScanSettingsRepositoryAsync ScanSettingsRepository { get; }
+        public IScanSettingsRepositoryAsync ScanSettingsRepository { get; }
 
-        public SqlScanResultRepositoryAsync ScanResultRepository { get; }
+        public IScanResultRepositoryAsync ScanResultRepository { get; }
 
         public Task<int> GetProjectsCountAsync(CancellationToken cancellationToken)
         {
