@@ -12,7 +12,7 @@ namespace Repository.Sql.DbModel
     internal sealed class RetryPolicy : RetryPolicyBase
     {
         public RetryPolicy(RetrySettings settings)
-            : base(settings.MaxRetryCount, settings.MaxRetryDelay, 0.1, 2, TimeSpan.FromSeconds(1))
+            : base(settings.MaxRetryCount, settings.MaxRetryDelay, 1.1, 2, TimeSpan.FromSeconds(1))
         {
         }
 

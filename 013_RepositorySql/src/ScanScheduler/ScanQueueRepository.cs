@@ -41,7 +41,7 @@ namespace Repository.Sql.ScanScheduler
         }
 
         public Task<IReadOnlyCollection<ScanQueueItemEntity>> GetAllAsync(
-            IReadOnlyCollection<ScanStatusType> statusTypes = null, 
+            IReadOnlyCollection<ScanStatusType> statusTypes, 
             bool orderByQueuingDate = false,
             CancellationToken cancellationToken = default)
         {

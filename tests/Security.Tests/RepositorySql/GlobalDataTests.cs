@@ -57,6 +57,8 @@ public sealed class GlobalDataTests : IClassFixture<SqlStore>
         var now = DateTime.UtcNow;
         var id = await queue.InsertAsync(new ScanQueueItemEntity { ProjectId = first.Id, ScanResultId = Guid.NewGuid(), StatusType = ScanStatusType.Queued, QueuingDateTime = now.AddMinutes(-2), AdditionalParameters = new() { ["branch"] = "main" } });
         await queue.InsertAsync(new ScanQueueItemEntity { ProjectId = second.Id, ScanResultId = Guid.NewGuid(), StatusType = ScanStatusType.Queued, QueuingDateTime = now.AddMinutes(-1) });
+        var archived = await queue.InsertAsync(new ScanQueueItemEntity { ProjectId = second.Id, ScanResultId = Guid.NewGuid(), StatusType = ScanStatusType.Archived, QueuingDateTime = now.AddMinutes(-3) });
+        Assert.DoesNotContain(await queue.GetAllAsync(), x => x.Id == archived);
 
         var pending = await queue.GetFirstPendingAsync();
         Assert.Equal(id, pending.Id);

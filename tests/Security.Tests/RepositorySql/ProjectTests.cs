@@ -10,7 +10,13 @@ public sealed class ProjectTests : IClassFixture<SqlStore>
 {
     private readonly SqlGlobalRepositoryAsync _store;
 
-    public ProjectTests(SqlStore store) => _store = new SqlGlobalRepositoryAsync(SqlStore.Log<SqlGlobalRepositoryAsync>(), store.Factory);
+    private readonly SqlStore _sql;
+
+    public ProjectTests(SqlStore store)
+    {
+        _sql = store;
+        _store = new SqlGlobalRepositoryAsync(SqlStore.Log<SqlGlobalRepositoryAsync>(), store.Factory);
+    }
 
     internal static async Task<Project> AddAsync(SqlGlobalRepositoryAsync store, string name, ScanSettings? settings = null)
     {
@@ -53,5 +59,15 @@ public sealed class ProjectTests : IClassFixture<SqlStore>
         var missing = _store.GetProjectRepository(Guid.NewGuid());
         Assert.Null(await missing.GetProjectAsync(default));
         Assert.False(await missing.UpdateProjectNameAsync("Delta", default));
+    }
+
+    [Fact]
+    public async Task A_factory_with_retry_settings_adds_and_reads_a_project()
+    {
+        var factory = new DbContextFactory(_sql.ConnectionString, new Utilities.Common.Reliable.RetrySettings());
+        var store = new SqlGlobalRepositoryAsync(SqlStore.Log<SqlGlobalRepositoryAsync>(), factory);
+        var project = await AddAsync(store, "Retried");
+
+        Assert.Equal("Retried", (await store.GetProjectRepository(project.Id).GetProjectAsync(default)).Name);
     }
 }
