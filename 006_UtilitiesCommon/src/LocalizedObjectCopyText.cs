@@ -52,7 +52,7 @@ namespace Utilities.Common
                 // An existing copy suffix is removed and its number raised, so "a (copy)" becomes
                 // "a (copy 2)".
                 name = name[0..match.Index];
-                index = 1;
+                index = 2;
 
                 // A very large N makes int.Parse overflow and throw.
                 if (match.Groups[OBJECT_COPY_INDEX_PATTERN_GROUP_NAME].Success)

@@ -3,6 +3,7 @@ using Messages.Common.ProgrammingLanguageDetector;
 using Messages.DataContracts.Enums;
 using Messages.DataContracts.Enums.Extensions;
 using Messages.DataContracts.PmTaint;
+using Messages.Enterprise;
 using Messages.Extensions;
 using ScanModuleType = AI.Domain.ScanSettings.Enums.ScanModuleType;
 
@@ -51,6 +52,17 @@ public class LanguageTests
         Assert.Equal(ScanAppType.CSharpWinOnly, new[] { LegacyProgrammingLanguageGroup.VbNet }.ToScanAppType());
         Assert.Equal(ScanAppType.Java | ScanAppType.Configuration,
             new[] { ScanModuleType.SastTaint, ScanModuleType.Configurations }.ToScanAppType(ProgrammingLanguages.Java));
+    }
+
+    [Fact]
+    public void LanguageGroups_AreWrittenByTheFirstNameTheEnumDeclares()
+    {
+        var descriptor = new CreatedProjectDescriptor
+        {
+            ProgrammingLanguages = [LegacyProgrammingLanguageGroup.Cs, LegacyProgrammingLanguageGroup.Vb, LegacyProgrammingLanguageGroup.Cpp],
+        };
+
+        Assert.Contains("\"programmingLanguages\":[\"CSharp\",\"VBaspnet\",\"CPlusPlus\"]", Newtonsoft.Json.JsonConvert.SerializeObject(descriptor));
     }
 
     [Fact]

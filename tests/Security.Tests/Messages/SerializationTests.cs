@@ -39,6 +39,8 @@ public class SerializationTests
     public void Issues_RoundTripAsTheirOwnClasses_WithTheSameHashId()
     {
         var issues = Issues();
+        issues[0].IgnoreLineNumbersOnDiff = true;
+        issues[1].Id = "STORED-ID";
 
         foreach (var copy in new[] { ThroughJson(issues), ThroughMessagePack(issues) })
         {

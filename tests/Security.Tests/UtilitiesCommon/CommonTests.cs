@@ -71,6 +71,14 @@ public class CommonTests
     }
 
     [Fact]
+    public void CopyText_CountsAnUnnumberedCopyAsTheFirst()
+    {
+        Assert.Equal("a (copy)", LocalizedObjectCopyText.Create("a"));
+        Assert.Equal("a (copy 2)", LocalizedObjectCopyText.Create("a (copy)"));
+        Assert.Equal("a (copy 3)", LocalizedObjectCopyText.Create("a (copy 2)"));
+    }
+
+    [Fact]
     public void StringBuilderPool_ReturnAndFree_GivesTheTextAndPutsTheBuilderBack()
     {
         var builder = StringBuilderPool.Allocate();

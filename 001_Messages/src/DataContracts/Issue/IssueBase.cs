@@ -17,8 +17,8 @@ namespace Messages.DataContracts.Issue
     /// <summary>
     /// A finding of a scan. Id is the finding's hash: the SHA-1 of what ComputeHash adds, so the
     /// same finding in two scans has the same Id. It is computed when first read and computed
-    /// again after a change reported through TrackChange. The custom formatter and converter pick
-    /// the concrete class by IssueType ("issueType" in MessagePack, "class" in JSON).
+    /// again after a change reported through TrackChange; an Id that was set stays. The custom
+    /// formatter and converter pick the concrete class by IssueType ("issueType" in MessagePack, "class" in JSON).
     /// </summary>
     [MessagePackObject]
     [MessagePackFormatter(typeof(IssueBaseFormatter))]
@@ -26,6 +26,7 @@ namespace Messages.DataContracts.Issue
     public abstract class IssueBase : IEquatable<IssueBase>
     {
         private string _id;
+        private bool _isIdSet;
         private string _type;
         private bool _ignoreLineNumbersOnDiff;
 
@@ -49,7 +50,7 @@ namespace Messages.DataContracts.Issue
         public string Id
         {
             get => _id ??= ComputeId();
-            set => _id = value;
+            set => _isIdSet = (_id = value) != null;
         }
 
         /// <summary>
@@ -123,11 +124,12 @@ namespace Messages.DataContracts.Issue
         }
 
         /// <summary>
-        /// A tracked property calls this after it stored its new value: the Id is computed anew.
+        /// A tracked property calls this after it stored its new value: a computed Id is computed anew.
         /// </summary>
         protected void TrackChange<T>(T value)
         {
-            _id = null;
+            if (!_isIdSet)
+                _id = null;
         }
 
         protected virtual HashCodeComputer ComputeHash(HashCodeComputer computer)

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using AI.Domain.ScanSettings.Enums;
 using Newtonsoft.Json;
 
@@ -24,7 +25,10 @@ namespace AI.Domain.SettingsFile.Serialization
                 return;
             }
 
-            writer.WriteValue(Enum.GetName(typeof(LegacyProgrammingLanguageGroup), value) ?? ((int)value).ToString());
+            // The fields come in the order the enum declares them; Enum.GetName may pick any alias.
+            var field = Array.Find(typeof(LegacyProgrammingLanguageGroup).GetFields(BindingFlags.Public | BindingFlags.Static),
+                x => x.GetValue(null).Equals(value));
+            writer.WriteValue(field?.Name ?? ((int)value).ToString());
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
