@@ -1336,8 +1336,8 @@ namespace Repository.LiteDB
 					var actualIssuesQuery = Query.And(Query.In("ScanResultId", scanResultIds),
 						Query.Or(Query.EQ("ObsoleteInScanResultId", BsonValue.Null), LiteDatabaseExtensions.NotIn("ObsoleteInScanResultId", scanResultIds)));
 					var query = Query.And(actualIssuesQuery,
-						Query.Or(Query.EQ("ApprovalState", IssueApprovalState.Approved.ToString()),
-							Query.EQ("ApprovalState", IssueApprovalState.AutoApproved.ToString())));
+						Query.Or(Query.EQ("ApprovalState", IssueApprovalState.Approval.ToString()),
+							Query.EQ("ApprovalState", IssueApprovalState.AutoApproval.ToString())));
 
 					issues = DataBase.GetCollection<IssueEntity>(nameof(IssueEntity))
 						.Find(query)
@@ -1726,8 +1726,8 @@ namespace Repository.LiteDB
 					if (rejected != null)
 					{
 						query = rejected == true
-							? Query.And(query, Query.EQ("State", IssueApprovalState.Rejected.ToString()))
-							: Query.And(query, Query.Not("State", IssueApprovalState.Rejected.ToString()));
+							? Query.And(query, Query.EQ("State", IssueApprovalState.Discard.ToString()))
+							: Query.And(query, Query.Not("State", IssueApprovalState.Discard.ToString()));
 					}
 
 					if (isSuppressed.HasValue)

@@ -28,7 +28,7 @@ namespace Repository.Sql
         /// Issues in any of these three states count as approved for GetApprovedIssues; any other
         /// approval state is left out of that query.
         /// </summary>
-        private static readonly IssueApprovalState[] _approvedStates = {IssueApprovalState.Approved, IssueApprovalState.Mitigated, IssueApprovalState.Rejected};
+        private static readonly IssueApprovalState[] _approvedStates = {IssueApprovalState.Approval, IssueApprovalState.Mitigated, IssueApprovalState.Discard};
 
         /// <summary>
         /// Only the id is stored; the project row is not read or checked here, so an unknown id

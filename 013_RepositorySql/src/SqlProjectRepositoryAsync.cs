@@ -30,7 +30,7 @@ namespace Repository.Sql
 		/// findings that method returns.
 		/// </summary>
 		private static readonly IssueApprovalState[] _approvedStates = {
-			IssueApprovalState.Approved, IssueApprovalState.New, IssueApprovalState.Pending
+			IssueApprovalState.Approval, IssueApprovalState.New, IssueApprovalState.Pending
 		};
 
 		/// <summary>

@@ -76,7 +76,7 @@ namespace Repository.Sql
     }
 
     /// <summary>
-    /// A null filter means no restriction on that property. rejected == true keeps only DISCARDED
+    /// A null filter means no restriction on that property. rejected == true keeps only Discard
     /// issues, and false keeps all other states.
     /// </summary>
     public Task<IReadOnlyCollection<Messages.DataContracts.Issue.IssueStatisticByLevel>> GetIssueStatisticsByLevelAsync(
@@ -86,8 +86,8 @@ namespace Repository.Sql
       CancellationToken cancellationToken = default(CancellationToken)) => UsingContextAsync(
       context => context.IssueStatistics
         .Where(x => scanResultIds.Contains(x.ScanResultId))
-        .Where(rejected == true, x => x.State == Messages.DataContracts.Enums.IssueApprovalState.DISCARDED)
-        .Where(rejected == false, x => x.State != Messages.DataContracts.Enums.IssueApprovalState.DISCARDED)
+        .Where(rejected == true, x => x.State == Messages.DataContracts.Enums.IssueApprovalState.Discard)
+        .Where(rejected == false, x => x.State != Messages.DataContracts.Enums.IssueApprovalState.Discard)
         .Where(isSuppressed != null, x => x.IsSuppressed == isSuppressed)
         .GroupBy(
           x => new {x.ScanResultId, x.Level},
@@ -106,7 +106,7 @@ namespace Repository.Sql
       context.IssueStatistics
         .Where(x => !x.IsSuppressed)
         .Where(
-          x => x.State != Messages.DataContracts.Enums.IssueApprovalState.DISCARDED);
+          x => x.State != Messages.DataContracts.Enums.IssueApprovalState.Discard);
 
     /// <summary>
     /// This gives one row per scan with the sum for each level and an overall total; levels not
@@ -121,13 +121,13 @@ namespace Repository.Sql
             (id, items) => new IssueVulnCounts(
               id,
               // count all potential
-              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.POTENTIAL ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.Potential ? x.Count : 0),
               // count all low
-              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.LOW ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.Low ? x.Count : 0),
               // count all medium
-              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.MEDIUM ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.Medium ? x.Count : 0),
               // count all high
-              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.HIGH ? x.Count : 0),
+              items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.High ? x.Count : 0),
               // count all vulnerabilities
               items.Sum(x => x.Count)));
 
@@ -269,10 +269,10 @@ namespace Repository.Sql
           {
             ProjectId = id.ProjectId,
             ScanDate = id.ScanDate,
-            PotentialVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.POTENTIAL ? x.Count : 0),
-            LowLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.LOW ? x.Count : 0),
-            MediumLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.MEDIUM ? x.Count : 0),
-            HighLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.HIGH ? x.Count : 0),
+            PotentialVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.Potential ? x.Count : 0),
+            LowLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.Low ? x.Count : 0),
+            MediumLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.Medium ? x.Count : 0),
+            HighLevelVulnerabilityCount = items.Sum(x => x.Level == AI.Domain.Issue.IssueLevel.High ? x.Count : 0),
             TotalVulnerabilityCount = items.Sum(x => x.Count)
           }).ToListAsync(cancellationToken);
       foreach (var it in data)

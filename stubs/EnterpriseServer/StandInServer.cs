@@ -341,7 +341,7 @@ public static class StandInServer
                 await Task.Delay(stageDelay);
             }
 
-            Result.Statistic = new ScanStatisticModel { FilesTotal = files, FilesScanned = files, ScanDuration = DateTime.UtcNow - Result.ScanDate, PolicyState = PolicyState.Safe };
+            Result.Statistic = new ScanStatisticModel { FilesTotal = files, FilesScanned = files, ScanDuration = DateTime.UtcNow - Result.ScanDate, PolicyState = PolicyState.Confirmed };
             Result.Progress = new ScanProgressModel { Stage = Stage.Done, Value = 100 };
             await hub.Clients.Group($"ScanCompleted:{projectId}").SendAsync("ScanCompleted", new ScanCompletedMessage { ProjectId = Result.ProjectId, ScanResultId = Result.Id });
         }

@@ -156,10 +156,10 @@ namespace Messages.DataContracts
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static bool HasNonTaintMainLanguage(this ScanAppType type)
         {
-            // HasFlag accepts combined values, so Java | OtherLanguages also returns true.
+            // HasFlag accepts combined values, so Java | PmTaint also returns true.
             return type == ScanAppType.None
                    || type.HasFlag(ScanAppType.Java)
-                   || type.HasFlag(ScanAppType.CSharp)
+                   || type.HasFlag(ScanAppType.CSharpWinOnly)
                    || type.HasFlag(ScanAppType.PHP)
                    || type.HasFlag(ScanAppType.JavaScript);
         }
@@ -172,16 +172,16 @@ namespace Messages.DataContracts
         {
             [ProgrammingLanguageGroup.Php] = ScanAppType.PHP,
             [ProgrammingLanguageGroup.Java] = ScanAppType.Java,
-            [ProgrammingLanguageGroup.CSharp] = ScanAppType.CSharp,
-            [ProgrammingLanguageGroup.VB] = ScanAppType.CSharp,
+            [ProgrammingLanguageGroup.CSharp] = ScanAppType.CSharpWinOnly,
+            [ProgrammingLanguageGroup.VB] = ScanAppType.CSharpWinOnly,
             [ProgrammingLanguageGroup.JavaScript] = ScanAppType.JavaScript,
-            [ProgrammingLanguageGroup.Python] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguageGroup.Swift] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguageGroup.ObjectiveC] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguageGroup.CAndCPlusPlus] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguageGroup.Sql] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguageGroup.Go] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguageGroup.Kotlin] = ScanAppType.OtherLanguages
+            [ProgrammingLanguageGroup.Python] = ScanAppType.PmTaint,
+            [ProgrammingLanguageGroup.Swift] = ScanAppType.PmTaint,
+            [ProgrammingLanguageGroup.ObjectiveC] = ScanAppType.PmTaint,
+            [ProgrammingLanguageGroup.CAndCPlusPlus] = ScanAppType.PmTaint,
+            [ProgrammingLanguageGroup.Sql] = ScanAppType.PmTaint,
+            [ProgrammingLanguageGroup.Go] = ScanAppType.PmTaint,
+            [ProgrammingLanguageGroup.Kotlin] = ScanAppType.PmTaint
         };
 
         /// <summary>
@@ -191,20 +191,20 @@ namespace Messages.DataContracts
         {
             [ProgrammingLanguage.Php] = ScanAppType.PHP,
             [ProgrammingLanguage.Java] = ScanAppType.Java,
-            [ProgrammingLanguage.CSharp] = ScanAppType.CSharp,
-            [ProgrammingLanguage.VB] = ScanAppType.CSharp,
-            [ProgrammingLanguage.DotNet] = ScanAppType.CSharp,
+            [ProgrammingLanguage.CSharp] = ScanAppType.CSharpWinOnly,
+            [ProgrammingLanguage.VB] = ScanAppType.CSharpWinOnly,
+            [ProgrammingLanguage.DotNet] = ScanAppType.CSharpWinOnly,
             [ProgrammingLanguage.JavaScript] = ScanAppType.JavaScript,
-            [ProgrammingLanguage.Python] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.Swift] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.ObjectiveC] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.C] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.CPlusPlus] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.PlSql] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.TSql] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.MySql] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.Go] = ScanAppType.OtherLanguages,
-            [ProgrammingLanguage.Kotlin] = ScanAppType.OtherLanguages
+            [ProgrammingLanguage.Python] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.Swift] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.ObjectiveC] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.C] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.CPlusPlus] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.PlSql] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.TSql] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.MySql] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.Go] = ScanAppType.PmTaint,
+            [ProgrammingLanguage.Kotlin] = ScanAppType.PmTaint
         };
 
         private static readonly HashSet<ProgrammingLanguageGroup> _languageGroupsThatSupportsDepsDownload = new HashSet<ProgrammingLanguageGroup>

@@ -45,7 +45,7 @@ public class ScanResultJobTests
         var run = await agent.RunAsync("--list-results", "--project-name", "demo");
 
         Assert.Equal(0, run.ExitCode);
-        Assert.Matches($"{scanId} \\S+ \\S+ Done files: 1/1 high: 0 medium: 0 low: 0 potential: 0 policy: Safe", run.Output);
+        Assert.Matches($"{scanId} \\S+ \\S+ Done files: 1/1 high: 0 medium: 0 low: 0 potential: 0 policy: Confirmed", run.Output);
     }
 
     [Fact]

@@ -120,6 +120,21 @@ public class SerializationTests
     }
 
     [Fact]
+    public void Enums_AreWrittenByTheNamesTheirTypesDeclare()
+    {
+        var error = ScanError.Create(typeof(FileNotFoundError), new FileNotFoundError("x", "f", 0, 0, 0, 0, "m"), Guid.NewGuid(), "m", Stage.Scan, WorkType.Scan, "f", true, ErrorLevel.Error);
+        var metadata = new IssueFingerprintMetadata("k", IssueType.Fingerprint, IssueLevel.Low, "lib", "CVE-1", "79", null, null);
+        var issue = new IssueSca { Type = "CVE", ApprovalState = IssueApprovalState.Discard };
+
+        var json = JsonConvert.SerializeObject(new object[] { error, metadata });
+
+        Assert.Contains("\"level\":\"Error\"", json);
+        Assert.Contains("\"IssueType\":\"Fingerprint\"", json);
+        // The local store (LiteDB) writes an issue's enums by name.
+        Assert.Equal("Discard", LiteDB.BsonMapper.Global.ToDocument(issue)["ApprovalState"].AsString);
+    }
+
+    [Fact]
     public void UnknownErrorTypeName_IsRefused_ByTheFactoriesAndTheReader()
     {
         var unknown = new ErrorInfo<FileNotFoundError>("NoSuchError", new FileNotFoundError("x", "f", 0, 0, 0, 0, "m"), "m", false);

@@ -114,10 +114,10 @@ public class LiteStoreTests
         Assert.Equal(2, repository.GetHashSequences().Count);
         Assert.Equal(old.Counter, repository.GetIssues(second.Id).Last().Counter);
 
-        repository.UpdateStatusOfIssues(second.Id, [old.Id], IssueApprovalState.Approved);
+        repository.UpdateStatusOfIssues(second.Id, [old.Id], IssueApprovalState.Approval);
 
         Assert.Equal(2, repository.GetApprovedIssues(second.Id).Count);
-        Assert.Equal(IssueApprovalState.Approved, repository.GetIssueByHash(old.Id).ApprovalState);
+        Assert.Equal(IssueApprovalState.Approval, repository.GetIssueByHash(old.Id).ApprovalState);
         Assert.Equal(3, repository.GetProjectIssues(project.Id, IssueType.Configuration).Count);
     }
 

@@ -21,7 +21,7 @@ public class MigrationTests
 
         public override bool ConvertIssue(IssueContext<byte[]> context)
         {
-            context.IssueEntity.ApprovalState = IssueApprovalState.Approved;
+            context.IssueEntity.ApprovalState = IssueApprovalState.Approval;
             return true;
         }
     }
@@ -59,7 +59,7 @@ public class MigrationTests
             .Convert();
 
         Assert.Equal("Renamed", MessagePackSerializer.Deserialize<object[]>(projects.FindById(project.Id).Data, Lz4)[3]);
-        Assert.Equal(IssueApprovalState.Approved, issues.FindById(issue.Id).ApprovalState);
+        Assert.Equal(IssueApprovalState.Approval, issues.FindById(issue.Id).ApprovalState);
         Assert.Equal("Debug", MessagePackSerializer.Deserialize<Dictionary<string, object>>(issues.FindById(issue.Id).Data, Lz4)["Type"]);
         Assert.Equal(scanResult.ProjectId, scanResults.FindById(scanResult.Id).ProjectId);
         Assert.Equal("FileNotFoundError", errors.FindById(error.Id).ErrorType);

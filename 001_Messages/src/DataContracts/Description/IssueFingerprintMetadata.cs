@@ -16,7 +16,7 @@ public sealed class IssueFingerprintMetadata : IssueBaseMetadata
 {
     [SerializationConstructor]
     public IssueFingerprintMetadata(string key, IssueType issueType, IssueLevel level, string componentName,
-        string cveId, string cweId, CvssData cvss2, CvssData cvss3) : base(key, IssueType.KnownVulnerabilities, level)
+        string cveId, string cweId, CvssData cvss2, CvssData cvss3) : base(key, IssueType.Fingerprint, level)
     {
         ComponentName = componentName;
         CveId = cveId;

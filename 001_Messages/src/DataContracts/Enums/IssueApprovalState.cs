@@ -13,12 +13,8 @@ namespace Messages.DataContracts.Enums
 		AutoApproval,
 
 		/// <summary>
-		/// The names the stores' revisions give the same states, and the states they add.
+		/// The states the stores' revisions add.
 		/// </summary>
-		Approved = Approval,
-		AutoApproved = AutoApproval,
-		Rejected = Discard,
-		DISCARDED = Discard,
 		Pending = 5,
 		New,
 		Mitigated,

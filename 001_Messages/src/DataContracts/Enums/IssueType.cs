@@ -64,11 +64,6 @@ public enum IssueType : byte
     FingerprintSca = 9,
 
     /// <summary>
-    /// Known vulnerabilities of components: the name the fingerprint metadata gives its type.
-    /// </summary>
-    KnownVulnerabilities = Fingerprint,
-
-    /// <summary>
     /// Уязвимость обнаружена автоаудитом (smart contracts)
     /// </summary>
     [IgnoreEnumValue]

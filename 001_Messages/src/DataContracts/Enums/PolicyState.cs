@@ -12,14 +12,6 @@ namespace Messages.DataContracts.Enums
 
         Rejected = 1 << 0,
 
-        Confirmed = 1 << 1,
-
-        /// <summary>
-        /// The scan agent's names: a rejected result violates the policies and is refused, a
-        /// confirmed one is safe.
-        /// </summary>
-        Violated = Rejected,
-        Refuse = Rejected,
-        Safe = Confirmed
+        Confirmed = 1 << 1
     }
 }

@@ -109,14 +109,6 @@ namespace Messages.DataContracts.Enums
         /// so stored masks that contain them keep their meaning. A new kind needs a bit no member
         /// uses yet, 17 or higher.
         /// </summary>
-        Sca = 0b_000000010000000000000000u,
-
-        /// <summary>
-        /// Earlier names: CSharp for CSharpWinOnly, and OtherLanguages for the PmTaint engine that
-        /// scans the languages without an engine of their own.
-        /// </summary>
-        CSharp = CSharpWinOnly,
-
-        OtherLanguages = PmTaint
+        Sca = 0b_000000010000000000000000u
     }
 }

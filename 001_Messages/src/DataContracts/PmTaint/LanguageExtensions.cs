@@ -124,8 +124,8 @@ namespace Messages.DataContracts.PmTaint
         private static readonly Dictionary<ProgrammingLanguageGroup, ScanAppType> _langGroupToScanAppTypeMapping = new Dictionary<ProgrammingLanguageGroup, ScanAppType>
             {
                 { ProgrammingLanguageGroup.Java, ScanAppType.Java },
-                { ProgrammingLanguageGroup.CSharp, ScanAppType.CSharp },
-                { ProgrammingLanguageGroup.VB, ScanAppType.CSharp },
+                { ProgrammingLanguageGroup.CSharp, ScanAppType.CSharpWinOnly },
+                { ProgrammingLanguageGroup.VB, ScanAppType.CSharpWinOnly },
                 { ProgrammingLanguageGroup.Php, ScanAppType.PHP },
                 { ProgrammingLanguageGroup.JavaScript, ScanAppType.JavaScript },
                 { ProgrammingLanguageGroup.Python, ScanAppType.Python },
@@ -178,7 +178,7 @@ namespace Messages.DataContracts.PmTaint
         public static bool HasNonTaintMainLanguage(this ScanAppType type)
             => type == ScanAppType.None
                 || type.HasFlag(ScanAppType.Java)
-                || type.HasFlag(ScanAppType.CSharp)
+                || type.HasFlag(ScanAppType.CSharpWinOnly)
                 || type.HasFlag(ScanAppType.PHP)
                 || type.HasFlag(ScanAppType.Python)
                 || type.HasFlag(ScanAppType.JavaScript);

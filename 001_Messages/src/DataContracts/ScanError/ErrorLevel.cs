@@ -9,12 +9,6 @@ namespace Messages.DataContracts.ScanError
         Warn,
         Info,
         Debug,
-        Trace,
-
-        /// <summary>
-        /// The scan agent's names: Critical is its most severe level, Warning its Warn.
-        /// </summary>
-        Critical = Error,
-        Warning = Warn
+        Trace
     }
 }

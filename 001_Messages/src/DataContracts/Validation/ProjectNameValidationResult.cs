@@ -9,16 +9,5 @@ namespace Messages.DataContracts.Validation
         IsEmpty = 1,
         SpacesAtBeginningAndEnding = 2,
         InvalidLength = 3,
-
-        /// <summary>
-        /// The names the scan agent's revisions give the same results.
-        /// </summary>
-        Ok = Valid,
-        Success = Valid,
-        Empty = IsEmpty,
-        TrimNeeded = SpacesAtBeginningAndEnding,
-        SpacesAroundTheName = SpacesAtBeginningAndEnding,
-        TooLong = InvalidLength,
-        ExceedsLengthRestriction = InvalidLength,
     }
 }

@@ -13,13 +13,5 @@ namespace AI.Domain.Issue
         Medium = 4,
         High = 5,
         Critical = 6,
-
-        /// <summary>
-        /// The names the SQL store gives the same levels.
-        /// </summary>
-        POTENTIAL = Potential,
-        LOW = Low,
-        MEDIUM = Medium,
-        HIGH = High,
     }
 }

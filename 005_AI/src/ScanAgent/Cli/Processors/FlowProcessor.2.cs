@@ -706,7 +706,7 @@ namespace AI.ScanAgent.Cli.Processors
                 {
                     return 100;
                 }
-                else if (finishedScanResult.Statistic.PolicyState == PolicyState.Refuse)
+                else if (finishedScanResult.Statistic.PolicyState == PolicyState.Rejected)
                 {
                     return 10;
                 }
@@ -780,7 +780,7 @@ namespace AI.ScanAgent.Cli.Processors
             _logger.LogInformation("Policy state: {}", scanStatistic.PolicyState);
             // The policy rules are printed only when the state is not Safe, to show what was
             // checked.
-            if (scanStatistic.PolicyState != PolicyState.Safe)
+            if (scanStatistic.PolicyState != PolicyState.Confirmed)
             {
                 var securityPoliciesModel = await _apiFacade.ProjectApiClient.GetPoliciesRulesAsync(_project.Id);
                 LogPolicyRules(securityPoliciesModel.SecurityPolicies);
@@ -1125,7 +1125,7 @@ namespace AI.ScanAgent.Cli.Processors
             }
 
             var scanAgentError = scanErrors.FirstOrDefault(error =>
-                error.ErrorType == "ScanAgentError" && error.Level == ErrorLevel.Critical);
+                error.ErrorType == "ScanAgentError" && error.Level == ErrorLevel.Error);
             if (scanAgentError != null)
             {
                 return (scanAgentError.Error as ScanAgentErrorModel).ExitCode;

@@ -92,7 +92,7 @@ namespace AI.ScanAgent.Cli.Processors
                     await GetReportsAsync();
                 }
 
-                _policyApproved = scanResult.Statistic.PolicyState != PolicyState.Refuse;
+                _policyApproved = scanResult.Statistic.PolicyState != PolicyState.Rejected;
             }
             catch (Exception ex) when (ex.IsCanceledException())
             {

@@ -223,18 +223,18 @@ internal class ScanProcessor : BaseScanProcessor
     private bool ValidateProjectName(string projectName)
     {
         var result = ProjectValidator.ValidateName(projectName);
-        if (result != ProjectNameValidationResult.Ok)
+        if (result != ProjectNameValidationResult.Valid)
         {
             Console.WriteLine("Incorrect project name");
             switch (result)
             {
-                case ProjectNameValidationResult.Empty:
+                case ProjectNameValidationResult.IsEmpty:
                     Console.WriteLine("Cannot be empty");
                     break;
-                case ProjectNameValidationResult.TrimNeeded:
+                case ProjectNameValidationResult.SpacesAtBeginningAndEnding:
                     Console.WriteLine("No leading or trailing spaces");
                     break;
-                case ProjectNameValidationResult.TooLong:
+                case ProjectNameValidationResult.InvalidLength:
                     Console.WriteLine($"Up to {255} characters");
                     break;
             }
