@@ -11,7 +11,8 @@ public class PatternErrorDto : ErrorDetailsDto
 {
 	[JsonConstructor]
 	[SerializationConstructor]
-	public PatternErrorDto(string patternKey, string pattern, int beginLine, int beginColumn, int endLine,
+	public PatternErrorDto(string patternKey, string pattern, [JsonProperty("Line")] int beginLine,
+		[JsonProperty("Column")] int beginColumn, int endLine,
 		int endColumn, string message)
 	{
 		PatternKey = patternKey;
