@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
@@ -26,7 +27,7 @@ public abstract class ScanErrorDto : IScanErrorDto<ErrorDetailsDto>
 		// Keys are compared ignoring case, so "ScanTimeout" and "scantimeout" share one cached
 		// constructor.
 		_errorInfoCtors =
-			new Dictionary<string, Func<string, object, string, bool, string?, ErrorLevel, ScanErrorDto>>(
+			new ConcurrentDictionary<string, Func<string, object, string, bool, string?, ErrorLevel, ScanErrorDto>>(
 				StringComparer.OrdinalIgnoreCase);
 		_locker = new object();
 	}
