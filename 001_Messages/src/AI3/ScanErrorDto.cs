@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -41,7 +42,7 @@ namespace Messages.AI3
                     x => x.Key,
                     x => thisType.MakeGenericType(x.Value));
             // Ignores case, unlike SealedHeirs, which uses the default ordinal comparer.
-            _errorInfoCtors = new Dictionary<string, Func<string, object, string, bool, string, ErrorLevel, ScanErrorDto>>(StringComparer.OrdinalIgnoreCase);
+            _errorInfoCtors = new ConcurrentDictionary<string, Func<string, object, string, bool, string, ErrorLevel, ScanErrorDto>>(StringComparer.OrdinalIgnoreCase);
             _locker = new object();
         }
 
