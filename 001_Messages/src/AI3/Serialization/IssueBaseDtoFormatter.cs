@@ -28,6 +28,7 @@ namespace Messages.AI3.Serialization
             { IssueType.Fingerprint, DynamicObjectResolver.Instance.GetFormatter<IssueFingerprintDto>() },
             { IssueType.FingerprintSca, DynamicObjectResolver.Instance.GetFormatter<IssueFingerprintScaDto>() },
             { IssueType.Sca, DynamicObjectResolver.Instance.GetFormatter<IssueScaDto>() },
+            { IssueType.Pygrep, DynamicObjectResolver.Instance.GetFormatter<IssuePygrepDto>() },
         };
 
         public IssueBaseDto Deserialize(
@@ -35,7 +36,7 @@ namespace Messages.AI3.Serialization
             MessagePackSerializerOptions options)
         {
             // A nil value reads as a null issue.
-            if (reader.IsNil)
+            if (reader.TryReadNil())
             {
                 return null;
             }
@@ -64,6 +65,8 @@ namespace Messages.AI3.Serialization
                         return this.Deserialize<IssueFingerprintScaDto>(formatter, ref reader, options);
                     case IssueType.Sca:
                         return this.Deserialize<IssueScaDto>(formatter, ref reader, options);
+                    case IssueType.Pygrep:
+                        return this.Deserialize<IssuePygrepDto>(formatter, ref reader, options);
                 }
             }
 
