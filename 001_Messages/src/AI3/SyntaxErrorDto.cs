@@ -7,8 +7,7 @@ namespace Messages.AI3
     {
         /// <summary>
         /// Point form: the span ends where it starts. Both serializers use this constructor, and
-        /// EndLine and EndColumn have no setter, so after deserialization they equal Line and
-        /// Column.
+        /// then set EndLine and EndColumn from the written values.
         /// </summary>
         [JsonConstructor, MessagePack.SerializationConstructor]
         public SyntaxErrorDto(string file, int line, int column, string actualValue, string expectedValue, string message)
@@ -49,9 +48,9 @@ namespace Messages.AI3
         public string Message { get; }
 
         [MessagePack.Key(6)]
-        public int EndLine { get; }
+        public int EndLine { get; set; }
 
         [MessagePack.Key(7)]
-        public int EndColumn { get; }
+        public int EndColumn { get; set; }
     }
 }

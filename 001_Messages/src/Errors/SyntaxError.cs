@@ -16,8 +16,8 @@ namespace Messages.Errors
     public sealed class SyntaxError : ErrorBase, IEquatable<ErrorBase>
     {
         /// <summary>
-        /// Constructor used by both serializers; it sets the end position equal to the start, so
-        /// the span covers a single point.
+        /// Constructor used by both serializers; they then set EndLine and EndColumn from the
+        /// written values.
         /// </summary>
         [JsonConstructor]
         [SerializationConstructor]
@@ -59,10 +59,10 @@ namespace Messages.Errors
         public string Message { get; }
 
         [Key("endLine")]
-        public int EndLine { get; }
+        public int EndLine { get; set; }
 
         [Key("endColumn")]
-        public int EndColumn { get; }
+        public int EndColumn { get; set; }
 
         [IgnoreMember]
         [JsonIgnore]
