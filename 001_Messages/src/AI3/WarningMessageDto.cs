@@ -3,7 +3,6 @@ namespace Messages.AI3
     using System.Collections.Generic;
     using MessagePack;
     using Newtonsoft.Json;
-    using Newtonsoft.Json.Converters;
 
     /// <summary>
     /// Class used to represent and transfer of vulnerability related StepMessage warnings.
@@ -32,7 +31,7 @@ namespace Messages.AI3
         /// <summary>
         /// Gets the type of the warning.
         /// </summary>
-        [JsonProperty("WarningType"), JsonConverter(typeof(StringEnumConverter))]
+        [JsonProperty("WarningType")]
         [Key(0)]
         public string Type { get; }
 

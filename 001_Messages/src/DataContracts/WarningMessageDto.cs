@@ -1,7 +1,6 @@
 using MessagePack;
 using Messages.Infrascture.Enums;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
 using System.Collections.Generic;
 
 namespace Messages.DataContracts
