@@ -45,7 +45,7 @@ namespace Messages.Common
         /// </summary>
         public sealed override Task CompletionTask
         {
-            get => _queueLimit > 0 ? _notifyLimitedChain.WaitHandleQueueAsync() : _notifyChain.Task;
+            get => (_queueLimit > 0 ? _notifyLimitedChain?.WaitHandleQueueAsync() : _notifyChain?.Task) ?? Task.CompletedTask;
         }
 
         public sealed override bool IsEmpty

@@ -40,10 +40,10 @@ namespace Messages.Common.Notifier
         }
 
         /// <summary>
-        /// Reads the chain picked by the limit, so with a null callback neither chain exists and
-        /// this dereferences null.
+        /// Reads the chain picked by the limit; with a null callback neither chain exists and
+        /// this is a completed task.
         /// </summary>
-        public sealed override Task CompletionTask => _queueLimit > 0 ? _notifyLimitedChain.WaitHandleQueueAsync() : _notifyChain.Task;
+        public sealed override Task CompletionTask => (_queueLimit > 0 ? _notifyLimitedChain?.WaitHandleQueueAsync() : _notifyChain?.Task) ?? Task.CompletedTask;
 
         public sealed override bool IsEmpty => _onChanged == null;
 

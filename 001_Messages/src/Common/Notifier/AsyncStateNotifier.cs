@@ -42,7 +42,7 @@ namespace Messages.Common.Notifier
             }
         }
 
-        public sealed override Task CompletionTask => _queueLimit > 0 ? _notifyLimitedChain.WaitHandleQueueAsync() : _notifyChain.Task;
+        public sealed override Task CompletionTask => (_queueLimit > 0 ? _notifyLimitedChain?.WaitHandleQueueAsync() : _notifyChain?.Task) ?? Task.CompletedTask;
         public sealed override bool IsEmpty => _onChanged == null;
 
         protected sealed override bool CanEnqueue()
