@@ -106,6 +106,7 @@ namespace Messages.Common
                 {
                     case IssueVulnerability vuln:
                         EntryPoint = vuln.EntryPoint;
+                        VulnerableExpression = vuln.VulnerableExpression;
                         DataTrace = vuln.DataTrace;
                         IsSecondOrder = vuln.IsSecondOrder;
                         Exploit = vuln.Exploit;

@@ -85,6 +85,7 @@ public class ScanCompareHelper
             {
                 case IssueVulnerability issueVulnerability:
                     EntryPoint = issueVulnerability.EntryPoint;
+                    VulnerableExpression = issueVulnerability.VulnerableExpression;
                     DataTrace = issueVulnerability.DataTrace;
                     IsSecondOrder = issueVulnerability.IsSecondOrder;
                     Exploit = issueVulnerability.Exploit;
