@@ -113,7 +113,7 @@ public abstract class DeltaBase
             if (pair.Value is DeltaBase nestedExtended)
                 result[pair.Key] = JToken.Parse(nestedExtended.GetDelta(resetTracker));
             else
-                result[pair.Key] = JToken.FromObject(pair.Value);
+                result[pair.Key] = pair.Value is null ? JValue.CreateNull() : JToken.FromObject(pair.Value);
 
         if (resetTracker)
             dict.Clear();
