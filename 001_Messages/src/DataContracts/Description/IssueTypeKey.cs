@@ -40,12 +40,15 @@ public readonly struct IssueTypeKey : IEquatable<IssueTypeKey>
     public bool Equals(IssueTypeKey other)
     {
         var type = other.Type;
+        var thisType = Type;
 
         // OldScan Fingerprints are based on issues
         if (type == IssueType.BlackBox)
             type = IssueType.Vulnerability;
+        if (thisType == IssueType.BlackBox)
+            thisType = IssueType.Vulnerability;
 
-        return Type == type &&
+        return thisType == type &&
                Value.OrdinalIgnoreCaseEquals(other.Value);
     }
 }
