@@ -4,6 +4,7 @@ using AI.Reflection.FluentILGenerator;
 using MessagePack;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -72,7 +73,7 @@ namespace Messages.Errors {
 
 		private static object _locker = new object();
 		private static IDictionary<string, Func<string, object, string, bool, string, ErrorLevel, ErrorInfo>> _errorInfoCtors { get; }
-			= new Dictionary<string, Func<string, object, string, bool, string, ErrorLevel, ErrorInfo>>(StringComparer.OrdinalIgnoreCase);
+			= new ConcurrentDictionary<string, Func<string, object, string, bool, string, ErrorLevel, ErrorInfo>>(StringComparer.OrdinalIgnoreCase);
 
 		[JsonConstructor]
 		[SerializationConstructor]

@@ -45,9 +45,15 @@ namespace Messages.DataContracts.ErrorInfo
         {
             if (SealedHeirs.TryGetValue(errorType.Name, out Type createType))
             {
-                // The read happens outside the lock, so two threads may each build a delegate.
+                // The build happens outside the lock, so two threads may each build a delegate.
                 // Only the first one is stored, and either works.
-                if (!_errorInfoCtors.TryGetValue(errorType.Name, out Func<string, object, string, bool, string, ErrorLevel, ErrorInfo> ctor))
+                Func<string, object, string, bool, string, ErrorLevel, ErrorInfo> ctor;
+                bool found;
+                lock (_locker)
+                {
+                    found = _errorInfoCtors.TryGetValue(errorType.Name, out ctor);
+                }
+                if (!found)
                 {
                     // Looks up the public constructor that takes errorType in the second
                     // parameter.
