@@ -66,13 +66,19 @@ namespace Messages.DataContracts.Issue.Rvp
         }
 
         /// <summary>
-        /// Hashes the arguments in order, so a OR b and b OR a can hash differently even though
-        /// they compare equal; keep this in mind when using these as keys.
+        /// Hashes the arguments in order, except for LogicalOr and LogicalAnd, whose arguments are
+        /// hashed independently of order so that a OR b and b OR a hash the same.
         /// </summary>
         public override int GetHashCode()
         {
             var hashCode = new HashCode(100853);
             hashCode = hashCode.Add((int) Operation);
+            if (Operation == BinaryOperationType.LogicalOr || Operation == BinaryOperationType.LogicalAnd)
+            {
+                hashCode = hashCode.Add((Argument1?.GetHashCode() ?? 0) ^ (Argument2?.GetHashCode() ?? 0));
+                return hashCode;
+            }
+
             hashCode = hashCode.Add(Argument1);
             hashCode = hashCode.Add(Argument2);
             return hashCode;
