@@ -546,6 +546,7 @@ namespace Messages.DataContracts.OldScanSettings
              && ProgrammingLanguage == other.Common.ProgrammingLanguage
              && ScanAppType == other.Common.ScanAppType
              && RootFolder.OrdinalIgnoreCaseEquals(other.Common.RootFolder)
+             && ScanTarget.OrdinalIgnoreCaseEquals(other.Common.ScanTarget)
              && SourceSettings.SafeEquals(other.Common.SourceSettings)
              && ActualScanTarget.OrdinalIgnoreCaseEquals(other.Common.ActualScanTarget)
              && Site.OrdinalIgnoreCaseEquals(other.Common.Site)
