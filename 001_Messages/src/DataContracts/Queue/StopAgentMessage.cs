@@ -24,7 +24,7 @@ namespace Messages.DataContracts.Queue
         /// The misspelled parameter name still binds to ScanResultId through the constructor.
         /// </summary>
         [JsonConstructor, SerializationConstructor]
-        public StopAgentMessage(Guid id, Guid scanResutId)
+        public StopAgentMessage(Guid id, [JsonProperty(nameof(ScanResultId))] Guid scanResutId)
             : base(id) =>
             ScanResultId = scanResutId;
 
