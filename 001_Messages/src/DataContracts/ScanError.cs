@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
@@ -36,7 +37,7 @@ namespace Messages.DataContracts
             var thisType = typeof(ScanError<>);
             // Pairs every sealed error type name with its closed ScanError<T> type.
             SealedHeirs = ErrorBase.SealedHeirs.ToDictionary(x => x.Key, x => thisType.MakeGenericType(x.Value));
-            _scanErrorCtors = new Dictionary<string, Func<Guid, byte[], Guid, string, ErrorBase, string, Stage, WorkType, string, bool, ErrorLevel, ScanError>>();
+            _scanErrorCtors = new ConcurrentDictionary<string, Func<Guid, byte[], Guid, string, ErrorBase, string, Stage, WorkType, string, bool, ErrorLevel, ScanError>>();
             _locker = new object();
         }
 
