@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Emit;
@@ -38,7 +39,7 @@ namespace Messages.DataContracts.ScanError.Abstract
             ScanError.SealedHeirs = Errors.Abstract.ErrorBase.SealedHeirs.ToDictionary(
                 x => x.Key, x => thisType.MakeGenericType(x.Value)
             );
-            ScanError._scanErrorCtors = new Dictionary<string, Func<Guid, byte[], Guid, string, Errors.Abstract.ErrorBase, string, Stage, WorkType, string, bool, ErrorLevel, ScanError>>();
+            ScanError._scanErrorCtors = new ConcurrentDictionary<string, Func<Guid, byte[], Guid, string, Errors.Abstract.ErrorBase, string, Stage, WorkType, string, bool, ErrorLevel, ScanError>>();
             ScanError._locker = new object();
         }
 
