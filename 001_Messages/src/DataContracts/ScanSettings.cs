@@ -591,6 +591,7 @@ namespace Messages.DataContracts
                    && ScanAppType == other.Common.ScanAppType
                    && RootFolder.OrdinalIgnoreCaseEquals(other.Common.RootFolder)
                    && SourceSettings.SafeEquals(other.Common.SourceSettings)
+                   && ScanTarget.OrdinalIgnoreCaseEquals(other.Common.ScanTarget)
                    && ActualScanTarget.OrdinalIgnoreCaseEquals(other.Common.ActualScanTarget)
                    && Site.OrdinalIgnoreCaseEquals(other.Common.Site)
                    && SkipFileFormats.SafeSequenceEqual(other.Common.SkipFileFormats, StringComparer.OrdinalIgnoreCase)
