@@ -236,11 +236,12 @@ namespace Messages.DataContracts.ScanSettings
 
         public bool Equals(ScanSettings other)
         {
-            // Id is not compared. Every sub-settings object is dereferenced without a null check,
-            // so both sides must have all of them set, or this throws NullReferenceException. The
+            // Id is not compared. A sub-settings object that is null on both sides counts as
+            // equal, and one that is null on only one side counts as different. The
             // comparison follows the && chain and stops at the first difference.
             return other != null
                 && Name.OrdinalEquals(other.Name, true)
+                && (CommonSettings is null && other.CommonSettings is null || CommonSettings != null && other.CommonSettings != null
                 && CommonSettings.ReportMailSenderParameters.SafeEquals(other.CommonSettings.ReportMailSenderParameters)
                 && CommonSettings.UseSecurityPolicies == other.CommonSettings.UseSecurityPolicies
                 && CommonSettings.Scope.OrdinalEquals(other.CommonSettings.Scope, true)
@@ -262,35 +263,44 @@ namespace Messages.DataContracts.ScanSettings
                 && CommonSettings.DisabledTypes.SafeSequenceEqual(other.CommonSettings.DisabledTypes, StringComparer.Ordinal, false)
                 && CommonSettings.FileFolderExclusions.OrdinalIgnoreCaseEquals(other.CommonSettings.FileFolderExclusions, true)
                 && CommonSettings.UseSecurityPolicies == other.CommonSettings.UseSecurityPolicies
-                && CommonSettings.UseSastRules == other.CommonSettings.UseSastRules
+                && CommonSettings.ScanTarget.OrdinalIgnoreCaseEquals(other.CommonSettings.ScanTarget, true)
+                && CommonSettings.DisabledPatterns.SafeSequenceEqual(other.CommonSettings.DisabledPatterns, StringComparer.Ordinal, false)
+                && CommonSettings.EnabledPatterns.SafeSequenceEqual(other.CommonSettings.EnabledPatterns, StringComparer.Ordinal, false)
+                && CommonSettings.UseSastRules == other.CommonSettings.UseSastRules)
+                && (BlackBoxSettings is null && other.BlackBoxSettings is null || BlackBoxSettings != null && other.BlackBoxSettings != null
                 && BlackBoxSettings.Level == other.BlackBoxSettings.Level
                 && BlackBoxSettings.ScanScope == other.BlackBoxSettings.ScanScope
                 && HeadersEquals(BlackBoxSettings.CustomHeaders, other.BlackBoxSettings.CustomHeaders)
                 && BlackBoxSettings.Authentication.SafeEquals(other.BlackBoxSettings.Authentication)
                 && other.BlackBoxSettings.ConfigurationPath.SafeEquals(BlackBoxSettings.ConfigurationPath)
                 && BlackBoxSettings.ProxySettings.SafeEquals(other.BlackBoxSettings.ProxySettings)
-                && BlackBoxSettings.BindAddress.OrdinalIgnoreCaseEquals(other.BlackBoxSettings.BindAddress, true)
+                && BlackBoxSettings.BindAddress.OrdinalIgnoreCaseEquals(other.BlackBoxSettings.BindAddress, true))
+                && (DotNetSettings is null && other.DotNetSettings is null || DotNetSettings != null && other.DotNetSettings != null
                 && DotNetSettings.ProjectType == other.DotNetSettings.ProjectType
                 && NormalizeRelativePath(DotNetSettings.SolutionFile).OrdinalIgnoreCaseEquals(NormalizeRelativePath(other.DotNetSettings.SolutionFile), true)
                 && NormalizeRelativePath(DotNetSettings.WebSiteFolder).OrdinalIgnoreCaseEquals(NormalizeRelativePath(other.DotNetSettings.WebSiteFolder), true)
                 && DotNetSettings.DownloadDependencies == other.DotNetSettings.DownloadDependencies
                 && DotNetSettings.UsePublicAnalysisMethod == other.DotNetSettings.UsePublicAnalysisMethod
                 && DotNetSettings.UseEntryPointAnalysisMethod == other.DotNetSettings.UseEntryPointAnalysisMethod
-                && DotNetSettings.CustomParameters.OrdinalEquals(other.DotNetSettings.CustomParameters, true)
+                && DotNetSettings.CustomParameters.OrdinalEquals(other.DotNetSettings.CustomParameters, true))
+                && (JsaDotNetSettings is null && other.JsaDotNetSettings is null || JsaDotNetSettings != null && other.JsaDotNetSettings != null
                 && JsaDotNetSettings.ProjectType == other.JsaDotNetSettings.ProjectType
                 && NormalizeRelativePath(JsaDotNetSettings.SolutionFile).OrdinalIgnoreCaseEquals(NormalizeRelativePath(other.JsaDotNetSettings.SolutionFile), true)
                 && NormalizeRelativePath(JsaDotNetSettings.WebSiteFolder).OrdinalIgnoreCaseEquals(NormalizeRelativePath(other.JsaDotNetSettings.WebSiteFolder), true)
                 && JsaDotNetSettings.DownloadDependencies == other.JsaDotNetSettings.DownloadDependencies
                 && JsaDotNetSettings.UsePublicAnalysisMethod == other.JsaDotNetSettings.UsePublicAnalysisMethod
                 && JsaDotNetSettings.UseEntryPointAnalysisMethod == other.JsaDotNetSettings.UseEntryPointAnalysisMethod
-                && JsaDotNetSettings.CustomParameters.OrdinalEquals(other.JsaDotNetSettings.CustomParameters, true)
+                && JsaDotNetSettings.CustomParameters.OrdinalEquals(other.JsaDotNetSettings.CustomParameters, true))
+                && (GoSettings is null && other.GoSettings is null || GoSettings != null && other.GoSettings != null
                 && GoSettings.UsePublicAnalysisMethod == other.GoSettings.UsePublicAnalysisMethod
                 && GoSettings.UseEntryPointAnalysisMethod == other.GoSettings.UseEntryPointAnalysisMethod
-                && GoSettings.CustomParameters.OrdinalEquals(other.GoSettings.CustomParameters, true)
+                && GoSettings.CustomParameters.OrdinalEquals(other.GoSettings.CustomParameters, true))
+                && (JavaScriptSettings is null && other.JavaScriptSettings is null || JavaScriptSettings != null && other.JavaScriptSettings != null
                 && JavaScriptSettings.DownloadDependencies == other.JavaScriptSettings.DownloadDependencies
                 && JavaScriptSettings.UsePublicAnalysisMethod == other.JavaScriptSettings.UsePublicAnalysisMethod
                 && JavaScriptSettings.UseEntryPointAnalysisMethod == other.JavaScriptSettings.UseEntryPointAnalysisMethod
-                && JavaScriptSettings.CustomParameters.OrdinalEquals(other.JavaScriptSettings.CustomParameters, true)
+                && JavaScriptSettings.CustomParameters.OrdinalEquals(other.JavaScriptSettings.CustomParameters, true))
+                && (JavaSettings is null && other.JavaSettings is null || JavaSettings != null && other.JavaSettings != null
                 && JavaSettings.JavaParameters.OrdinalEquals(other.JavaSettings.JavaParameters, true)
                 && JavaSettings.JavaVersion == other.JavaSettings.JavaVersion
                 && JavaSettings.UserPackagePrefixes.OrdinalEquals(other.JavaSettings.UserPackagePrefixes, true)
@@ -299,29 +309,35 @@ namespace Messages.DataContracts.ScanSettings
                 && JavaSettings.DependenciesPath.OrdinalEquals(other.JavaSettings.DependenciesPath, true)
                 && JavaSettings.UsePublicAnalysisMethod == other.JavaSettings.UsePublicAnalysisMethod
                 && JavaSettings.UseEntryPointAnalysisMethod == other.JavaSettings.UseEntryPointAnalysisMethod
-                && JavaSettings.CustomParameters.OrdinalEquals(other.JavaSettings.CustomParameters, true)
+                && JavaSettings.CustomParameters.OrdinalEquals(other.JavaSettings.CustomParameters, true))
+                && (PhpSettings is null && other.PhpSettings is null || PhpSettings != null && other.PhpSettings != null
                 && PhpSettings.DownloadDependencies == other.PhpSettings.DownloadDependencies
                 && PhpSettings.UsePublicAnalysisMethod == other.PhpSettings.UsePublicAnalysisMethod
                 && PhpSettings.UseEntryPointAnalysisMethod == other.PhpSettings.UseEntryPointAnalysisMethod
-                && PhpSettings.CustomParameters.OrdinalEquals(other.PhpSettings.CustomParameters, true)
+                && PhpSettings.CustomParameters.OrdinalEquals(other.PhpSettings.CustomParameters, true))
+                && (PmTaintSettings is null && other.PmTaintSettings is null || PmTaintSettings != null && other.PmTaintSettings != null
                 && PmTaintSettings.UsePmAnalysis == other.PmTaintSettings.UsePmAnalysis
                 && PmTaintSettings.UseTaintAnalysis == other.PmTaintSettings.UseTaintAnalysis
                 && PmTaintSettings.UseCustomPmRules == other.PmTaintSettings.UseCustomPmRules
                 && PmTaintSettings.UsePublicAnalysisMethod == other.PmTaintSettings.UsePublicAnalysisMethod
                 && PmTaintSettings.UseEntryPointAnalysisMethod == other.PmTaintSettings.UseEntryPointAnalysisMethod
-                && PmTaintSettings.CustomParameters.OrdinalEquals(other.PmTaintSettings.CustomParameters, true)
+                && PmTaintSettings.CustomParameters.OrdinalEquals(other.PmTaintSettings.CustomParameters, true))
+                && (PythonSettings is null && other.PythonSettings is null || PythonSettings != null && other.PythonSettings != null
                 && PythonSettings.DownloadDependencies == other.PythonSettings.DownloadDependencies
                 && PythonSettings.DependenciesPath.OrdinalEquals(other.PythonSettings.DependenciesPath, true)
                 && PythonSettings.UsePublicAnalysisMethod == other.PythonSettings.UsePublicAnalysisMethod
                 && PythonSettings.UseEntryPointAnalysisMethod == other.PythonSettings.UseEntryPointAnalysisMethod
-                && PythonSettings.CustomParameters.OrdinalEquals(other.PythonSettings.CustomParameters, true)
+                && PythonSettings.CustomParameters.OrdinalEquals(other.PythonSettings.CustomParameters, true))
+                && (PygrepSettings is null && other.PygrepSettings is null || PygrepSettings != null && other.PygrepSettings != null
                 && PygrepSettings.CustomParameters.OrdinalEquals(other.PygrepSettings.CustomParameters, true)
-                && PygrepSettings.RulesDirPath.OrdinalEquals(other.PygrepSettings.RulesDirPath, true)
+                && PygrepSettings.RulesDirPath.OrdinalEquals(other.PygrepSettings.RulesDirPath, true))
+                && (RubySettings is null && other.RubySettings is null || RubySettings != null && other.RubySettings != null
                 && RubySettings.UsePublicAnalysisMethod == other.RubySettings.UsePublicAnalysisMethod
                 && RubySettings.UseEntryPointAnalysisMethod == other.RubySettings.UseEntryPointAnalysisMethod
-                && RubySettings.CustomParameters.OrdinalEquals(other.RubySettings.CustomParameters, true)
+                && RubySettings.CustomParameters.OrdinalEquals(other.RubySettings.CustomParameters, true))
+                && (ScaSettings is null && other.ScaSettings is null || ScaSettings != null && other.ScaSettings != null
                 && ScaSettings.CustomParameters.OrdinalEquals(other.ScaSettings.CustomParameters, true)
-                && ScaSettings.BuildDependenciesGraph == other.ScaSettings.BuildDependenciesGraph;
+                && ScaSettings.BuildDependenciesGraph == other.ScaSettings.BuildDependenciesGraph);
 
             // Compares two header lists element by element. Each header is a string array,
             // compared in position order. Reordered headers count as different.
