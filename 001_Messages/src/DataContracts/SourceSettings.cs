@@ -39,12 +39,11 @@ namespace Messages.DataContracts
 
       public bool Equals(SourceSettings other)
       {
-         // UpdaterInfo is compared with ==, which is reference equality because UpdaterInfo does
-         // not override the operator.
+         // UpdaterInfo is compared by value through its Equals overload; two nulls are equal.
          return other != null &&
                 other.SourceType == SourceType &&
                 other.LastDateTimeUpdate == LastDateTimeUpdate &&
-                other.UpdaterInfo == UpdaterInfo &&
+                (other.UpdaterInfo == UpdaterInfo || (UpdaterInfo != null && UpdaterInfo.Equals(other.UpdaterInfo))) &&
                 other.IsHidePathAndUser == IsHidePathAndUser &&
                 other.ScanTargetName.OrdinalEquals(ScanTargetName, false);
       }

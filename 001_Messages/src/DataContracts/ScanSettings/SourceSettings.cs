@@ -43,8 +43,8 @@ namespace Messages.DataContracts.ScanSettings
         public IReadOnlyDictionary<ProgrammingLanguages, decimal> LangPercentDistribution { get; set; }
 
         /// <summary>
-        /// UpdaterInfo is compared by reference, so two equal but separate UpdaterInfo objects make
-        /// the settings unequal. LangPercentDistribution is not compared.
+        /// UpdaterInfo is compared by value; two nulls are equal. LangPercentDistribution is not
+        /// compared.
         /// </summary>
         public bool Equals(SourceSettings other)
         {
@@ -53,7 +53,7 @@ namespace Messages.DataContracts.ScanSettings
 
             return this.SourceType == other.SourceType &&
                    this.LastDateTimeUpdate == other.LastDateTimeUpdate &&
-                   ReferenceEquals(this.UpdaterInfo, other.UpdaterInfo) &&
+                   (ReferenceEquals(this.UpdaterInfo, other.UpdaterInfo) || this.UpdaterInfo != null && this.UpdaterInfo.Equals(other.UpdaterInfo)) &&
                    this.IsHidePathAndUser == other.IsHidePathAndUser &&
                    this.ScanTargetName.OrdinalEquals(other.ScanTargetName, false);
         }
