@@ -115,7 +115,7 @@ namespace Messages.DataContracts
 
       public TicketLink Deserialize(ref MessagePack.MessagePackReader reader, MessagePack.MessagePackSerializerOptions options)
       {
-         if (reader.IsNil)
+         if (reader.TryReadNil())
          {
             return null;
          } 
