@@ -90,12 +90,12 @@ namespace Messages.DataContracts.VFS.Infrastructure
 		}
 
 		/// <summary>
-		/// Keys come from NodePath here, not PhysicalPath, and the dictionary uses the default
-		/// case-sensitive comparer. Duplicate relative paths throw.
+		/// Keys come from PhysicalPath here, and the dictionary ignores case. Duplicate physical
+		/// paths throw.
 		/// </summary>
 		public Vfs(Guid scanResultId,
 			string rootNodePath, IEnumerable<Node> nodes) : this(Guid.NewGuid(),
-			scanResultId, rootNodePath, nodes.ToDictionary(x => x.NodePath, x => x))
+			scanResultId, rootNodePath, nodes.ToDictionary(x => x.PhysicalPath, x => x, StringComparer.OrdinalIgnoreCase))
 		{
 		}
 
@@ -108,7 +108,7 @@ namespace Messages.DataContracts.VFS.Infrastructure
 		public Vfs(Guid id,
 			Guid scanResultId,
 			string rootNodePath,
-			IReadOnlyCollection<Node> physicalNodes) : this(id, scanResultId, rootNodePath, physicalNodes.ToDictionary(node => node.NodePath))
+			IReadOnlyCollection<Node> physicalNodes) : this(id, scanResultId, rootNodePath, physicalNodes.ToDictionary(node => node.PhysicalPath, StringComparer.OrdinalIgnoreCase))
 		{
 		}
 
