@@ -66,10 +66,10 @@ namespace Messages.DataContracts.VFS
         }
         
         /// <summary>
-        /// ToDictionary throws on two nodes with the same NodePath; the map is keyed by NodePath
-        /// here, not PhysicalPath, and uses the default case-sensitive comparer.
+        /// ToDictionary throws on two nodes with the same PhysicalPath; the map is keyed by
+        /// PhysicalPath, case-insensitive.
         /// </summary>
-        public Vfs(Guid scanResultId, string rootNodePath, IEnumerable<Node> nodes) : this(Guid.NewGuid(), scanResultId, rootNodePath, nodes.ToDictionary(x => x.NodePath, x => x))
+        public Vfs(Guid scanResultId, string rootNodePath, IEnumerable<Node> nodes) : this(Guid.NewGuid(), scanResultId, rootNodePath, nodes.ToDictionary(x => x.PhysicalPath, x => x, StringComparer.OrdinalIgnoreCase))
         {
         }
         
