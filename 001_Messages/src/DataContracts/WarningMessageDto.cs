@@ -27,7 +27,7 @@ namespace Messages.DataContracts
         /// <summary>
         /// Warning message type.
         /// </summary>
-        [Key(0), JsonConverter(typeof(StringEnumConverter))]
+        [Key(0)]
         [JsonProperty("WarningType")]
         public string Type { get; }
 
