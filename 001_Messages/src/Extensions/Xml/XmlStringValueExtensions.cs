@@ -6,9 +6,9 @@ public static class XmlStringValueExtensions
 {
 	public static string Escape(this string str)
 	{
-		// Only '<' is replaced. Null or whitespace strings are returned as they are.
+		// '&', '<' and '"' are replaced. Null or whitespace strings are returned as they are.
 		return str.IsNullOrWhiteSpace()
 			       ? str
-			       : str.Replace("<", "&lt;");
+			       : str.Replace("&", "&amp;").Replace("<", "&lt;").Replace("\"", "&quot;");
 	}
 }
