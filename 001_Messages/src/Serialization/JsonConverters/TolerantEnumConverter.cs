@@ -10,9 +10,9 @@ namespace Messages.Serialization.JsonConverters
     {
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            // Non-string tokens make the cast give null, which also takes the default path, so
-            // integer tokens never reach the base parser.
-            if (reader.TokenType == JsonToken.Null || string.IsNullOrWhiteSpace(reader.Value as string))
+            // Only null tokens and blank string tokens take the default path, so
+            // integer tokens reach the base parser.
+            if (reader.TokenType == JsonToken.Null || (reader.TokenType == JsonToken.String && string.IsNullOrWhiteSpace(reader.Value as string)))
             {
                 return GetDefault(objectType);
             }
