@@ -11,7 +11,7 @@ namespace Messages.Serialization
     {
         public Type Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
         {
-            if (reader.IsNil)
+            if (reader.TryReadNil())
             {
                 return null;
             }

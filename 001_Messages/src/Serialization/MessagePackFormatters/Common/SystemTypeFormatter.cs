@@ -11,7 +11,7 @@ public sealed class SystemTypeFormatter : IMessagePackFormatter<Type>
 {
 	public Type Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
 	{
-		if (reader.IsNil)
+		if (reader.TryReadNil())
 		{
 			return null;
 		}
