@@ -33,7 +33,7 @@ namespace Messages.Serialization
 
         public IssueBase Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
         {
-            if (reader.IsNil)
+            if (reader.TryReadNil())
             {
                 return null;
             }

@@ -34,7 +34,7 @@ namespace Messages.Serialization
 
         public IssueDescriptionBase Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
         {
-            if (reader.IsNil)
+            if (reader.TryReadNil())
             {
                 return null;
             }

@@ -51,7 +51,7 @@ namespace Messages.Serialization
 
         public IReadOnlyDictionary<string, IReadOnlyCollection<string>> Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
         {
-            if (reader.IsNil)
+            if (reader.TryReadNil())
             {
                 return null;
             }

@@ -54,7 +54,7 @@ namespace Messages.Serialization
 
         public ScanError Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
         {
-            if (reader.IsNil)
+            if (reader.TryReadNil())
             {
                 return null;
             }

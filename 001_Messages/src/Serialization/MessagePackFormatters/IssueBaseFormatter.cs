@@ -34,7 +34,7 @@ namespace Messages.Serialization.MessagePackFormatters
 
 		public IssueBase Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
 		{
-			if (reader.IsNil)
+			if (reader.TryReadNil())
 			{
 				return null;
 			}

@@ -52,7 +52,7 @@ namespace Messages.Serialization.MessagePackFormatters
 
 		public ScanError Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
 		{
-			if (reader.IsNil)
+			if (reader.TryReadNil())
 			{
 				return null;
 			}

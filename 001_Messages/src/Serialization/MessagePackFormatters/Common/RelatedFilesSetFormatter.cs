@@ -50,7 +50,7 @@ namespace Messages.Serialization.MessagePackFormatters.Common
 		/// </summary>
 		public IReadOnlyDictionary<string, IReadOnlyCollection<string>> Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
 		{
-			if (reader.IsNil)
+			if (reader.TryReadNil())
 			{
 				return null;
 			}
