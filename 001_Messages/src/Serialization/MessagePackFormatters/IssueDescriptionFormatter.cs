@@ -32,7 +32,7 @@ namespace Messages.Serialization.MessagePackFormatters
 
 		public IssueDescriptionBase Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
 		{
-			if (reader.IsNil)
+			if (reader.TryReadNil())
 			{
 				return null;
 			}
