@@ -27,7 +27,7 @@ namespace Messages.Serialization.MessagePackFormatters
 
 		public IssueBaseMetadata Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options)
 		{
-			if (reader.IsNil)
+			if (reader.TryReadNil())
 			{
 				return null;
 			}
