@@ -262,7 +262,7 @@ namespace Messages.TrackerContracts {
         /// the concrete formatter.
         /// </summary>
         public Credentials Deserialize(ref MessagePackReader reader, MessagePackSerializerOptions options) {
-            if (reader.IsNil)
+            if (reader.TryReadNil())
                 return null;
             var reader2 = reader.CreatePeekPropertyReader("type");
             // The type is read as an integer, so MessagePack stores AuthType by its numeric value;
