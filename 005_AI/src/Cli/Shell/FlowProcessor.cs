@@ -138,8 +138,7 @@ namespace AI.Cli.Shell
 			try
 			{
 				// If StartScanAsync throws an EnterpriseApiException with any other error code, it
-				// is caught and left unhandled here, execution continues, and _scanResultId keeps
-				// its previous value.
+				// is rethrown to the caller.
 				_scanResultId = await _apiFacade.ScanApiClient.StartScanAsync(_project.Id, _isIncremental ? ScanType.Incremental : ScanType.Full, _additionalParameters);
 			}
 			catch (EnterpriseApiException apiEx)
@@ -156,6 +155,7 @@ namespace AI.Cli.Shell
 				{
 					return 31;
 				}
+				throw;
 			}
 
 			_logger.LogInformation("The scan is sent to the queue");
@@ -364,6 +364,11 @@ namespace AI.Cli.Shell
 				if (!_noWait)
 				{
 					ScanResultModel scanResultWaited = await WaitScanFinishAsync();
+
+					if (scanResultWaited.Progress.Stage == Stage.Failed)
+					{
+						return GetExitCodeByErrors(await _apiFacade.ProjectApiClient.GetScanErrorsAsync(_project.Id, scanResultWaited.Id));
+					}
 
 					if (scanResultWaited.Progress.Stage == Stage.Aborted)
 					{

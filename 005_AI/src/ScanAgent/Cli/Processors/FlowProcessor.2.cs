@@ -697,11 +697,15 @@ namespace AI.ScanAgent.Cli.Processors
             }
 
             // Without noWait, the status call attaches to the running scan and waits like a normal
-            // run, returning 10 for a refused policy.
+            // run, returning the errors' code for a failed scan and 10 for a refused policy.
             _cachedScanStatusService.Initialize(_project.Id, _scanResultId);
             if (!_noWait)
             {
                 var finishedScanResult = await WaitScanFinishAsync();
+                if (finishedScanResult.Progress.Stage == Stage.Failed)
+                {
+                    return GetExitCodeByErrors(await _apiFacade.ProjectApiClient.GetScanErrorsAsync(_project.Id, finishedScanResult.Id));
+                }
                 if (finishedScanResult.Progress.Stage == Stage.Aborted)
                 {
                     return 100;
