@@ -154,7 +154,10 @@ namespace AI.Cli.Shell
                 var message = $"The notification service is not available: {e.Message}";
                 ScanProgressLogAction(message, LogLevel.Error);
                 // _processor is null when the timeout fires before CreateAsync has assigned it.
-                await _processor?.StopAsync();
+                if (_processor != null)
+                {
+                    await _processor.StopAsync();
+                }
             }
             else
             {
