@@ -268,7 +268,7 @@ public class ScanConsoleRunner
         => !string.IsNullOrEmpty(_commandParameters.SettingsExportFile) ||
             _commandParameters.Status ||
             _commandParameters.ListScanResults || 
-            !_commandParameters.PolicySettingsPath.IsEmpty() ||
+            (!_commandParameters.PolicySettingsPath.IsEmpty() && _commandParameters.ScanOff) ||
             (_commandParameters.ScanOff && !_commandParameters.ProjectSettingsPath.IsEmpty() &&
              _commandParameters.ScanTarget.IsEmpty());
 }
