@@ -98,8 +98,8 @@ public class ScanConsoleRunner
                     throw new MyDirectoryNotFoundException(scanTarget);
                 }
 
-                // A trailing slash is added when Exists reports fileExists.
-                if (fileExists)
+                // A trailing slash is added when Exists reports a directory.
+                if (!fileExists)
                 {
                     scanTarget = scanTarget.EnsureTrailingSlash();
                 }
