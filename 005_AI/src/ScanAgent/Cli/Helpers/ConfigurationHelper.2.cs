@@ -66,7 +66,7 @@ public static class ConfigurationHelper
         {
             loggerFileTarget.FileName = fileTargetProvider.GetFileName();
         }
-        if (!string.IsNullOrWhiteSpace(loggerFileTarget.ArchiveFileName.ToString()))
+        if (!string.IsNullOrWhiteSpace(loggerFileTarget.ArchiveFileName?.ToString()))
         {
             loggerFileTarget.ArchiveFileName = fileTargetProvider.GetArchiveFileName();
         }
