@@ -67,7 +67,7 @@ public static class ConfigurationHelper
             fileTarget.FileName = fileTargetProvider.GetFileName();
         }
 
-        if (!string.IsNullOrWhiteSpace(fileTarget.ArchiveFileName.ToString()))
+        if (!string.IsNullOrWhiteSpace(fileTarget.ArchiveFileName?.ToString()))
         {
             fileTarget.ArchiveFileName = fileTargetProvider.GetArchiveFileName();
         }
