@@ -138,7 +138,6 @@ internal static class ServiceProviderHelper
         services.AddSingleton<IMapper>(f => new MapperConfiguration(mc =>
         {
             mc.AddProfile(new ReportsMappingProfile());
-            mc.AddProfile(new ReportsMappingProfile());
             mc.AddProfile(new ScanMappingProfile());
             mc.AddProfile(new ScanSettingsMappingProfile());
             mc.AddProfile(new AiprojSettingsFileMapperProfile());
