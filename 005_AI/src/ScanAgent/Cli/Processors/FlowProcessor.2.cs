@@ -59,6 +59,8 @@ namespace AI.ScanAgent.Cli.Processors
         private readonly CachedScanStatusService _cachedScanStatusService;
         private ProjectSettingsModel _projectSettings;
         private bool _scanFinished;
+        private readonly object _finishHandlerLock = new object();
+        private Task _finishHandlerTask;
         private bool _projectWasCreatedByParam;
         private Guid _scanResultId;
         private ProjectModel _project;
@@ -296,7 +298,7 @@ namespace AI.ScanAgent.Cli.Processors
             // handler has not run yet and is called here so it runs once in either path.
             if (!_scanFinished)
             {
-                await OnScanFinishedHandlerAsync(scanResult);
+                await RunScanFinishedHandlerOnceAsync(scanResult);
             }
 
             await PrintScanResultStatisticAsync(scanResult.Statistic);
@@ -304,6 +306,14 @@ namespace AI.ScanAgent.Cli.Processors
             return scanResult;
         }
         
+        private Task RunScanFinishedHandlerOnceAsync(ScanResultModel scanResult)
+        {
+            lock (_finishHandlerLock)
+            {
+                return _finishHandlerTask ??= OnScanFinishedHandlerAsync(scanResult);
+            }
+        }
+
         private async Task<Stage> GetCurrentScanStageAsync()
         {
             var scanResult = await _cachedScanStatusService.GetScanResultAsync();
@@ -888,11 +898,11 @@ namespace AI.ScanAgent.Cli.Processors
                             var scanResult =
                                 await _apiFacade.ProjectApiClient.GetScanResultAsync(msg.ProjectId, msg.ScanResultId);
 
-                            await OnScanFinishedHandlerAsync(scanResult);
+                            await RunScanFinishedHandlerOnceAsync(scanResult);
 
                             // The flag is set after the finish handler so that the wait loop does
                             // not call the handler a second time; if the loop ends by polling
-                            // first, both paths can run.
+                            // first, both paths share the same single handler run.
                             _scanFinished = true;
                         }, new[] { _project.Id });
             }
