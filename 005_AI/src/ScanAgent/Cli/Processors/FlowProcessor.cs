@@ -81,6 +81,9 @@ namespace AI.ScanAgent.Cli.Processors
 
 		private bool _policyApproved = true;
 
+		private readonly object _finishHandlerLock = new object();
+		private Task _finishHandlerTask;
+
 		public FlowProcessor(ILogger logger, ApiClientFacade apiFacade, bool noWait, IReadOnlyCollection<KeyValuePair<string, string>> additionalParameters, bool isIncremental, SystemPath scanDirectory, SystemPath fileExclusions, SystemPath politicsPath, IReadOnlyCollection<string> reports, SystemPath reportsFolder, ILicenseService licenseService, IMapper mapper, CachedScanStatusService cachedScanStatusService, LicenseValidator licenseValidator)
 		{
 			// A null logger is replaced by NullLogger, so logging calls never need a null check.
@@ -165,9 +168,9 @@ namespace AI.ScanAgent.Cli.Processors
 		private async Task RefreshSourcesAsync(string branchName, bool usedAiprojSettingsFile, CancellationToken cancellationToken)
 		{
 			Guid sourceId;
-			// A new branch is used only for an incremental scan with a loaded branch and no branch
-			// name. Every other case uploads into _branch, which must already be set.
-			bool needCreateNewBranch = _isIncremental && _branch != null;
+			// A new branch is used only when no branch is loaded and no branch name is given.
+			// Every other case uploads into _branch, which must already be set.
+			bool needCreateNewBranch = _branch == null;
 			bool needCreateNewIncrementalBranch = needCreateNewBranch && String.IsNullOrEmpty(branchName);
 
 			if (needCreateNewIncrementalBranch)
@@ -300,9 +303,12 @@ namespace AI.ScanAgent.Cli.Processors
 						// Fresh progress and statistics are fetched instead of using the message
 						// payload. The flag is set only after the handler returns, including the
 						// report download.
-						ScanProgressModel progress = await _apiFacade.ProjectApiClient.GetScanProgressAsync(x.ProjectId, x.ScanResultId);
-						ScanStatisticModel statistic = await _apiFacade.ProjectApiClient.GetScanStatisticAsync(x.ProjectId, x.ScanResultId);
-						await this.OnScanFinishedHandlerAsync(progress, statistic);
+						await RunScanFinishedHandlerOnceAsync(async () =>
+						{
+							ScanProgressModel progress = await _apiFacade.ProjectApiClient.GetScanProgressAsync(x.ProjectId, x.ScanResultId);
+							ScanStatisticModel statistic = await _apiFacade.ProjectApiClient.GetScanStatisticAsync(x.ProjectId, x.ScanResultId);
+							await this.OnScanFinishedHandlerAsync(progress, statistic);
+						});
 						_scanFinished = true;
 					}, [_project.Id]);
 			}
@@ -343,6 +349,18 @@ namespace AI.ScanAgent.Cli.Processors
 			// log it at Information.
 			var logLevel = progress.Stage is Stage.Aborted or Stage.Failed ? LogLevel.Error : LogLevel.Information;
 			_logger.Log(logLevel, "Scanning has completed");
+		}
+
+		/// <summary>
+		/// Run the scan completion handler once and share its task with later callers
+		/// </summary>
+		/// <param name="handler">Completion handler</param>
+		private Task RunScanFinishedHandlerOnceAsync(Func<Task> handler)
+		{
+			lock (_finishHandlerLock)
+			{
+				return _finishHandlerTask ??= handler();
+			}
 		}
 
 		/// <summary>
@@ -695,7 +713,7 @@ namespace AI.ScanAgent.Cli.Processors
 			// _scanFinished is already true when ScanCompleted was handled or StopAsync ended the
 			// wait. In that case reports are not downloaded again here.
 			if (!_scanFinished)
-				await OnScanFinishedHandlerAsync(progress, statistic);
+				await RunScanFinishedHandlerOnceAsync(() => OnScanFinishedHandlerAsync(progress, statistic));
 
 			await PrintScanResultStatisticAsync(statistic);
 
@@ -738,6 +756,7 @@ namespace AI.ScanAgent.Cli.Processors
 
 			await _licenseService.RefreshAsync();
 
+			_projectSettings ??= await _apiFacade.ProjectApiClient.GetProjectSettingsAsync(_project.Id);
 			var languages = _projectSettings.Languages.Select(x => x.ToProgrammingLanguageGroup()).ToArray();
 			await _licenseValidator.ValidateLanguagesLicencesAsync(languages);
 
@@ -782,7 +801,8 @@ namespace AI.ScanAgent.Cli.Processors
 				// The cache must be initialized before waiting, because GetCurrentScanStageAsync
 				// and PrintCurrentScanInfoAsync read progress through it.
 				_cachedScanStatusService.Initialize(_project.Id, _scanResultId);
-				(ScanProgressModel progress, _) = await WaitScanFinishAsync();
+				(ScanProgressModel progress, ScanStatisticModel statistic) = await WaitScanFinishAsync();
+				_policyApproved = statistic.PolicyState.GetValueOrDefault() != PolicyState.Violated;
 
 				var scanErrors = await _apiFacade.ProjectApiClient.GetScanErrorsAsync(_project.Id, _scanResultId);
 
