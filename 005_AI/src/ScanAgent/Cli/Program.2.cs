@@ -216,6 +216,7 @@ namespace AI.ScanAgent.Cli
                 // log targets are written before the process ends.
                 LogManager.Flush();
                 LogManager.Shutdown();
+                GC.KeepAlive(mutex);
             }
         }
 
