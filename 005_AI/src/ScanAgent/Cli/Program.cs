@@ -202,6 +202,7 @@ internal static class Program
             // targets are written before exit.
             LogManager.Flush();
             LogManager.Shutdown();
+            GC.KeepAlive(singleInstance);
         }
     }
 
