@@ -34,7 +34,7 @@ public class LogLevelSetter : ILogLevelSetter
                                  x.Targets.Any(consoleTarget => consoleTarget.Name == LogConsoleTargetName))?
             .SetLoggingLevels(logLevel, LogLevel.Fatal);
 
-        NLog.LogManager.Configuration.Reload();
+        NLog.LogManager.ReconfigExistingLoggers();
     }
 
     /// <summary>
