@@ -39,7 +39,7 @@ namespace Utilities.Common
 
                         // A token that starts with '-' is the next name, not a value, so a value
                         // can never begin with '-'.
-                        if (current[0] != '-')
+                        if (current.Length == 0 || current[0] != '-')
                         {
                             value = current;
                             current = null;
