@@ -15,7 +15,6 @@ namespace Utilities.Common.Encryption
         private const int KeySize = 256;
         private const int IvRequiredSymbolsNumber = 24;
         private const int KeyRequiredSymbolsNumber = 44;
-        private const string DefaultSecret = "DefaultSecretPlaceholder";
     
         public AesCrypt(string iv, string key) : base(IvToByteArray(iv), KeyToByteArray(key)) { }
 
@@ -32,7 +31,7 @@ namespace Utilities.Common.Encryption
         private static byte[] IvToByteArray(string str)
         {
             str = RemoveSpecialCharacters(str);
-            if (str.IsNullOrEmpty()) str = DefaultSecret;
+            if (str.IsNullOrEmpty()) throw new ArgumentException("IV must contain at least one valid character.", nameof(str));
             str += "==";
             return ToByteArray(str, IvRequiredSymbolsNumber);
         }
@@ -41,7 +40,7 @@ namespace Utilities.Common.Encryption
         {
             str = RemoveSpecialCharacters(str);
 
-            if (str.IsNullOrEmpty()) str = DefaultSecret;
+            if (str.IsNullOrEmpty()) throw new ArgumentException("Key must contain at least one valid character.", nameof(str));
             str += "=";
             return ToByteArray(str, KeyRequiredSymbolsNumber);
         }
