@@ -59,7 +59,7 @@ namespace Utilities.Common.Extensions
                                 break;
 
                             await Task.WhenAny(tasksPool);
-                            tasksPool.RemoveAll(task => task.IsCompleted || task.IsCanceled || task.IsFaulted);
+                            tasksPool.RemoveAll(task => (task.IsCompleted || task.IsCanceled) && !task.IsFaulted);
                         }
                     }
 
@@ -76,7 +76,11 @@ namespace Utilities.Common.Extensions
 
                     triggerTask.SetException(e);
                 }
-            }, cancellationToken);
+            }, cancellationToken).ContinueWith(t =>
+            {
+                if (t.IsCanceled)
+                    triggerTask.TrySetCanceled();
+            }, TaskScheduler.Default);
 
             return triggerTask.Task;
         }
