@@ -211,7 +211,7 @@ namespace Utilities.Common.FileSystemHelpers
 		/// <param name="high">The high.</param>
 		/// <param name="low">The low.</param>
 		/// <returns>long.</returns>
-		private static long GetFileSize(int high, int low) => low + (high * 4294967296L);
+		private static long GetFileSize(int high, int low) => (uint)low + ((uint)high * 4294967296L);
 
 		/// <summary>
 		/// The invalid handle value
@@ -302,16 +302,18 @@ namespace Utilities.Common.FileSystemHelpers
 				}
 
 				AddFileSystemItem(findData, new FileSystemItem(), out bool isFolder, out FileSystemItem item);
-				// If the first entry produced no item, the root is built from the given path and
-				// the folder's own name at the current depth, with default times and size.
-				root = item.PhysicalPath != default
+				bool isSelfEntry = findData.cFileName == ".";
+				// If the first entry is not "." or produced no item, the root is built from the
+				// given path and the folder's own name at the current depth, with default times
+				// and size.
+				root = isSelfEntry && item.PhysicalPath != default
 					? item
 					: new FileSystemItem(depth, null, root.PhysicalPath, new DirectoryInfo(root.PhysicalPath).Name, default, default, default, default);
 				yield return root;
 
-				// If the first entry is not a plain folder, the remaining entries are yielded at
+				// If the "." entry is not a plain folder, the remaining entries are yielded at
 				// Depth 0, with no descent and no "."/".." filtering.
-				if (!isFolder)
+				if (!isFolder && isSelfEntry)
 				{
 					while (FindNextFile(findHandle, out findData))
 					{
@@ -460,11 +462,11 @@ namespace Utilities.Common.FileSystemHelpers
 
 			cancellationToken.ThrowIfCancellationRequested();
 
-			// The pattern filters folder names too, so only matching subfolders are descended.
+			// The pattern filters file names only, so every subfolder is descended.
 			// Folders are never yielded, and subfolder files come before this folder's own files.
 			// The Directory APIs throw for a missing or unreadable folder, which ends the whole
 			// walk.
-			foreach (string item in Directory.EnumerateDirectories(path, pattern, SearchOption.TopDirectoryOnly))
+			foreach (string item in Directory.EnumerateDirectories(path, "*", SearchOption.TopDirectoryOnly))
 			{
 				cancellationToken.ThrowIfCancellationRequested();
 				foreach (string item2 in EnumerateEntriesNonWindows(item, pattern, depth, depthLimit, cancellationToken))
