@@ -79,7 +79,7 @@ namespace Logger.Common
         /// </summary>
         public IConfiguredLogger Clone(string clonedLoggerName)
         {
-            var newLogger = new ConfiguredMicrosoftLogger(_logger);
+            var newLogger = new ConfiguredMicrosoftLogger(_logger, _userActionPrefix);
             // Properties go into the new instance's own dictionary, so later changes on either
             // logger don't affect the other.
             foreach (var kv in _properties)
