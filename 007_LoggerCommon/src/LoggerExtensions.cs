@@ -62,7 +62,7 @@ namespace Logger.Common
 
             if (args != null && args.Length > 0)
             {
-                logger.LogTrace("{} {}", message, args);
+                logger.LogTrace(message, args);
             }
             else
             {
