@@ -5,7 +5,7 @@ namespace Utilities.Serialization.Json.Converters;
 
 public class IntegerEnumConverter : JsonConverter
 {
-    public override bool CanConvert(Type objectType) => true;
+    public override bool CanConvert(Type objectType) => (Nullable.GetUnderlyingType(objectType) ?? objectType).IsEnum;
 
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
@@ -21,7 +21,7 @@ public class IntegerEnumConverter : JsonConverter
             {
                 var value = Convert.ToInt32(reader.Value);
                 // Any integer is accepted, including ones that match no named member.
-                return Enum.ToObject(objectType, value);
+                return Enum.ToObject(Nullable.GetUnderlyingType(objectType) ?? objectType, value);
             }
 
             // set unknown value
