@@ -92,6 +92,6 @@ public class StringBoolArrayFlagsEnumConverter : JsonConverter
             if (flags[i])
                 binaryString += 1 << i;
         }
-        return Enum.ToObject(enumType, binaryString);
+        return Enum.ToObject(Nullable.GetUnderlyingType(enumType) ?? enumType, binaryString);
     }
 }

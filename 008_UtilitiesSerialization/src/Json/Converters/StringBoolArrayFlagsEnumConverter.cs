@@ -107,7 +107,7 @@ namespace Utilities.Serialization.Json.Converters
                     result += (1 << i);
                 }
             }
-            return Enum.ToObject(enumType, result);
+            return Enum.ToObject(Nullable.GetUnderlyingType(enumType) ?? enumType, result);
         }
     }
 }
