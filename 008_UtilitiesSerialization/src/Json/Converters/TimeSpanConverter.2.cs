@@ -139,15 +139,15 @@ public sealed class TimeSpanConverter : JsonConverter
 
                     if (ctx == Context.Millis)
                     {
-                        millisValue = currentValue; 
+                        millisValue = currentValue * (millisCounted == 1 ? 100 : millisCounted == 2 ? 10 : 1);
                         currentValue = 0;
                         ctx = Context.Millis;
                         continue;
                     }
                     break;
             }
-            // Only the first three fraction digits count, so ".1234" gives 123 ms; ".5" gives 5
-            // ms, not 500, because the digits are not scaled. Because millisCounted never resets,
+            // Only the first three fraction digits count, so ".1234" gives 123 ms; ".5" gives 500
+            // ms, because shorter fractions are scaled at 'S'. Because millisCounted never resets,
             // any digits after that are dropped as well.
             if (Char.IsDigit(element) && millisCounted < 3)
             {
@@ -164,7 +164,7 @@ public sealed class TimeSpanConverter : JsonConverter
     }
 
     /// <summary>
-    /// Also claims string properties, so string members get written as durations.
+    /// Claims only TimeSpan members; string members use it only when it is applied to them explicitly.
     /// </summary>
-    public override bool CanConvert(Type objectType) => objectType.IsAssignableTo(typeof(TimeSpan)) || objectType.IsAssignableTo(typeof(string));
+    public override bool CanConvert(Type objectType) => objectType.IsAssignableTo(typeof(TimeSpan));
 }
