@@ -153,7 +153,7 @@ namespace Utilities.Serialization.Json.Converters
                                 currContext = Context.Millis;
                                 continue;
                             case Context.Millis:
-                                millis = value;
+                                millis = value * (mCount == 1 ? 100 : mCount == 2 ? 10 : 1);
                                 value = 0;
                                 currContext = Context.Millis;
                                 continue;
@@ -163,8 +163,8 @@ namespace Utilities.Serialization.Json.Converters
                     }
                     default:
                     {
-                        // Fraction digits are read as a whole number of milliseconds, using at
-                        // most three digits, which matches the three digits WriteJson writes.
+                        // Fraction digits are read as milliseconds, using at most three digits (a
+                        // shorter fraction is scaled at 'S'), which matches the three digits WriteJson writes.
                         if ((char.IsDigit(c) && mCount < 3))
                         {
                             if (currContext == Context.Millis)
@@ -201,7 +201,7 @@ namespace Utilities.Serialization.Json.Converters
 
         public override bool CanConvert(Type objectType)
         {
-            return objectType.IsAssignableTo(typeof(TimeSpan)) || objectType.IsAssignableTo(typeof(string));
+            return objectType.IsAssignableTo(typeof(TimeSpan));
         }
         
         /// <summary>
