@@ -111,7 +111,7 @@ namespace Repository.LiteDB
 			DataBasePath.AsPath().CopyFile(tempDatabaseName.AsPath(), true);
 
 			var isUpgraded = false;
-			var canConvert = false;
+			var canConvert = true;
 			try
 			{
 
@@ -135,9 +135,9 @@ namespace Repository.LiteDB
 			}
 			finally
 			{
-				// canConvert stays false when CanConvert was never reached, for example when
-				// opening one of the databases threw. In that case the project folder is deleted
-				// as well.
+				// canConvert stays true when CanConvert was never reached, for example when
+				// opening one of the databases threw. In that case the project folder is kept
+				// and the original file is reopened.
 				if (!canConvert)
 				{
 					DirectoryPath.AsPath().TryDelete(false);
@@ -1060,7 +1060,7 @@ namespace Repository.LiteDB
 
 		/// <summary>
 		/// Returns the result followed by its predecessors, newest link first. If the starting id
-		/// is missing, this throws. If a link points at a missing record, a null entry ends the
+		/// is missing, the list holds one null entry. If a link points at a missing record, a null entry ends the
 		/// list.
 		/// </summary>
 		public IReadOnlyCollection<ScanResult> GetScanResultChain(Guid scanResultId)
@@ -1075,7 +1075,7 @@ namespace Repository.LiteDB
 
 					var scanResultChain = new List<ScanResult?>() { scanResult };
 
-					while (scanResult!.PreviousScanResultId != null)
+					while (scanResult?.PreviousScanResultId != null)
 					{
 						var previousScanResultId = (Guid)scanResult.PreviousScanResultId;
 
@@ -1315,7 +1315,7 @@ namespace Repository.LiteDB
 				lock (DataBase)
 				{
 					issue = GetCollection<IssueEntity>()
-						.FindById(issueId).ToObject();
+						.FindById(issueId)?.ToObject();
 				}
 			}
 			else
