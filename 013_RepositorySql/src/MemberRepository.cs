@@ -140,6 +140,7 @@ namespace Repository.Sql
 
       result.GlobalMember = globalMemberAction;
 
+      var existingProjectMemberInfos = userInfo.ProjectMemberInfos.Where(x => x.Id != 0).ToList();
       var addedProjectMembers = new List<ProjectMember>();
       foreach (var projectMemberInfo in userInfo.ProjectMemberInfos.Where(x => x.Id == 0))
       {
@@ -151,7 +152,7 @@ namespace Repository.Sql
       }
 
       var updatedProjectMembers = new List<ProjectMember>();
-      foreach (var projectMemberInfo in userInfo.ProjectMemberInfos.Where(x => x.Id != 0))
+      foreach (var projectMemberInfo in existingProjectMemberInfos)
       {
         var projectMember = new ProjectMember { Id = projectMemberInfo.Id, AssignedBy = RoleAssignedBy.Member, ProjectId = projectMemberInfo.ProjectId, RoleId = projectMemberInfo.RoleId, UserId = userInfo.UserId };
         await context.ProjectMembers.Where(x => x.Id == projectMember.Id)
