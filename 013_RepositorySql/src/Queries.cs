@@ -197,7 +197,7 @@ namespace Repository.Sql
 
 		public static IQueryable<DbVfsNodeEntity> ByVfsId(this IQueryable<DbVfsNodeEntity> query, Guid id)
 		{
-			return query.Where(x => x.Vfs.ScanResultId == id);
+			return query.Where(x => x.Vfs.Id == id);
 		}
 
 		public static IQueryable<DbScanQueueEntity> WithProject(
