@@ -295,7 +295,7 @@ namespace Repository.Sql
       return calculator.Calculate(projectsScanDates.Values, sortByAsc);
     }
 
-    public async Task<(VulnerabilityStateEntity Cur, VulnerabilityStateEntity Prev)?> GetVulnStateDistribAsync(
+    public async Task<(VulnerabilityStateEntity Start, VulnerabilityStateEntity End)?> GetVulnStateDistribAsync(
       IReadOnlyCollection<Guid> projectIds,
       CancellationToken cancellationToken = default(CancellationToken))
     {
@@ -342,7 +342,7 @@ namespace Repository.Sql
       var current = await lastTask;
       var lastScanStatTask = IssueVulnCountsQuery(context)
         .Where(x =>x.ScanResultId == lastScan.LastId)
-        .FirstAsync(cancellationToken);
+        .FirstOrDefaultAsync(cancellationToken);
       var removeStat = await lastScanStatTask ?? new IssueVulnCounts(lastScan.LastId, 0, 0, 0, 0, 0);
         
       var prevScanStatTask = IssueVulnCountsQuery(context)
