@@ -69,4 +69,15 @@ public class LoggerTests
         Assert.DoesNotContain("hunter2", line.Text);
         Assert.Throws<ArgumentNullException>(() => inner.Dump(" ", data));
     }
+
+    [Fact]
+    public void Clone_KeepsTheUserActionPrefix_AndDumpFillsThePlaceholders()
+    {
+        var inner = new RecordingLogger();
+
+        new ConfiguredMicrosoftLogger(inner, "UA:").Clone("request").UserAction("logout");
+        inner.Dump("Scan {Id}: {Json}", new Credentials { User = "admin" }, 7);
+
+        Assert.Equal(new[] { "UA:logout", "Scan 7: {\"User\":\"admin\"}" }, inner.Lines.Select(l => l.Text));
+    }
 }

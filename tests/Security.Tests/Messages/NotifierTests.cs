@@ -60,4 +60,14 @@ public class NotifierTests
         Assert.Equal(expected, bounded.Select(p => p.Value));
         Assert.Equal("Report", sync.Last().Stage);
     }
+
+    [Fact]
+    public async Task AsyncStateNotifier_WithoutAHandler_CompletesAtOnce()
+    {
+        using var notifier = StateNotifierFactory.Create((Func<int, Task>)null);
+        using var commonNotifier = global::Messages.Common.StateNotifierFactory<int>.Create((Func<int, Task>)null);
+
+        await notifier.CompletionTask;
+        await commonNotifier.CompletionTask;
+    }
 }

@@ -11,6 +11,7 @@ using Messages.DataContracts.ScanSettings;
 using Messages.DataContracts.SecurityPolicies;
 using Messages.DataContracts.Validation;
 using Messages.DataContracts.VFS.Enums;
+using Messages.DataContracts.VFS.Infrastructure;
 using Messages.Extensions;
 using ScanAppType = Messages.DataContracts.Enums.ScanAppType;
 
@@ -104,6 +105,7 @@ public class ProjectTests
         Assert.Contains("                - [1; 2] ", text);
         Assert.Contains("                - op: \"html(x)\"", text);
         Assert.Contains("                - entry: \"req.query\"", text);
+        Assert.Contains("                - exit: \"html(x)\"", text);
     }
 
     [Fact]
@@ -131,5 +133,21 @@ public class ProjectTests
         Assert.Equal("unknown fields: Severity", error);
         Assert.False(new[] { new SecurityPolicy { Scopes = [] } }.IsValid(out error));
         Assert.Equal("Policy rules have empty properties", error);
+    }
+
+    [Fact]
+    public void ScanSettings_WithoutSubSettings_AreEqual_AndTheScanTargetCounts()
+    {
+        Assert.Equal(new ScanSettings(), new ScanSettings());
+        Assert.NotEqual(new ScanSettings { CommonSettings = new() { ScanTarget = "a" } },
+            new ScanSettings { CommonSettings = new() { ScanTarget = "b" } });
+    }
+
+    [Fact]
+    public void Vfs_FindsItsNodesByPhysicalPath()
+    {
+        var vfs = new Vfs(Guid.NewGuid(), "/src", [new Node("/src", ".", ScanAppType.Java), new Node("/src/a.java", "a.java", ScanAppType.Java)]);
+
+        Assert.Equal("a.java", vfs["/src/A.java"]?.NodePath);
     }
 }

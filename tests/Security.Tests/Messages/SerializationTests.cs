@@ -1,6 +1,8 @@
 using AI.Domain.Issue;
 using AI.Domain.Scan.Enums;
 using MessagePack;
+using Messages.AI3;
+using Messages.AI3.ScanError.ErrorDetails;
 using Messages.DataContracts.Description;
 using Messages.DataContracts.Description.Abstract;
 using Messages.DataContracts.Description.DescriptionValue;
@@ -143,5 +145,34 @@ public class SerializationTests
         Assert.Throws<ArgumentException>(() => ErrorInfo.Create(typeof(string), "error", "m", false));
         var ex = Assert.Throws<JsonSerializationException>(() => JsonConvert.DeserializeObject<ScanError>("{\"errorType\":\"NoSuchError\"}"));
         Assert.Contains("NoSuchError", ex.Message);
+    }
+
+    [Fact]
+    public void NullIssue_InAList_DoesNotShiftTheNextOne_ThroughMessagePack()
+    {
+        var copy = ThroughMessagePack(new[] { null, Issues()[3] });
+
+        Assert.Null(copy[0]);
+        Assert.IsType<IssueSca>(copy[1]);
+    }
+
+    [Fact]
+    public void ErrorSpans_KeepTheirEnd_ThroughBothSerializers()
+    {
+        var syntax = ThroughJson(new SyntaxErrorDto("a.py", 1, 2, 3, 4, "x", "y", "m"));
+        var pattern = ThroughJson(new PatternErrorDto("k", "p", 1, 2, 3, 4, "m"));
+        var error = ThroughMessagePack(new global::Messages.Errors.SyntaxError("a.py", 1, 2, 3, 4, "x", "y", "m"));
+
+        Assert.Equal((1, 2, 3, 4), (syntax.Line, syntax.Column, syntax.EndLine, syntax.EndColumn));
+        Assert.Equal((1, 2, 3, 4), (pattern.Line, pattern.Column, pattern.EndLine, pattern.EndColumn));
+        Assert.Equal((3, 4), (error.EndLine, error.EndColumn));
+    }
+
+    [Fact]
+    public void BlackBoxIssueTypeKey_FindsItself()
+    {
+        var keys = new HashSet<IssueTypeKey> { new("Xss", IssueType.BlackBox) };
+
+        Assert.Contains(new IssueTypeKey("xss", IssueType.BlackBox), keys);
     }
 }

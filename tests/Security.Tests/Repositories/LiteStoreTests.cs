@@ -118,6 +118,7 @@ public class LiteStoreTests
 
         Assert.Equal(2, repository.GetApprovedIssues(second.Id).Count);
         Assert.Equal(IssueApprovalState.Approval, repository.GetIssueByHash(old.Id).ApprovalState);
+        Assert.Null(repository.GetIssueById(Guid.NewGuid()));
         Assert.Equal(3, repository.GetProjectIssues(project.Id, IssueType.Configuration).Count);
     }
 

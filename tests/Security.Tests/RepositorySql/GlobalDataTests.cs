@@ -128,4 +128,18 @@ public sealed class GlobalDataTests : IClassFixture<SqlStore>
         var series = await statistics.GetVulnTimeDistribAsync(new[] { project.Id }, null, null);
         Assert.Equal(5, Assert.Single(series).TotalVulnerabilityCount);
     }
+
+    [Fact]
+    public async Task The_state_before_and_after_the_last_scan_counts_zero_when_its_issues_are_all_suppressed()
+    {
+        var project = await ProjectTests.AddAsync(_global, "Suppressed");
+        var repository = _global.GetProjectRepository(project.Id);
+        var scan = new ScanResult { ProjectId = project.Id, SettingsId = project.SettingsId, Statistic = new ScanResultStatistic() };
+        await repository.AddScanResultAsync(scan, null, default);
+        await repository.AddIssueStatisticsAsync(new[] { new IssueStatistic(Guid.NewGuid(), scan.Id, IssueType.Vulnerability, "XSS", AI.Domain.Issue.IssueLevel.High) { Count = 2, IsSuppressed = true } }, default);
+
+        var state = await new StatisticRepository(SqlStore.Log<StatisticRepository>(), _store.Factory).GetVulnStateDistribAsync(new[] { project.Id });
+
+        Assert.Equal(0, state.Value.End.TotalVulnerabilityCount);
+    }
 }

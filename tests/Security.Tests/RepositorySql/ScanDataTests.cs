@@ -89,6 +89,20 @@ public sealed class ScanDataTests : IClassFixture<SqlStore>
     }
 
     [Fact]
+    public async Task Deleting_a_scan_moves_its_file_tree_into_the_next_scan()
+    {
+        var (repository, scan) = await ScanAsync("VfsMerge");
+        var next = new ScanResult { ProjectId = scan.ProjectId, SettingsId = scan.SettingsId, PreviousScanResultId = scan.Id, Statistic = new ScanResultStatistic() };
+        await repository.AddScanResultAsync(next, null, default);
+        await repository.AddVFSAsync(new Vfs(scan.Id, "/src", [new Node("/src", "/src", ScanAppType.None), new Node("/src/a.java", "/src/a.java", ScanAppType.Java)]), default);
+        await repository.AddVFSAsync(new Vfs(next.Id, "/src", [new Node("/src", "/src", ScanAppType.None), new Node("/src/b.java", "/src/b.java", ScanAppType.Java)]), default);
+
+        await repository.DeleteScanResultAsync(scan.Id, false, default);
+
+        Assert.Equal(3, (await repository.GetVFSAsync(next.Id, default)).Nodes.Count);
+    }
+
+    [Fact]
     public async Task Scan_errors_are_added_replaced_and_read_back_typed()
     {
         var (repository, scan) = await ScanAsync("Errors");

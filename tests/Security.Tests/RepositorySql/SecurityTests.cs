@@ -27,6 +27,7 @@ public sealed class SecurityTests : IClassFixture<SqlStore>
         var info = new UserInfo(userId, new GlobalMemberInfo(0, admin), new[] { new ProjectMemberInfo(0, viewer, project.Id, project.Name) });
         var changes = await members.UpsertAsync(info, default);
         Assert.Single(changes.GlobalMember!);
+        Assert.Equal(new[] { AI.Domain.Permission.MemberAction.Added }, changes.ProjectMembers.Keys);
 
         var stored = await members.GetAsync(userId, default);
         Assert.Equal(admin, stored.GlobalMemberInfo.RoleId);

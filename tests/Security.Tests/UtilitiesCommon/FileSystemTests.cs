@@ -74,6 +74,7 @@ public class FileSystemTests
         Assert.Equal(2, FileSystemWalker.EnumerateEntriesEx(root, depthLimit: 1).Max(i => i.Depth));
 
         Assert.Equal(new[] { "a.txt" }, FileSystemWalker.EnumerateEntries(root, "*.txt", 1).Select(Path.GetFileName));
+        Assert.Equal(new[] { "a.txt", "b.txt", "c.txt" }, FileSystemWalker.EnumerateEntries(root, "*.txt").Select(Path.GetFileName).Order());
         File.SetAttributes(temp.File("root/sub/ro.txt"), FileAttributes.ReadOnly);
         FileSystemWalker.Delete(root);
         Assert.False(root.Exists());

@@ -49,6 +49,8 @@ public class SerializationTests
             "'Circles':[{'Radius':2}],'Shapes':[{'Kind':'circle','Radius':1},{'Kind':'square','Side':3}]}");
 
         Assert.Equal(-new TimeSpan(0, 1, 30, 0, 250), holder.Timeout);
+        Assert.Equal(TimeSpan.FromMilliseconds(1500), JsonConvert.DeserializeObject<Holder>("{'Timeout':'PT00H00M01.5S'}").Timeout);
+        Assert.Equal("square", JsonConvert.DeserializeObject<Square>("{'Kind':'square'}", new TimeSpanConverter()).Kind);
         Assert.Equal(Access.Read | Access.Write, holder.Flags);
         Assert.Equal(Access.Read | Access.Write | Access.Execute, holder.Text);
         Assert.Equal(2, Assert.IsType<Circle>(Assert.Single(holder.Circles)).Radius);
