@@ -36,7 +36,6 @@ using AI.ScanAgent.Common.Interfaces;
 using AI.ScanAgent.Common.Options;
 using Messages.Exceptions;
 using Utilities.Common.Extensions;
-using PathUtils_SystemPath_ = AI.Common.PathUtils.SystemPath;
 
 namespace AI.ScanAgent.Cli.Processors;
 
@@ -71,8 +70,8 @@ internal partial class ScanProcessor : BaseScanProcessor
     }
 
     protected override async Task<IFlowProcessor> CreateAndInitFlowProcessorAsync(
-        PathUtils_SystemPath_ scanDirectory, PathUtils_SystemPath_ fileExclusions,
-        PathUtils_SystemPath_ politicsPath, PathUtils_SystemPath_ reportsFolder = null,
+        SystemPath scanDirectory, SystemPath fileExclusions,
+        SystemPath politicsPath, SystemPath reportsFolder = null,
         IReadOnlyCollection<string> reports = null, bool generateWafPatch = false, bool saveReportsOnServer = false, IReadOnlyDictionary<string,string> reportAdditionalData=null)
     {
         _logger.LogInformation("start");
@@ -116,11 +115,11 @@ internal partial class ScanProcessor : BaseScanProcessor
     }
 
     public override async Task<int> RunWithSettingsFileAsync(
-        PathUtils_SystemPath_ scanTarget,
-        PathUtils_SystemPath_ fileExclusions,
-        PathUtils_SystemPath_ politicsPath,
-        PathUtils_SystemPath_ projectSettingsPath,
-        PathUtils_SystemPath_ reportsFolder, IReadOnlyCollection<string> reports, bool generateWafPatch, bool saveReportsOnServer, IReadOnlyDictionary<string,string> reportAdditionalData)
+        SystemPath scanTarget,
+        SystemPath fileExclusions,
+        SystemPath politicsPath,
+        SystemPath projectSettingsPath,
+        SystemPath reportsFolder, IReadOnlyCollection<string> reports, bool generateWafPatch, bool saveReportsOnServer, IReadOnlyDictionary<string,string> reportAdditionalData)
     {
         // create scan flow processor
         var processor = await Task.Run(() => CreateAndInitFlowProcessorAsync(scanTarget, fileExclusions, politicsPath, reportsFolder, reports, generateWafPatch, saveReportsOnServer, reportAdditionalData));
@@ -191,7 +190,7 @@ internal partial class ScanProcessor : BaseScanProcessor
         return resultCode;
     }
 
-    private async Task<AiprojSettingsFile> GetSettingsWithDefaultsAsync(PathUtils_SystemPath_ projectSettingsPath)
+    private async Task<AiprojSettingsFile> GetSettingsWithDefaultsAsync(SystemPath projectSettingsPath)
     {
         // A settings file that is empty or only whitespace is rejected before parsing.
         var json = await projectSettingsPath.ReadAllTextAsync(CancellationToken.None);
@@ -230,7 +229,7 @@ internal partial class ScanProcessor : BaseScanProcessor
         return true;
     }
 
-    private bool ValidateLanguageSpecificSettings(AiprojSettingsFile settings, PathUtils_SystemPath_ scanTarget)
+    private bool ValidateLanguageSpecificSettings(AiprojSettingsFile settings, SystemPath scanTarget)
     {
         // Missing settings always fail this check.
         if (settings == null)
