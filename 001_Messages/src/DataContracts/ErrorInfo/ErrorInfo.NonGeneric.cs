@@ -4,6 +4,7 @@ using Messages.DataContracts.ScanError;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -30,7 +31,7 @@ namespace Messages.DataContracts.ErrorInfo
             // name.
             SealedHeirs = ErrorBase.SealedHeirs.ToDictionary(x => x.Key, x => thisType.MakeGenericType(x.Value));
             // The cache ignores case, while SealedHeirs lookups are case-sensitive.
-            _errorInfoCtors = new Dictionary<string, Func<string, object, string, bool, string, ErrorLevel, ErrorInfo>>(StringComparer.OrdinalIgnoreCase);
+            _errorInfoCtors = new ConcurrentDictionary<string, Func<string, object, string, bool, string, ErrorLevel, ErrorInfo>>(StringComparer.OrdinalIgnoreCase);
             _locker = new object();
         }
 
@@ -45,15 +46,9 @@ namespace Messages.DataContracts.ErrorInfo
         {
             if (SealedHeirs.TryGetValue(errorType.Name, out Type createType))
             {
-                // The build happens outside the lock, so two threads may each build a delegate.
+                // The read happens outside the lock, so two threads may each build a delegate.
                 // Only the first one is stored, and either works.
-                Func<string, object, string, bool, string, ErrorLevel, ErrorInfo> ctor;
-                bool found;
-                lock (_locker)
-                {
-                    found = _errorInfoCtors.TryGetValue(errorType.Name, out ctor);
-                }
-                if (!found)
+                if (!_errorInfoCtors.TryGetValue(errorType.Name, out Func<string, object, string, bool, string, ErrorLevel, ErrorInfo> ctor))
                 {
                     // Looks up the public constructor that takes errorType in the second
                     // parameter.
