@@ -30,11 +30,7 @@ namespace Messages.DataContracts
             FormattedMessage = formattedMessage;
         }
 
-        /// <summary>
-        /// Key 10 is also used by Level in the base class, so MessagePack keys collide for this
-        /// type.
-        /// </summary>
-        [Key(10)]
+        [Key(11)]
         [JsonProperty("formattedMessage")]
         public string FormattedMessage { get; }
     }

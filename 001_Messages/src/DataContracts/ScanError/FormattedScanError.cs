@@ -74,11 +74,7 @@ namespace Messages.DataContracts.ScanError
             this.FormattedMessage = formattedMessage;
         }
 
-        /// <summary>
-        /// Shares integer key 10 with Level in the base, so these two collide in a key-indexed
-        /// MessagePack layout.
-        /// </summary>
-        [Key(10)]
+        [Key(11)]
         [JsonProperty("formattedMessage")]
         public string FormattedMessage { get; }
     }
