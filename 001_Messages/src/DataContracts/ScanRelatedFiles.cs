@@ -14,9 +14,9 @@ namespace Messages.DataContracts
         /// assigned.
         /// </summary>
         public ScanRelatedFiles(
-            Guid scanResultId,
+            Guid branchId,
             IReadOnlyDictionary<string, IReadOnlyCollection<string>> relatedFiles)
-            : this(Guid.NewGuid(), scanResultId, relatedFiles)
+            : this(Guid.NewGuid(), branchId, relatedFiles)
         {
         }
 
