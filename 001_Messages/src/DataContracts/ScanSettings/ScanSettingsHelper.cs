@@ -57,9 +57,14 @@ namespace Messages.DataContracts.ScanSettings
                         return scanSettings.JavaSettings;
                     }
 
-                case Enums.ScanAppType.JsaNet:
+                case Enums.ScanAppType.CSharpWinOnly:
                     {
                         return scanSettings.DotNetSettings;
+                    }
+
+                case Enums.ScanAppType.JsaNet:
+                    {
+                        return scanSettings.JsaDotNetSettings;
                     }
 
                 case Enums.ScanAppType.PHP:
