@@ -14,6 +14,7 @@ using Messages.DataContracts.VFS.Enums;
 using Messages.DataContracts.VFS.Infrastructure;
 using Messages.Extensions;
 using ScanAppType = Messages.DataContracts.Enums.ScanAppType;
+using FlatScanSettings = Messages.DataContracts.OldScanSettings.ScanSettings;
 
 namespace Security.Tests.Messages;
 
@@ -136,11 +137,14 @@ public class ProjectTests
     }
 
     [Fact]
-    public void ScanSettings_WithoutSubSettings_AreEqual_AndTheScanTargetCounts()
+    public void ScanSettings_WithoutSubSettings_AreEqual_AndTheScanTargetAndPatternsCount()
     {
         Assert.Equal(new ScanSettings(), new ScanSettings());
         Assert.NotEqual(new ScanSettings { CommonSettings = new() { ScanTarget = "a" } },
             new ScanSettings { CommonSettings = new() { ScanTarget = "b" } });
+        Assert.Equal(new FlatScanSettings { EnabledPatterns = ["p"] }, new FlatScanSettings { EnabledPatterns = ["p"] });
+        Assert.NotEqual(new FlatScanSettings { EnabledPatterns = ["p"] }, new FlatScanSettings { EnabledPatterns = ["q"] });
+        Assert.NotEqual(new FlatScanSettings { DisabledPatterns = ["p"] }, new FlatScanSettings());
     }
 
     [Fact]

@@ -584,6 +584,8 @@ namespace Messages.DataContracts.OldScanSettings
              && UsePmAnalysis == other.PmTaint.UsePmAnalysis
              && UseTaintAnalysis == other.PmTaint.UseTaintAnalysis
              && UseCustomPmRules == other.PmTaint.UseCustomPmRules
+             && DisabledPatterns.SafeSequenceEqual(other.PmTaint.DisabledPatterns)
+             && EnabledPatterns.SafeSequenceEqual(other.PmTaint.EnabledPatterns)
              && Level == other.BlackBox.Level
              && ScanScope == other.BlackBox.ScanScope
              && HeadersEquals(CustomHeaders, other.BlackBox.CustomHeaders)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MessagePack;
 
 namespace Messages.DataContracts.OldScanSettings.Abstract
@@ -22,5 +23,9 @@ namespace Messages.DataContracts.OldScanSettings.Abstract
         /// Обработка пользовательских правил PM.
         /// </summary>
         bool UseCustomPmRules { get; set; }
+
+        IList<string> DisabledPatterns { get; set; }
+
+        IList<string> EnabledPatterns { get; set; }
     }
 }
