@@ -82,9 +82,7 @@ namespace Utilities.Common
                     string folderName = folder.GetName();
                     SystemPath destinationFolder = destinationPath.Append(folderName);
 
-                    // Subfolders get neither the callback nor the token, so their conflicts are
-                    // always renamed.
-                    var recursiveMoveReuslt = await MoveDirectoryAsync(folder, destinationFolder);
+                    var recursiveMoveReuslt = await MoveDirectoryAsync(folder, destinationFolder, resolutionCallback, cancellationToken);
                     copiedCount += recursiveMoveReuslt.Count;
 
                     if (recursiveMoveReuslt.IsCancelled)

@@ -121,18 +121,21 @@ public class FileSystemTests
         Assert.False(temp.Path.Append("from").Exists());
     }
 
-    [Fact]
-    public async Task MoveDirectory_Break_KeepsTheSource()
+    [Theory]
+    [InlineData("")]
+    [InlineData("sub/")]
+    public async Task MoveDirectory_Break_KeepsTheSource(string folder)
     {
         using var temp = new TempFolder();
-        temp.File("from/a.txt", "new");
-        temp.File("to/a.txt", "old");
+        temp.File($"from/{folder}a.txt", "new");
+        temp.File($"to/{folder}a.txt", "old");
 
         var result = await DirectoryHelper.MoveDirectoryAsync(temp.Path.Append("from"), temp.Path.Append("to"),
             _ => Task.FromResult(SaveConflictResolution.Break));
 
         Assert.True(result.IsCancelled);
-        Assert.Equal("new", File.ReadAllText(temp.Path.Append("from", "a.txt")));
-        Assert.Equal("old", File.ReadAllText(temp.Path.Append("to", "a.txt")));
+        Assert.Equal("new", File.ReadAllText(temp.Path.Append($"from/{folder}a.txt")));
+        Assert.Equal("old", File.ReadAllText(temp.Path.Append($"to/{folder}a.txt")));
+        Assert.False(temp.Path.Append($"to/{folder}a (copy).txt").FileExists());
     }
 }
