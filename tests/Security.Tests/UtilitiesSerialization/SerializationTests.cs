@@ -11,6 +11,9 @@ public class SerializationTests
     [Flags]
     public enum Access { None = 0, Read = 1, Write = 2, Execute = 4 }
 
+    [Flags]
+    public enum Mode { None = 0, Read = 1, Write = 2, ReadWrite = 3, Execute = 4 }
+
     private sealed class AccessConverter : AbstractEnumArrayAsStringConverter<Access>
     {
         public AccessConverter() => AdditionalParsingRules["rw"] = Access.Read | Access.Write;
@@ -52,6 +55,8 @@ public class SerializationTests
         Assert.Equal(TimeSpan.FromMilliseconds(1500), JsonConvert.DeserializeObject<Holder>("{'Timeout':'PT00H00M01.5S'}").Timeout);
         Assert.Equal("square", JsonConvert.DeserializeObject<Square>("{'Kind':'square'}", new TimeSpanConverter()).Kind);
         Assert.Equal(Access.Read | Access.Write, holder.Flags);
+        var flags = new StringBoolArrayFlagsEnumConverter();
+        Assert.Equal(Mode.Read | Mode.Execute, JsonConvert.DeserializeObject<Mode>(JsonConvert.SerializeObject(Mode.Read | Mode.Execute, flags), flags));
         Assert.Equal(Access.Read | Access.Write | Access.Execute, holder.Text);
         Assert.Equal(2, Assert.IsType<Circle>(Assert.Single(holder.Circles)).Radius);
         Assert.Equal(new[] { typeof(Circle), typeof(Square) }, holder.Shapes.Select(s => s.GetType()));

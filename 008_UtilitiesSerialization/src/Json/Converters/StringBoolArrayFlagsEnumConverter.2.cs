@@ -84,14 +84,15 @@ public class StringBoolArrayFlagsEnumConverter : JsonConverter
 
     private static object BoolArrayToFlagEnum(bool[] flags, Type enumType)
     {
+        enumType = Nullable.GetUnderlyingType(enumType) ?? enumType;
+        // Entry i is the i-th nonzero member, in the order FlagEnumToBoolArray writes them.
+        Enum[] flagsArray = Enum.GetValues(enumType).Cast<Enum>().Where(x => Convert.ToInt32(x) != 0).ToArray();
         var binaryString = 0;
         for (var i = 0; i < flags.Length; i++)
         {
-            // Entry i is read as bit i, which matches the write order only when the nonzero
-            // members are the single bits 1, 2, 4 and so on in ascending order.
             if (flags[i])
-                binaryString += 1 << i;
+                binaryString |= Convert.ToInt32(flagsArray[i]);
         }
-        return Enum.ToObject(Nullable.GetUnderlyingType(enumType) ?? enumType, binaryString);
+        return Enum.ToObject(enumType, binaryString);
     }
 }

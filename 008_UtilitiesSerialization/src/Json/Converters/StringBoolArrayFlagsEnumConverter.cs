@@ -56,8 +56,6 @@ namespace Utilities.Serialization.Json.Converters
             try
             {
                 // Reads booleans until the first token of another kind, normally EndArray.
-                // Position i maps to bit 1 << i, so reads match writes only when the nonzero
-                // members are 1, 2, 4, and so on, in that order.
                 while (reader.Read() && reader.TokenType == JsonToken.Boolean)
                 {
                     list.Add(reader.Value != null && (bool) reader.Value);
@@ -99,15 +97,18 @@ namespace Utilities.Serialization.Json.Converters
         
         private static object BoolArrayToFlagEnum(bool[] flags, Type enumType)
         {
+            enumType = Nullable.GetUnderlyingType(enumType) ?? enumType;
+            // Position i is the i-th nonzero member, in the order FlagEnumToBoolArray writes them.
+            Enum[] arrValues = Enum.GetValues(enumType).Cast<Enum>().Where(x=> Convert.ToInt32(x) != 0).ToArray();
             int result = 0;
             for (int i = 0; i < flags.Length; i++)
             {
                 if (flags[i])
                 {
-                    result += (1 << i);
+                    result |= Convert.ToInt32(arrValues[i]);
                 }
             }
-            return Enum.ToObject(Nullable.GetUnderlyingType(enumType) ?? enumType, result);
+            return Enum.ToObject(enumType, result);
         }
     }
 }
